@@ -1,0 +1,9 @@
+using System;
+
+namespace LORVAREL.Core.Materials
+{
+	public interface ICloneable
+	{
+		object Clone();
+	}
+}

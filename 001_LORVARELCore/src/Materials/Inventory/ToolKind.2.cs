@@ -1,0 +1,3 @@
+namespace LORVAREL.Core.Materials.Inventory
+{
+}

@@ -1,0 +1,133 @@
+using LORVAREL.Core.Exceptions;
+using Ticket.WPF.Connection;
+using Ticket.WPF.Controls.Partial;
+using Ticket.WPF.Data;
+using Ticket.WPF.ViewModel;
+using System.Windows;
+using System.Windows.Controls;
+using Ticket.WPF.View;
+
+namespace Ticket.WPF.Controls
+{
+    /// <summary>
+    /// Interaktionslogik für Settings.xaml
+    /// </summary>
+    public partial class Settings : UserControl
+    {
+        private SettingsViewModel model;
+
+        public Settings()
+        {
+            InitializeComponent();
+        }
+
+        private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // Click handlers read the view model through this field, and a DataContext of another
+            // type leaves it null.
+            model = DataContext as SettingsViewModel;
+        }
+
+        private async void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            await model.LoadUserPermission();
+        }
+
+        private async void NewUser_Click(object sender, RoutedEventArgs e)
+        {
+            await App.General.CreateUser();
+        }
+
+
+        private async void ResetPassword_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Resets the password of the selected user, not of the element that was clicked.
+                await ServerConnection.ResetPassword(model.SelectedUser.ID);
+            }
+            catch (ServerException ex)
+            {
+                App.LogException(ex, true);
+            }
+        }
+
+
+
+        private async void DeleteUser_Click(object sender, RoutedEventArgs e)
+        {
+            User user;
+            // The user comes from the clicked element's DataContext, not from SelectedUser, and
+            // other senders are ignored.
+            if (sender is FrameworkElement frame && frame.DataContext is User)
+            {
+                try
+                {
+                    user = frame.DataContext as User;
+                    await ServerConnection.DeleteUser(user.ID);
+                    // Removed locally only after the server call succeeds, so a ServerException
+                    // leaves the list unchanged.
+                    model.General.Users.Remove(user);
+                }
+                catch (ServerException ex)
+                {
+                    App.LogException(ex, true);
+                }
+            }
+        }
+
+        private void ChangePW_Click(object sender, RoutedEventArgs e)
+        {
+            // DialogOpen stays true while ShowDialog blocks this handler and is cleared once the
+            // window closes.
+            App.DialogOpen = true;
+            new ChangePasswordWindow(false).ShowDialog();
+            App.DialogOpen = false;
+        }
+
+        private void DeleteGeniusCredentials_Click(object sender, RoutedEventArgs e)
+        {
+            model.General.DeleteGeniusCredentials();
+        }
+
+        private void ShowLicences_Click(object sender, RoutedEventArgs e)
+        {
+            new LicenseWindow().Show(); 
+        }
+
+        private void ReleaseNotes_Click(object sender, RoutedEventArgs e)
+        {
+            App.MainViewModel.ShowReleasenotes();
+        }
+
+        private async void Logout_Click(object sender, RoutedEventArgs e)
+        {
+            await App.RequestLogout(this, System.EventArgs.Empty);
+        }
+
+        private void Edit_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender is FrameworkElement el && el.DataContext is User user)
+            {
+                // Setting SelectedUser is the only effect here, and Done and Cancel both clear it
+                // again.
+                model.SelectedUser = user;
+            }
+        }
+
+        private void Done_Click(object sender, RoutedEventArgs e)
+        {
+            model.SelectedUser = null;
+        }
+
+        private void Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            model.SelectedUser = null;
+        }
+
+        private void AddRole_Click(object sender, RoutedEventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Reflection;
+using System.Windows.Input;
+
+namespace Ticket.WPF.Util
+{
+    [Obfuscation(Exclude = true, ApplyToMembers = true)]
+    public interface IInvokeCanExecuteCommand : ICommand
+    {
+        void OnCanExecuteChanged();
+    }
+}
