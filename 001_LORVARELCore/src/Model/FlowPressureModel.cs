@@ -1,3 +1,4 @@
+using LORVAREL.Core.Materials;
 using LORVAREL.Core.Materials.Assignments;
 using LORVAREL.Core.Materials.Employee;
 using LORVAREL.Core.Materials.Office;

@@ -1,5 +1,6 @@
 using LORVAREL.Core.Values.Newsfeed;
 using LORVAREL.Core.Values.Notification;
+using Channel = LORVAREL.Core.Values.Newsfeed.Channel;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 using LORVAREL.Core.Materials;
 using LORVAREL.Core.Materials.DebitMandate;
-using LORVAREL.Core.Values.Money;
+using static LORVAREL.Core.Values.Money;
 using System;
 using System.Collections.Generic;
 

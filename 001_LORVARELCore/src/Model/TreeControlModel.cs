@@ -4,7 +4,7 @@ using LORVAREL.Core.Materials.Employee;
 using LORVAREL.Core.Materials.Office;
 using LORVAREL.Core.Util;
 using LORVAREL.Core.Values;
-using LORVAREL.Core.Values.Assignments.Tree;
+using static LORVAREL.Core.Values.Assignments.Tree;
 using System;
 using System.Text.RegularExpressions;
 using IMitarbeiter = LORVAREL.Core.Materials.Employee.IMitarbeiter;

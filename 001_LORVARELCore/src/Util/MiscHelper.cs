@@ -85,7 +85,7 @@ namespace LORVAREL.Core.Util
         private const string _newline = "\n";
 
 
-        public static string CheckListToDBString(System.Collections.Generic.List<Assignments.ChecklistEntry> checklist)
+        public static string CheckListToDBString(System.Collections.Generic.List<Materials.Assignments.ChecklistEntry> checklist)
         {
 
             // Entries are joined by '\a' and text is separated from the state by '\f'. Text
@@ -94,9 +94,9 @@ namespace LORVAREL.Core.Util
             return string.Join('\a', checklist.Select(x => x.Text + '\f' + ((int)x.State).ToString()));
         }
 
-        public static System.Collections.Generic.List<Assignments.ChecklistEntry> CheckListFromDBString(string dbChecklist)
+        public static System.Collections.Generic.List<Materials.Assignments.ChecklistEntry> CheckListFromDBString(string dbChecklist)
         {
-            var ret = new System.Collections.Generic.List<Assignments.ChecklistEntry>();
+            var ret = new System.Collections.Generic.List<Materials.Assignments.ChecklistEntry>();
             if (!string.IsNullOrWhiteSpace(dbChecklist))
             {
                 var splitten = dbChecklist.Split('\a');
@@ -111,15 +111,15 @@ namespace LORVAREL.Core.Util
                     }
                     // int.Parse throws on a non-numeric state. The cast does not check that the
                     // number is a defined TriState.
-                    ret.Add(new Assignments.ChecklistEntry(parts[0], (TriState)int.Parse(parts[1])));
+                    ret.Add(new Materials.Assignments.ChecklistEntry(parts[0], (TriState)int.Parse(parts[1])));
                 }
             }
             return ret;
         }
 
-        public static System.Collections.Generic.List<Assignments.ChecklistEntry> CheckListFromString(string checklist)
+        public static System.Collections.Generic.List<Materials.Assignments.ChecklistEntry> CheckListFromString(string checklist)
         {
-            var list = new System.Collections.Generic.List<Assignments.ChecklistEntry>();
+            var list = new System.Collections.Generic.List<Materials.Assignments.ChecklistEntry>();
             if (!string.IsNullOrWhiteSpace(checklist))
             {
                 // With addNumbers false the lines come back exactly as split, with leading tabs
@@ -127,7 +127,7 @@ namespace LORVAREL.Core.Util
                 var splitten = SplitChecklistIntoArray(checklist, false);
                 foreach (var part in splitten)
                 {
-                    list.Add(new Assignments.ChecklistEntry(part, TriState.INTERMEDIATE));
+                    list.Add(new Materials.Assignments.ChecklistEntry(part, TriState.INTERMEDIATE));
                 }
             }
             return list;

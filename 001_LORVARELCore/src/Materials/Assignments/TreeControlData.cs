@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using LORVAREL.Core.Connection;
-using LORVAREL.Core.Values.Assignments.Tree;
+using static LORVAREL.Core.Values.Assignments.Tree;
 using SQLite;
 
 namespace LORVAREL.Core.Materials.Assignments

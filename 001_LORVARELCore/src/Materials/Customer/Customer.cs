@@ -5,10 +5,9 @@ using System.Linq;
 using LORVAREL.Core.Materials.Office;
 using LORVAREL.Core.Materials.Phone;
 using LORVAREL.Core.Materials.Assignments;
-using LORVAREL.Core.Materials.Office.Arbeitsposten;
+using static LORVAREL.Core.Materials.Office.Arbeitsposten;
 using LORVAREL.Core.Values.Address;
 using LORVAREL.Core.Values;
-using LORVAREL.Core.Values.Shared;
 
 namespace LORVAREL.Core.Materials.Customer
 {

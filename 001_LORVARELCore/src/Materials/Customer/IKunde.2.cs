@@ -49,108 +49,13 @@ namespace LORVAREL.Core.Materials.Customer
 	/// <summary>
 	/// The full customer, combining all address views.
 	/// </summary>
-	public interface IKunde
+	public partial interface IKunde
 		: IKundeEinfachAdresseB, IKundeEinfachAdresseA, IKundeEinfach, IPerson, IKundeEinfachAdresseR, IEquatable<IKunde>
 	{
-	   string Kreditorennummer { get; }
-
-		/// <summary>
-		/// Deleted customers are flagged here.
-		/// </summary>
-		bool Gelöscht { get; }
-
-		int ID { get; }
-
-		// --------------------- Standort --------------------- //
-
-		Standort Standort { get; }
-
-		// --------------------- Kontaktdaten --------------------- //
-
-		TelefonNotizCollection Telefon { get; }
-		EMailNotizCollection Email { get; }
-
-		// --------------------- Notizfelder --------------------- //
-
-		string Notizen { get; }
-		string Auftragsnotizen { get; }
-		string Rechnungsnotizen { get; }
-		string DiverseNotizen { get; }
-
-		List<SimpleCustomerReminder> Wiedervorlagen { get; }
-
-		// --------------------- Rabatte --------------------- //
-
-		Rabattwert Juniorrabatt { get; }
-		Rabattwert Seniorrabatt { get; }
-		Rabattwert Profirabatt { get; }
-
-		/// <summary>
-		/// Price adjustments exist per tariff level. GetPriceAdjustments picks one of the three for
-		/// the given tariff.
-		/// </summary>
-		LORVAREL.Core.Materials.Office.Arbeitsposten.ArbeitspostenPreisAdjustments PriceAdjustments_Junior { get; }
-		LORVAREL.Core.Materials.Office.Arbeitsposten.ArbeitspostenPreisAdjustments PriceAdjustments_Senior { get; }
-		LORVAREL.Core.Materials.Office.Arbeitsposten.ArbeitspostenPreisAdjustments PriceAdjustments_Profi { get; }
-
-		LORVAREL.Core.Materials.Office.Arbeitsposten.ArbeitspostenPreisAdjustments GetPriceAdjustments( Tariff tariff );
-
-		string AnredeString { get; }
-		string[] AnredeAdresse { get; }
-		string AnredeBrief { get; }
-		string AngeworbenVon { get; }
-
-		// --------------------- Kundeneigenschaften --------------------- //
-
-		DateTime KundeSeit { get; }
-
-		ErledigterAuftragListe Aufträge { get; }
-
-		/// <summary>
-		/// Rechnungen is settable, unlike the other collections here.
-		/// </summary>
-		Kundenabrechnungsliste Rechnungen { get; set; }
-
-		Money Saldo { get; }
-
-		Money DefaultAnfahrtskosten { get; }
-
-		Money DefaultAnfahrtserstattung_MA { get; }
-
-		Telefonnummer Mobil_SMS { get; }
-
-
-		/// <summary>
-		/// <para>Dieser Kunde wird als representativer Büro-Kunde für das entsprechende Arbeitsbüro verwendet. 
-		/// Sein Name ist immer anderer Empfänger für Rechnungen von Arbeitsbüros auf Kundenseite.</para>
-		/// </summary>
-		CustomerDRATAVANExtension DRATAVAN { get; }
-
-		/// <summary>
-		/// <para>Ist Büro-Kunde, egal welchem.</para>
-		/// </summary>
-		bool IsDRATAVAN_Customer { get; }
-
-		/// <summary>
-		/// <para>Beschreibt das lokale Büro als Kunde.</para>
-		/// </summary>
-		bool IsOwnOffice { get; }
-
-		/// <summary>
-		/// Sofern Büro-Kunde, der Kunden des eigenen Büros als repräsentative Kunden.
-		/// </summary>
-		bool IsOfficeCustomer { get; }
-
-		/// <summary>
-		/// Liefert die Kundennummer des repräsentativen Büro-Kunden.
-		/// </summary>
-		Nullable<int> RepresentingOfficeNumber { get; }
-
-
 		/// <summary>
 		/// Updates the data of this customer from the given one.
 		/// </summary>
-		void KundendatenAktualisieren( Customer.IKunde kunde );
+		void KundendatenAktualisieren( IKunde kunde );
 		/// <summary>
 		/// Sets the ids after saving. The creditor number is optional and defaults to null.
 		/// </summary>

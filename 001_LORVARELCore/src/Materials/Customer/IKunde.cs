@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LORVAREL.Core.Materials.Assignments;
 using LORVAREL.Core.Materials.Cloud;
 using LORVAREL.Core.Materials.Office;
-using LORVAREL.Core.Materials.Office.Arbeitsposten;
+using static LORVAREL.Core.Materials.Office.Arbeitsposten;
 using LORVAREL.Core.Materials.Phone;
 using LORVAREL.Core.Values;
 using LORVAREL.Core.Values.Address;
@@ -14,7 +14,7 @@ namespace LORVAREL.Core.Materials.Customer
     /// <summary>
     /// Alle wichtigen Daten zu einem Kunden
     /// </summary>
-    public interface IKunde : IKundeEinfach, IKundeEinfachAdresseA, IKundeEinfachAdresseB, IKundeEinfachAdresseR
+    public partial interface IKunde : IKundeEinfach, IKundeEinfachAdresseA, IKundeEinfachAdresseB, IKundeEinfachAdresseR
     {
         /// <summary>
         /// Ist der Kunde gelöscht?
@@ -161,7 +161,7 @@ namespace LORVAREL.Core.Materials.Customer
         /// <summary>
         /// Alle Rechnungsposten des Kunden
         /// </summary>
-        Kundenabrechnungsliste Rechnungen { get; }
+        Kundenabrechnungsliste Rechnungen { get; set; }
 
         /// <summary>
         /// Saldo derzeit

@@ -1,5 +1,4 @@
 using LORVAREL.Core.Connection;
-using LORVAREL.Core.Service;
 using LORVAREL.Core.Util;
 using LORVAREL.Core.Values.CountryInfos;
 using LORVAREL.Core.Values.Tax;

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using LORVAREL.Core.Service;
-using LORVAREL.Core.Translator;
 using LORVAREL.Core.Values.Address;
 using LORVAREL.Core.Values.Office;
 using LORVAREL.Core.Util;

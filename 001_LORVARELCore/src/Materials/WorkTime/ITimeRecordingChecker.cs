@@ -3,6 +3,7 @@ using System.Linq;
 
 namespace LORVAREL.Core.Materials.WorkTime
 {
+#if TIMERECORDINGOBSTACLE_ENUM // the class in TimeRecordingObstacle.cs is the one every caller uses
 	/// <summary>
 	/// Reasons to stop working, in order of evaluation of
 	/// <see cref="ITimeRecordingChecker.IsAllowedToStartRecording(TimeRecording, DateTimeOffset, Nullable{DateTimeOffset}, out DateTimeOffset)"/>
@@ -37,6 +38,7 @@ namespace LORVAREL.Core.Materials.WorkTime
 		BlockingEvent,
 		SeparatorOrStopForEmployeeLongerBreakPreference,
 	}
+#endif
 
 	/// <summary>
 	/// Checks a time recording against the working-time rules.

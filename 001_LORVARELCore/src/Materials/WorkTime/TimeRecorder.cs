@@ -295,7 +295,7 @@ namespace LORVAREL.Core.Materials.WorkTime
             if (checkPeriod != null)
             {
                 _timer = new Timer(
-                    new TimerCallback(TimerCallback),
+                    new System.Threading.TimerCallback(TimerCallback),
                     _timerObject,
                     1000,
                     checkPeriod.Value);
