@@ -55,6 +55,12 @@ namespace LORVAREL.Core.Materials.Assignments
 		Abgesagt = 2,
 
 		/// <summary>
+		/// The bit that <see cref="Gesendet"/> adds to <see cref="Bestätigt"/>. As a value it ranks
+		/// above Bestätigt and Abgesagt and below every sent or billed state.
+		/// </summary>
+		Quittiert = 1 << 2,
+
+		/// <summary>
 		/// Wird immer als Fortsetzung von <see cref="Bestätigt"/> genutzt, nachdem 
 		/// der Auftrag abgesendet wurde.
 		/// </summary>

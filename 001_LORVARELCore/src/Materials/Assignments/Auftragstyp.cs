@@ -12,5 +12,9 @@ namespace LORVAREL.Core.Materials.Assignments
 		Besichtigung = 1,
 		Travel = 2,
 		Disposal = 3,
+		/// <summary>
+		/// A work assignment as created by CreateAssignment, which the server stores as "Arbeit".
+		/// </summary>
+		Einsatz = Arbeit,
 	}
 }

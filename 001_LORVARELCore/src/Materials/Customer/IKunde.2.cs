@@ -47,6 +47,15 @@ namespace LORVAREL.Core.Materials.Customer
 	}
 
 	/// <summary>
+	/// Customer with a letter (Brief) address: the address block and the salutation for printouts.
+	/// </summary>
+	public interface IKundeEinfachAdresseB : IKundeEinfach
+	{
+		string[] AnredeAdresse { get; }
+		string AnredeBrief { get; }
+	}
+
+	/// <summary>
 	/// The full customer, combining all address views.
 	/// </summary>
 	public partial interface IKunde
