@@ -19,7 +19,7 @@ namespace LORVAREL.Core.Connection {
 			UserAgent = userAgent;
 			// The session ID received here is sent with every later request, so Connect must run
 			// first.
-			SessionID = await WebClient.ConnectNoCache(ServerAddress, userAgent: userAgent);
+			SessionID = await WebClient.ConnectNoCache(ServerAddress, null, userAgent: userAgent);
 		}
 
 		//LOGIN

@@ -41,7 +41,7 @@ namespace LORVAREL.Core.Connection {
                 var Artikel = split[i++].SplitExceptEmpty(',').SelectArray(x => (IArtikel)articles.FromArtikelID(int.Parse(x)));
                 return new MachinaTool(ID, Name, Typ, Seriennummer, Wartungszustand, Eigenschaft, Anmerkung, Artikel);
 
-            }, useCache: false);
+            });
             return data.ToList();
         }
 
@@ -161,11 +161,11 @@ namespace LORVAREL.Core.Connection {
                     asset: x["asset"].Int,
                     machina: x["machina"].IntOrNull,
                     assignment: x["assignment"].IntOrNull,
-                    poiID: x["poi_id"].IntOrNull,
-                    poiName: x["poi_name"].String,
+                    poi_id: x["poi_id"].IntOrNull,
+                    poi_name: x["poi_name"].String,
                     enterTime: x["enterTime"].DateTimeUTC,
                     exitTime: x["exitTime"].EmptyNullOrWS ? (System.DateTime?)null : x["exitTime"].DateTimeUTC,
-                    isUnexpected: x["isUnexpected"].Bool
+                    isUnexpectedLocation: x["isUnexpected"].Bool
                 )
             ).ToList();
             return deviceEvents;
@@ -320,7 +320,7 @@ namespace LORVAREL.Core.Connection {
                 var wzwyt = Converter.ParseInt(split[i++]);
 
                 var k_dratavan = new CustomerDRATAVANExtension(rc, sb, sv, to, tr, up, abs, dratavan_pack);
-                var kunde = new Kunde(ID, new NameTuple(vorname, nachname, ak, Title: anrede), adressatAdd, adressatBetreff, kundennummer, KundennummerAddinfo, KundeGeschäftlich, KundeGesch, KundePrivat, KundePriva, KundenOhneWerbung, KundeZusaetzlicherRabatt, MasterRabatt, MasterRabattwert, TischlerRabattwert, KundenRegisteriertSeitTagwert, KundeZugewiesenenStandort, Telefonnummern, eMailAddressen, KundeGastkundennummer, erstelldatum, b2loginname, b2loginpw, KundeGuthabenGeschäftlich, KundeGuthabenPrivat, KundemanualreminderArr, KundenTelefonnummerSMS, KundenTelefonnummerSMSdisable, k_dratavan, wzwyt) {
+                var kunde = new Kunde(ID, new NameTuple(vorname, nachname, ak, title: anrede), adressatAdd, adressatBetreff, kundennummer, KundennummerAddinfo, KundeGeschäftlich, KundeGesch, KundePrivat, KundePriva, KundenOhneWerbung, KundeZusaetzlicherRabatt, MasterRabatt, MasterRabattwert, TischlerRabattwert, KundenRegisteriertSeitTagwert, KundeZugewiesenenStandort, Telefonnummern, eMailAddressen, KundeGastkundennummer, erstelldatum, b2loginname, b2loginpw, KundeGuthabenGeschäftlich, KundeGuthabenPrivat, KundemanualreminderArr, KundenTelefonnummerSMS, KundenTelefonnummerSMSdisable, k_dratavan, wzwyt) {
                 };
                 // This field is read only to advance past it; the balance that follows is the next
                 // field, so removing this read would shift the balance by one column.

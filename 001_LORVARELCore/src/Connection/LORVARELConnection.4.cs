@@ -205,7 +205,7 @@ namespace LORVAREL.Core.Connection
 		{
 			var par = WebClient.CreateSessionDict("getAllAuftrD", 3, rank >= UserRank.Mitarbeiterführend ? "1" : "0");
 
-			AuftragDetailed[] result = await WebClient.LoadList<AuftragDetailed>(par, 42, (x, i) => ParseAssignmentDetailed(x, i, articles), subdivide: 10);
+			AuftragDetailed[] result = await WebClient.LoadList<AuftragDetailed>(par, 42, (x, i) => ParseAssignmentDetailed(x, i, articles), parseAsync: true, allowParallel: true);
 
 			return new List<IAuftragDetailed>(result);
 		}
@@ -214,7 +214,7 @@ namespace LORVAREL.Core.Connection
 		{
 			var par = WebClient.CreateSessionDict("getAllAuftrD", 4, rank >= UserRank.Mitarbeiterführend ? "1" : "0", "teamA", assignmentID);
 
-			AuftragDetailed[] result = await WebClient.LoadList<AuftragDetailed>(par, 42, (x, i) => ParseAssignmentDetailed(x, i, articles), subdivide: 10, token: token);
+			AuftragDetailed[] result = await WebClient.LoadList<AuftragDetailed>(par, 42, (x, i) => ParseAssignmentDetailed(x, i, articles), parseAsync: true, allowParallel: true, token: token);
 
 			// The server includes the queried job itself in its team, so it is removed and only
 			// the partner jobs are returned.
@@ -238,7 +238,7 @@ namespace LORVAREL.Core.Connection
 
 			// Each pair takes the first column and the column 22 places after it in the same
 			// record.
-			Tuple<int, int>[] result = await WebClient.LoadList<Tuple<int, int>>(par, 23, (split, i) => Tuple.Create(int.Parse(split[i]), int.Parse(split[i + 22])), subdivide: 11);
+			Tuple<int, int>[] result = await WebClient.LoadList<Tuple<int, int>>(par, 23, (split, i) => Tuple.Create(int.Parse(split[i]), int.Parse(split[i + 22])), parseAsync: true, allowParallel: true);
 
 			return result;
 		}
@@ -310,7 +310,7 @@ namespace LORVAREL.Core.Connection
 				// Only synchronize the description if it wasn't synchronized yet.
 				if (!pic.DescriptionSynchronized)
 				{
-					await ClaireUpdateMetaInfo(pic.AssignmentID, pic.ClaireID, name: null, pic.Description);
+					await ClaireUpdateMetaInfo(pic.AssignmentID, pic.ClaireID, filename: null, pic.Description);
 					pic.DescriptionSynchronized = true;
 				}
 				// It was not uploaded for this improved quality version yet.

@@ -403,7 +403,7 @@ namespace LORVAREL.Core.Connection
                 await db.Save(data);
         }
 
-        public static async Task<Guid> ClaireUpload(int assignmentID, bool sendToExecutive, string notes, string filename, string path, Action<int> progress)
+        public static async Task<Guid> ClaireUpload(int assignmentID, bool sendToExecutive, string notes, string filename, string path, Action<int> progress = null)
         {
             //Check for uploading.
             await CheckClaireUpload(assignmentID, sendToExecutive, notes);
@@ -422,7 +422,7 @@ namespace LORVAREL.Core.Connection
             return claireId;
         }
 
-        public static async Task ClaireUpdateBinary(int assignmentID, Guid claireID, string path, Action<int> progress)
+        public static async Task ClaireUpdateBinary(int assignmentID, Guid claireID, string path, Action<int> progress = null)
         {
             // The file is always posted under the name "file". The reply must start with "true",
             // and a null reply also counts as failure.

@@ -110,7 +110,7 @@ namespace LORVAREL.Core.Connection
                                                         {
                                                             var alt = json[n][1].String ?? "";
                                                             Money pr = Converter.NullableCast<Money>(Money.CheckFormat_DB, Money.Parse_DB, json[n][2].String ?? "") ?? Money.Zero;
-                                                            UStKategorie cat = Converter.NullableCast<UStKategorie>(StringHelper.IsNotNullOrWhiteSpace, ParserUStKategorie.FromString, json[n][3].String) ?? UStKategorie.AllgemeinenUStSatz_volleUst;
+                                                            UStKategorie cat = Converter.NullableCast<UStKategorie>(StringHelper.IsNotNullOrWhiteSpace, ParserUStKategorie.FromString, json[n][3].String) ?? UStKategorie.Voll;
                                                             decimal an = json[n][4].Decimal;
                                                             // Extras are stamped with the load time, not with a
                                                             // time stored in the template.
@@ -463,10 +463,10 @@ namespace LORVAREL.Core.Connection
                                                       var area = areas?.Where(x => x.ID == areaID).FirstOrDefault();
                                                       // The employee is built from the name columns in the
                                                       // row, without looking anyone up.
-                                                      var employee = new MitarbeiterEinfach(Mitarbeiternummer.FromNumber(mitarbeiternummer), first: first, last: last);
+                                                      var employee = new MitarbeiterEinfach(Mitarbeiternummer.FromNumber(mitarbeiternummer), false, first, last);
                                                       return new Distribution(assID, employee, filenr, area);
                                                   },
-                                                  pagesize: 10);
+                                                  parseAsync: true, allowParallel: true);
 
             return result.ToList();
         }
@@ -483,7 +483,7 @@ namespace LORVAREL.Core.Connection
                 var isVerteilung = split[i++] == "1";
                 // The GPS points are stored longitude first.
                 var gpsPoints = ParseGPSArray(split[i++], GPSOrder.LonLat);
-                return new DistributionArea(ID: ID, name: name, isActive: isActive, isVerteilung: isVerteilung, gpsPoints);
+                return new DistributionArea(id: ID, name: name, isActive: isActive, isFallback: isVerteilung, gpsPoints);
             }
             var result = await WebClient.LoadList(dict, 5, parser);
             return result.ToList();
@@ -494,7 +494,7 @@ namespace LORVAREL.Core.Connection
         {
             var dict = WebClient.CreateSessionDict("getFlyRoute", area);
             // Each row has four fields. Only fields 0, 2 and 3 are read, and field 1 is not used.
-            static FlyerRoute parser(string[] split, int i) => new FlyerRoute(ID: int.Parse(split[i]),
+            static FlyerRoute parser(string[] split, int i) => new FlyerRoute(id: int.Parse(split[i]),
                                                                               name: split[i + 2],
                                                                               ParseGPSArray(split[i + 3], GPSOrder.LonLat)!);
 

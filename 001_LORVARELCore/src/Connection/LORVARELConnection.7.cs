@@ -60,7 +60,7 @@ namespace LORVAREL.Core.Connection
             var subitemsCollection = new List<String>();
             var index = 1;
             foreach (var item in quote.Items)
-                subitemsCollection.AddRange(kr(ref index, 0, item));
+                subitemsCollection.AddRange(SerializeQuoteItem(ref index, 0, item));
             var items = string.Join(",", subitemsCollection);
 
             // Each later change becomes two consecutive comma-separated fields, date then encoded

@@ -374,7 +374,8 @@ namespace LORVAREL.Core.Connection
 
     /// <summary>
     /// This writes 13 fields per item and appends the items' children recursively after them,
-    /// depth-first. myindex is shared across the whole walk through ref.
+    /// depth-first. myindex is shared across the whole walk through ref and ends one past the last
+    /// place used.
     /// </summary>
     internal static IEnumerable<string> SerializeQuoteItem(ref int myindex, int parent, QuoteTaskItem x)
     {
@@ -394,16 +395,14 @@ namespace LORVAREL.Core.Connection
         $"{parent}"
       };
 
+      // The item takes its 1-based place in the flat list before its children are written, so
+      // each child names the place of its parent, as ParseQuoteTaskItemExtened reads it.
+      int current = myindex++;
       if (x.Children != null && x.Children.Count > 0)
       {
-        // The value of myindex at entry is passed to every child as its parent reference.
-        int current = myindex;
         foreach (var child in x.Children)
           Output.AddRange(SerializeQuoteItem(ref myindex, current, child));
       }
-      // The counter advances once per item, after all of that item's children have been
-      // serialized.
-      myindex++;
 
       return Output;
     }

@@ -73,7 +73,7 @@ namespace LORVAREL.Core.Connection {
             var weatherStation = json["office"]["weather"].String.Trim();
             var tariff = Converter.ParseEnumFlags<Tariff>(json["user"]["tariff"].String.Trim());
             // Taxes are null when the reply holds no array for them.
-            var taxes = json["taxes"].Type == JSONObject.JSONType.Array ? TaxValues.Parse(json["taxes"]) : null;
+            var taxes = json["taxes"].Type == JSONObject.JSONType.Array ? TaxValues.Parse(json["taxes"], false) : null;
             // -1 stands for no atlas ID in the reply.
             var atlasID = json["atlas"].IntOrNull ?? -1;
             var privileges = AllPrivileges.FromString(json["priv"].String);
@@ -425,7 +425,7 @@ namespace LORVAREL.Core.Connection {
                 var datasheet = split[j++];
 
                 var kind = new ToolKind(kindid, kindsname, kindssname, category);
-                var tool = new MachinaTool(ariticleid, serialno, kind, lastmaint, maintstate, owner, datasheet);
+                var tool = new MachinaTool(ariticleid, serialno, kind, lastmaint, maintstate, owner, datasheet, new IArtikel[0]);
                 return tool;
             });
             return data.ToList();

@@ -301,7 +301,7 @@ namespace LORVAREL.Core.Connection
 			return result.Split('|');
 		}
 
-		public static async Task<byte[]> LoadFile(Dictionary<string, string> parameters, Action<ProgressArgs> progress, long sizeFallback = -1, string url = null, int? api = null, string userAgent = null, CancellationToken token = default)
+		public static async Task<byte[]> LoadFile(Dictionary<string, string> parameters, Action<ProgressArgs> progress = null, long sizeFallback = -1, string url = null, int? api = null, string userAgent = null, CancellationToken token = default)
 		{
 			api ??= DefaultApi;
 			// The default URL always carries "?v=", which is left empty when no API version is
@@ -370,13 +370,13 @@ namespace LORVAREL.Core.Connection
 		}
 
 		[Obsolete]
-		public static Task<string> SendFileLegacyAsync(Dictionary<string, string> parameters, FileData file, Action<int> progress, string url = null, int? api = null, CancellationToken token = default)
+		public static Task<string> SendFileLegacyAsync(Dictionary<string, string> parameters, FileData file, Action<int> progress = null, string url = null, int? api = null, CancellationToken token = default)
 		{
 			return Task.Run(() => SendFilesLegacy(parameters, new FileData[] { file }, progress, url, api, token));
 		}
 
 		[Obsolete]
-		public static Task<string> SendFilesLegacyAsync(Dictionary<string, string> parameters, IEnumerable<FileData> files, Action<int> progress, string url = null, int? api = null, CancellationToken token = default)
+		public static Task<string> SendFilesLegacyAsync(Dictionary<string, string> parameters, IEnumerable<FileData> files, Action<int> progress = null, string url = null, int? api = null, CancellationToken token = default)
 		{
 			return Task.Run(() => SendFilesLegacy(parameters, files, progress, url, api, token));
 		}

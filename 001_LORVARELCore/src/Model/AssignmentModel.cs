@@ -313,7 +313,7 @@ namespace LORVAREL.Core.Model
         {
             intervals = TimeIntervalHelper.MergeOverlapsFixed(intervals);
             // Easier to operate on the time stamps rather than a timeinterval
-            const TimeRecordingChecker_DataSet DATASET = TimeRecordingChecker_DataSet.ArbZG;
+            var DATASET = TimeRecordingChecker_DataSet.ArbZG;
             var algo = new TimeRecordingChecker_Algorithm(DATASET);
             var record = new TimeRecording(null, null, null);
             foreach (var interval in intervals)

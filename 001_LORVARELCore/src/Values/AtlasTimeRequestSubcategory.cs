@@ -25,6 +25,7 @@ namespace LORVAREL.Core.Values
         Other = 205,
         Training = 206,
 
+        WorkForDistributor = 300,
         Flyer = 301
     }
 }

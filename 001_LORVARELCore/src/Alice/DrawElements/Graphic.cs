@@ -58,7 +58,7 @@ namespace LORVAREL.Core.Alice.DrawElements
             // Without image data, nothing is drawn and no exception is thrown.
             if (Data != null)
             {
-                canvas.DrawImage(rect: Size, data: Data);
+                canvas.DrawImage(size: Size, img: Data);
             }
         }
 

@@ -339,7 +339,7 @@ namespace LORVAREL.Core.Materials.Employee
         /// numeric string, even for an undefined value. With fehler false, any failure, including a
         /// null rang, yields UserRank.VOID.
         /// </summary>
-        public static UserRank RangVonString(string rang, bool fehler)
+        public static UserRank RangVonString(string rang, bool fehler = false)
         {
             try
             {

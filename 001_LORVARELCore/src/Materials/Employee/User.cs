@@ -5,6 +5,12 @@ namespace LORVAREL.Core.Materials.Employee
 {
     public class User
     {
+        /// <summary>
+        /// Ranks for an Atlas login, whose reply only tells whether the user is a manager.
+        /// </summary>
+        public const UserRank RANK_MANAGER = UserRank.Mitarbeiterführend;
+        public const UserRank RANK_USER = UserRank.user;
+
         public int ID { get; }
         public string Name => Forename + " " + Surname;
         /// <summary>

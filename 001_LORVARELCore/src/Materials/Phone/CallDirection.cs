@@ -10,5 +10,6 @@ namespace LORVAREL.Core.Materials.Phone
 		/// </summary>
 		IN = 0,
 		OUT = 1,
+		in_ = IN,
 	}
 }

@@ -18,7 +18,10 @@ namespace LORVAREL.Core.Materials.WorkTime
             /// </summary>
             WrongOrder, // erst Start danach Ende
             TimeOut,    // Zu langes untätiges Liegen gelassen
-            Other
+            Other,
+            // The checker's names: a break pauses the recording, a stop finishes the day.
+            Break = ShortBreak,
+            Stop = LongWorkDay
         }
 
         public string CauseString { get; }

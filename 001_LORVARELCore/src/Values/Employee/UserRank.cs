@@ -13,6 +13,16 @@ namespace LORVAREL.Core.Values.Employee
         Regionalgeschäftsführer = 4,
         Geschäftsleitung = 5,
         Admin = 6,
-        IT = 7
+        IT = 7,
+
+        // Names the rank gates compare against. Each shares the value of the rank it stands for,
+        // so the login text may carry either name; ToString keeps the first name above.
+        user = Gartenpfleger,
+        Mitarbeiter = Gartenpfleger,
+        Advanced = Repräsentant,
+        Buero = Repräsentant,
+        Sekretär = Repräsentant,
+        Mitarbeiterführend = Regionalgeschäftsführer,
+        SG_LL = Regionalgeschäftsführer
     }
 }
