@@ -11,6 +11,13 @@ namespace LORVAREL.Core.Util
         private readonly Dictionary<char,TrieNode<T>> _children;
         private readonly List<T> _items;
 
+        /// <summary>
+        /// The root node; its key is never read.
+        /// </summary>
+        public TrieNode() : this('\0')
+        {
+        }
+
         public TrieNode(char key) : this(key, new Dictionary<char, TrieNode<T>>(), new List<T>())
         {
         }
