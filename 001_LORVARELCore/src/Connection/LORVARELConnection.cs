@@ -21,7 +21,7 @@ using LORVAREL.Core.Materials.Inventory;
 namespace LORVAREL.Core.Connection {
     public static partial class LORVARELConnection {
         
-        public const string ServerAddress = "https://debug-program.example/Main.php";
+        public static string ServerAddress = "https://debug-program.example/Main.php";
 
         public static string SessionID { get; set; }
         

@@ -14,7 +14,7 @@ namespace LORVAREL.Core.Connection
     public class TicketConnection
     {
 
-        private const string ticketUrl = "https://ticket.vendor.example/v1";
+        public static string ticketUrl = "https://ticket.vendor.example/v1";
         private readonly HttpClient client;
         private readonly string userAgent;
 
