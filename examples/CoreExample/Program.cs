@@ -21,7 +21,7 @@ Console.WriteLine("To sign:      " + message);
 // does not check the signature).
 var login = await LORVARELConnection.Login(args[1], args[2], "", time, "");
 Console.WriteLine($"Logged in:    {login.User.Name} (no. {login.User.Mitarbeiternummer}), {login.Rank}, office {login.Office}, tariff {login.Tariff}, Atlas {login.AtlasID}");
-Console.WriteLine("Tax rates:    " + string.Join(", ", login.Taxes.TaxList));
+Console.WriteLine("Tax rates:    " + login.Taxes.GetTaxValueTuple(DateTime.Today));
 
 foreach (var office in await LORVARELConnection.GetOffices())
 	Console.WriteLine($"Office:       {office.Standortnummer} {office.Standortname} ({office.Standortkürzel})");
