@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 
 namespace Stubs
 {
-	public sealed class Data
+	public sealed partial class Data
 	{
 		public List<TaxRate> Taxes { get; set; } = new List<TaxRate>();
 		public List<Office> Offices { get; set; } = new List<Office>();
