@@ -134,7 +134,7 @@ namespace Ticket.WPF.Connection
                 if (json.TryGetValue("error", out JSONObject value))
                 {
                     string error = value.TryGetValue("message", out JSONObject errorMessage) ? errorMessage.String : "Unknown error";
-                    int errorCode = (value.TryGetValue("code", out JSONObject code) && code.Type == JSONObject.JSONType.Number) ? code.Int : 1001;
+                    int errorCode = (value.TryGetValue("code", out JSONObject code) && code.Type == JSONObject.JSONType.NumberDecimal) ? code.Int : 1001;
 
                     if (value.TryGetValue("inner", out JSONObject inner))
                     {

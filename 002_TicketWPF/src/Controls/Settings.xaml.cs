@@ -1,6 +1,5 @@
 using LORVAREL.Core.Exceptions;
 using Ticket.WPF.Connection;
-using Ticket.WPF.Controls.Partial;
 using Ticket.WPF.Data;
 using Ticket.WPF.ViewModel;
 using System.Windows;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ticket.WPF.Controls;
 using Ticket.WPF.Data;
-using Ticket.WPF.Data.Identity;
 using Ticket.WPF.Dialog;
 using Ticket.WPF.ViewModel;
 

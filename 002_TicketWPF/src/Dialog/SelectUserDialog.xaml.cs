@@ -1,5 +1,4 @@
 using System.Windows;
-using Ticket.WPF.Core;
 using System.Windows.Data;
 using Ticket.WPF.Data;
 using System.Collections.Generic;

@@ -62,7 +62,7 @@ namespace Ticket.WPF.Dialog
             }
             catch (Exception ex)
             {
-                App.LogException(ex, showMessage: false);
+                App.LogException(ex, showDialog: false);
                 ShowManual = true;
             }
         }

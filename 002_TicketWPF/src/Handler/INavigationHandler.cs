@@ -1,5 +1,4 @@
 using System.Windows;
-using Ticket.WPF.Control;
 using Ticket.WPF.Data;
 using Ticket.WPF.View;
 using Ticket.WPF.ViewModel;

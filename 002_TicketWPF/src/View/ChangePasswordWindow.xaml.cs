@@ -12,9 +12,11 @@ public partial class ChangePasswordWindow
 
     public ChangePasswordWindow(bool openMain)
     {
-        InitializeComponent();
-
+        // Set first: the XAML binds DataContext while InitializeComponent runs, and
+        // Window_DataContextChanged reads openMain.
         this.openMain = openMain;
+
+        InitializeComponent();
     }
 
     // Public Events

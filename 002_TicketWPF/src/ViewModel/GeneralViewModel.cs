@@ -13,6 +13,7 @@ using Ticket.WPF.Dialog;
 using Ticket.WPF.Util;
 using Organization = Ticket.WPF.Data.Organization;
 using User = Ticket.WPF.Data.User;
+using WebClient = LORVAREL.Core.Connection.WebClient;
 
 namespace Ticket.WPF.ViewModel;
 
@@ -102,7 +103,10 @@ public class GeneralViewModel : DependencyObject
                 else
                 {
                     await LORVARELConnection.Connect(null, "Ticket", App.Version.ToString(), "", "");
-                    var info = await LORVARELConnection.Login(LORVARELCredentials.Username, LORVARELCredentials.Password);
+                    // The library builds the message to sign; this app holds no signing key, so
+                    // key and signature stay empty and the server decides on them.
+                    var (time, _) = LORVARELConnection.GetLoginMessage(LORVARELCredentials.Username, LORVARELCredentials.Password);
+                    var info = await LORVARELConnection.Login(LORVARELCredentials.Username, LORVARELCredentials.Password, string.Empty, time, string.Empty);
                     LORVARELUser = new LORVAREL.Core.Materials.Employee.User((IMitarbeiterEinfach) info.User, info.Rank);
                 }
             }

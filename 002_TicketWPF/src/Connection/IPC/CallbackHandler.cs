@@ -1,5 +1,4 @@
 using LORVAREL.Core.Exceptions;
-using LORVAREL.Core.FileSystem;
 using LORVAREL.Core.Util;
 using Ticket.WPF.Converter;
 using Ticket.WPF.Data;

@@ -126,7 +126,7 @@ namespace Ticket.WPF.Connection.IPC
         {
             switch (json.Type)
             {
-                case JSONObject.JSONType.Number:
+                case JSONObject.JSONType.NumberDecimal:
                     IdentityID = json.Int;
                     break;
                 case JSONObject.JSONType.Map:

@@ -1,0 +1,47 @@
+using Microsoft.Win32;
+
+namespace Ticket.WPF.Util
+{
+    public static partial class WebUtils
+    {
+        public enum InstallType
+        {
+            NotInstalled,
+            PerMachine,
+            PerUser,
+        }
+
+        public record InstallInfo(InstallType InstallType, string? Version);
+
+        /// <summary>
+        /// Client id of the WebView2 Evergreen runtime in EdgeUpdate's registry keys.
+        /// </summary>
+        private const string WebViewClientKey = @"Microsoft\EdgeUpdate\Clients\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}";
+
+        /// <summary>
+        /// Finds the WebView2 runtime the way Microsoft documents it: the "pv" version under
+        /// EdgeUpdate's client key, machine-wide (64- and 32-bit view) or for the current user.
+        /// A missing, empty or "0.0.0.0" version means not installed.
+        /// </summary>
+        public static InstallInfo GetInstallInfo()
+        {
+            string? machine = ReadVersion(Registry.LocalMachine, @"SOFTWARE\WOW6432Node\" + WebViewClientKey)
+                ?? ReadVersion(Registry.LocalMachine, @"SOFTWARE\" + WebViewClientKey);
+            if (machine is not null)
+                return new InstallInfo(InstallType.PerMachine, machine);
+
+            string? user = ReadVersion(Registry.CurrentUser, @"Software\" + WebViewClientKey);
+            if (user is not null)
+                return new InstallInfo(InstallType.PerUser, user);
+
+            return new InstallInfo(InstallType.NotInstalled, null);
+        }
+
+        private static string? ReadVersion(RegistryKey root, string path)
+        {
+            using RegistryKey? key = root.OpenSubKey(path);
+            string? version = key?.GetValue("pv") as string;
+            return string.IsNullOrWhiteSpace(version) || version == "0.0.0.0" ? null : version;
+        }
+    }
+}
