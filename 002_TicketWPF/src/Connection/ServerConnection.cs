@@ -60,7 +60,7 @@ namespace Ticket.WPF.Connection
         public static async Task Logout()
         {
             await WebClient.Send(HttpMethod.Post, "/logout");
-            WebClient.SetSession(null);
+            WebClient.SetSession(string.Empty);
         }
 
         public static Task ChangePassword(string password)
