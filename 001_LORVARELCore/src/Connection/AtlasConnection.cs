@@ -95,8 +95,8 @@ namespace LORVAREL.Core.Connection {
 					var ve = split[i++];
 					var ver = split[i++];
 					var recording = new TimeRecording(checkpoints.Select(x => x.Point), ve, ver);
-					return new TimeRecordingDay(id, emp, day, checkpoints, recording, confirmed, isConfirmed,
-						isWorkday, isHoliday);
+					return new TimeRecordingDay(id, emp, day, checkpoints, recording, isFinished: confirmed, isSick: false,
+						isVacation: isHoliday, isDayPaid: isWorkday);
 				}, ServerAddress, userAgent: UserAgent);
 
 			// Keyed by day, so two rows for the same day make ToDictionary throw.

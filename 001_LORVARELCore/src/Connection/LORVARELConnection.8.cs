@@ -181,7 +181,7 @@ namespace LORVAREL.Core.Connection
         (b2 != null) ? (data.Date + b2.End) : (DateTime?)null, data.Reason);
 
       // Add a list of all breaks as comma-divided pairs
-      parameters["breaks"] = WebClient.Encode(data.Breaks.Select(x => $"{x.Start},{x.End}"));
+      parameters["breaks"] = WebClient.Encode(data.Breaks.Select(x => $"{x.Start},{x.End}").ToArray());
 
       // request producing JSON response
       parameters["format"] = "json";
