@@ -25,7 +25,8 @@ namespace Stubs
 		/// <summary>Set by setTRec "fin", cleared by "undo".</summary>
 		public bool Confirmed { get; set; }
 		public bool IsConfirmed { get; set; }
-		public bool IsWorkday { get; set; }
+		/// <summary>A day someone records on is a workday unless the data says otherwise.</summary>
+		public bool IsWorkday { get; set; } = true;
 		public bool IsHoliday { get; set; }
 		public List<AtlasCheckpoint> Checkpoints { get; set; } = new List<AtlasCheckpoint>();
 		public string EmployeeNotes { get; set; } = "";
@@ -187,12 +188,12 @@ namespace Stubs
 			return "true";
 		}
 
-		// The recorded Atlas times of one employee (main-server number) on one day, in local time.
+		// The recorded Atlas times of one employee (main-server number) on one day, as clock times where recorded.
 		IEnumerable<DateTime> AtlasTimes(int employee, DateTime date)
 		{
 			var atlas = Data.Employees.FirstOrDefault(e => e.Number == employee)?.Atlas;
 			return Data.AtlasDays.Where(d => d.Employee == atlas && d.Day == date.Date)
-				.SelectMany(d => d.Checkpoints).Select(c => c.Point.LocalDateTime).OrderBy(t => t);
+				.SelectMany(d => d.Checkpoints).Select(c => c.Point.DateTime).OrderBy(t => t);
 		}
 
 		[Command("getEstWT")]
