@@ -104,7 +104,7 @@ namespace LORVAREL.Core.Connection {
                 // Only the exact string "1" counts as true; any other value, including "true",
                 // reads as false.
                 var singleOnly = split[i++] == "1";
-                return new InventoryItemSupply(id, name, idMod, idSpl, cost, time, singleOnly);
+                return new InventoryItemSupply(id, name, idSpl, idMod, cost, time, singleOnly);
             });
         }
 
