@@ -108,7 +108,7 @@ namespace LORVAREL.Core.Materials.Cloud {
 			if (regex.IsMatch(tagPath)) {
 				Regex r = new Regex(@"/" + keyPattern + @"(\:(?<v>[^/]*))?");
 				MatchCollection ms = r.Matches(tagPath);
-				var allKeys = new HashSet<string>();
+				var allKeys = new Dictionary<string, string>();
 				var paires = new HashSet<FileTagQueryPair>();
 				foreach (Match m in ms) {
 					if (m.Success) {
@@ -157,9 +157,10 @@ namespace LORVAREL.Core.Materials.Cloud {
 						var o = (m.Groups["o"]?.Success ?? false) ? m.Groups["o"].Value : null;
 
 						// A key given bare or with "*" matches any value and is kept once in
-						// allKeys; pairs with values are de-duplicated by the HashSet.
+						// allKeys with its operation ("/-flag": no flag at all); pairs with values
+						// are de-duplicated by the HashSet.
 						if (v == "*" || v == null) {
-							allKeys.Add(n);
+							allKeys[n] = o;
 						} else {
 							paires.Add(new FileTagQueryPair(o, keydef, v));
 						}
@@ -169,12 +170,12 @@ namespace LORVAREL.Core.Materials.Cloud {
 				foreach (var item in allKeys) {
 					// Wildcard keys come first in the result, with "*" as the value when
 					// operations are allowed and null otherwise.
-					results.Add(new FileTagQueryPair(null, this._tagDefs_name[item], allowOperations ? "*" : null));
+					results.Add(new FileTagQueryPair(item.Value, this._tagDefs_name[item.Key], allowOperations ? "*" : null));
 				}
 				foreach (var item in paires) {
 					// A key that also appears as a wildcard drops its value pairs. For example
 					// "/kunde:5/kunde" gives only kunde:*.
-					if (!allKeys.Contains(item.TagKey.Name))
+					if (!allKeys.ContainsKey(item.TagKey.Name))
 						results.Add(item);
 				}
 				return results;
