@@ -27,7 +27,7 @@ namespace Stubs
 		public decimal Reduced { get; set; }
 	}
 
-	public sealed class Office
+	public sealed partial class Office
 	{
 		public int Number { get; set; }
 		public string Name { get; set; }
@@ -39,15 +39,11 @@ namespace Stubs
 		public decimal Lat { get; set; }
 		public decimal Lon { get; set; }
 		public string Phone { get; set; }
-		public string Fax { get; set; }
 		public string Weather { get; set; }
 		public string Email { get; set; }
-		public string Info { get; set; }
-		public bool SmsAllowed { get; set; }
-		public bool ShowOnHomepage { get; set; }
 	}
 
-	public sealed class Employee
+	public sealed partial class Employee
 	{
 		public int Number { get; set; }
 		public string Forename { get; set; }
@@ -67,7 +63,7 @@ namespace Stubs
 		public bool Inactive { get; set; }
 	}
 
-	public sealed class Article
+	public sealed partial class Article
 	{
 		public int Id { get; set; }
 		/// <summary>The owning office.</summary>
@@ -75,7 +71,6 @@ namespace Stubs
 		public string Number { get; set; }
 		public string Name { get; set; }
 		public string InvoiceName { get; set; }
-		public decimal Price { get; set; }
 		public string Unit { get; set; }
 		/// <summary>An UStKategorie name.</summary>
 		public string Vat { get; set; }
@@ -84,7 +79,7 @@ namespace Stubs
 		public int Category { get; set; }
 	}
 
-	public sealed class Customer
+	public sealed partial class Customer
 	{
 		public int Id { get; set; }
 		/// <summary>The Kundennummer as the office writes it.</summary>

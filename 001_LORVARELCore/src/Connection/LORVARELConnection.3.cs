@@ -92,7 +92,8 @@ namespace LORVAREL.Core.Connection
         /// <summary>
         /// The office is passed in directly, so the field holding the office number is skipped by
         /// the (i += 2) - 1 in the address below. With i = 10, the address reads fields 11, 12 and
-        /// 13.
+        /// 13. The record has the 46 fields of getArbInfo, so the two fields after the address
+        /// are skipped in the same way.
         /// </summary>
         public static async Task<Mitarbeiter> GetExtendedUserData(Standort office)
         {
@@ -115,7 +116,7 @@ namespace LORVAREL.Core.Connection
                             LohndatenListe.Parse_DB(split[i++]),
                             office,
                             Adresse.FromStreetPostalCodeLocationCountry(split[(i += 2) - 1], split[i++], split[i++]),
-                            split[i++] == "1",
+                            split[(i += 3) - 1] == "1",
                             split[i++], split[i++], split[i++], split[i++], split[i++], split[i++], split[i++],
                             new Punktekonto(split[i++]),
                             Converter.UnixTimeStampToDateTime(double.Parse(split[i++] == "" ? "0" : split[i-1])),
