@@ -90,7 +90,7 @@ namespace Stubs
 	{
 		static string MySqlTime(DateTime? time) => time?.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) ?? "0000-00-00 00:00:00";
 
-		static double Number(string text) => double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+		static double Coordinate(string text) => double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
 
 		[Command("createPseudo")]
 		Reply CreatePseudonym(Request r)
@@ -189,7 +189,7 @@ namespace Stubs
 
 		static object AddPoint(List<FlyerPoint> list, Employee user, string pseudo, int? area, string time, string lat, string lon, string accuracy)
 		{
-			var point = new FlyerPoint(list.Count + 1, Guid.Parse(pseudo), user.Number, area, DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), Number(lat), Number(lon), Number(accuracy));
+			var point = new FlyerPoint(list.Count + 1, Guid.Parse(pseudo), user.Number, area, DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), Coordinate(lat), Coordinate(lon), Coordinate(accuracy));
 			list.Add(point);
 			return point.Id;
 		}
