@@ -168,8 +168,8 @@ namespace LORVAREL.Core.Connection
         /// </summary>
         private static async Task SettleWorkMultiple(CompleteWork complete, IEnumerable<WorkEmployeeDetails> details, ArtikelListe articles, bool isBackground)
         {
-            // settledOne is never set to true, so the continue in the catch block is never reached
-            // and the first failing member stops the loop. Members already sent stay settled.
+            // Once one member is settled, a later member's failure is skipped so the others are
+            // still sent; a failure before that stops the loop.
             bool settledOne = false;
             details = details.OrderBy(x => x.TeamIndex);
             foreach (var det in details)
@@ -250,6 +250,7 @@ namespace LORVAREL.Core.Connection
                         throw new ServerException(1001, split.Length > 1
                             ? split[1]
                             : "Unknown error encountered while settling multiple assignments.");
+                    settledOne = true;
                 }
                 catch (Exception e)
                 {
