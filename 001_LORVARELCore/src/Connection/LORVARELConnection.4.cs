@@ -58,7 +58,7 @@ namespace LORVAREL.Core.Connection
 				$"{start:dd-MM-yyyy}", $"{start:HH:mm}", $"{end:HH:mm}", 0, details.Force ? 1 : 0, details.EmployeeNotes?.Replace("|", "") ?? "");
 
 			parameters["Val3"] = WebClient.Encode(details.EmployerNotes, details.Checklist, tarif, anfahrtK, anfahrtM, bonus);
-			parameters["Val4"] = WebClient.Encode(manote);
+			parameters["Val4"] = WebClient.Encode(manote.Split('|'));
 			parameters["Val5"] = details.Extratasks == null ? "" : WebClient.Encode(Zusatzposten.ArrayToString(details.Extratasks));
 			// Values per Inventory: "<modelID>,<quantity>" that are delimited with ",".
 			if (details.Inventory_modelID_quantity != null && details.Inventory_modelID_quantity.Any())
@@ -130,7 +130,7 @@ namespace LORVAREL.Core.Connection
 			parameters["Val3"] = WebClient.Encode(details.EmployerNotes, details.Checklist, tariff, calloutFee, calloutReimbursement, bonus);
 			// Unlike CreateAssignment, null employee notes are tolerated here through the
 			// null-conditional operator.
-			parameters["Val4"] = WebClient.Encode(details.EmployeeData.StringJoin("|", x => x.EmployeeNotes?.Replace("|", "")));
+			parameters["Val4"] = WebClient.Encode(details.EmployeeData.StringJoin("|", x => x.EmployeeNotes?.Replace("|", "")).Split('|'));
 			parameters["Val5"] = details.Extratasks == null ? "" : WebClient.Encode(Zusatzposten.ArrayToString(details.Extratasks));
 
 			// Call the server!
