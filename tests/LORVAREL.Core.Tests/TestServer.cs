@@ -10,11 +10,13 @@ namespace LORVAREL.Core.Tests
     {
         public LorvarelServer Server { get; } = LorvarelServer.Start();
 
-        public Task<LoginInfo> Login(string user, string password) => Login(Server, user, password);
+        public TestServer() => LORVARELConnection.ServerAddress = Server.MainUrl;
+
+        public Task<LoginInfo> Login(string user = "aberg", string password = "Tulpe-42") => Login(Server, user, password);
 
         public void Dispose() => Server.Stop();
 
-        public static async Task<LoginInfo> Login(LorvarelServer server, string user = "jkrueger", string password = "Hecke#7")
+        public static async Task<LoginInfo> Login(LorvarelServer server, string user, string password)
         {
             LORVARELConnection.ServerAddress = server.MainUrl;
             await LORVARELConnection.Connect(null, "Tests", "1.0", "Linux", "xunit");
