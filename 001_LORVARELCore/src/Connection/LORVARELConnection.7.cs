@@ -79,7 +79,9 @@ namespace LORVAREL.Core.Connection
                 data["lytics"] = WebClient.Encode(analytics_Inverval.Value.Startdatum, analytics_Inverval.Value.Enddatum);
 
 
-            var param = WebClient.CreateSessionDict("setQ", data);
+            var param = WebClient.CreateSessionDict("setQ");
+            foreach (var field in data)
+                param[field.Key] = field.Value;
 
             var res = await WebClient.Load(param);
             // Only a new quote (number 0 or below) takes the number the server returns. An
@@ -134,7 +136,9 @@ namespace LORVAREL.Core.Connection
                 data["lytics"] = WebClient.Encode(analytics_Inverval.Value.Startdatum, analytics_Inverval.Value.Enddatum);
 
 
-            var param = WebClient.CreateSessionDict("setQ", data);
+            var param = WebClient.CreateSessionDict("setQ");
+            foreach (var field in data)
+                param[field.Key] = field.Value;
 
             var res = await WebClient.Load(param);
 
