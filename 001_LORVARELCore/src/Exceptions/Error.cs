@@ -65,7 +65,7 @@ namespace LORVAREL.Core.Exceptions {
 				{"timestamp", Time.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ss")},
 				{"message", Message}
 			}.ToJson());
-			json.Add("traces", Traces.ToJsonArray());
+			json.Add("traces", Traces.Select(x => (JSONObject)x).ToJsonArray());
 			//USER and LOCATION
 			var result = json;
 			if (user != null) {
