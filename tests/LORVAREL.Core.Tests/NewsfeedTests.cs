@@ -38,8 +38,9 @@ namespace LORVAREL.Core.Tests
             var attachment = (await LORVARELConnection.GetBlogPostings(1)).Single().Attachments.Single();
             var stored = server.Data.Postings.Single(p => p.Id == 11).Attachments.Single();
 
-            var file = await LORVARELConnection.GetBlogAttachmentFullFile(attachment.ID);
-            Assert.Equal((stored.Content, attachment.Size), (Encoding.UTF8.GetString(file), file.LongLength));
+            var progress = new List<WebClient.ProgressArgs>();
+            var file = await LORVARELConnection.GetBlogAttachmentFullFile(attachment.ID, progress.Add, attachment.Size);
+            Assert.Equal((stored.Content, attachment.Size, attachment.Size), (Encoding.UTF8.GetString(file), file.LongLength, progress.Last().TotalBytes));
             Assert.Equal(stored.Thumbnail, Encoding.UTF8.GetString(await LORVARELConnection.GetBlogAttachmentThumbnail(attachment.ID)));
             Assert.Equal(server.Data.Avatars[12], Encoding.UTF8.GetString(await LORVARELConnection.GetBlogUserAvatarFile(12)));
             await Assert.ThrowsAsync<FileTooShortException>(() => LORVARELConnection.GetBlogUserAvatarFile(27));

@@ -29,13 +29,10 @@ namespace LORVAREL.Core.Connection
             return LoadFile(values);
         }
 
-        /// <summary>
-        /// sizeFallback is accepted but never passed on; only progress reaches LoadFile.
-        /// </summary>
         public static Task<byte[]> GetBlogAttachmentFullFile(int attachmentID, Action<WebClient.ProgressArgs> progress = null, long sizeFallback = -1)
         {
             Dictionary<string, string> values = CreateSessionDict("nfDwnAttFile", attachmentID, 0);
-            return LoadFile(values, progress);
+            return LoadFile(values, progress, sizeFallback);
         }
 
         public static Task<byte[]> GetBlogUserAvatarFile(int userID)
