@@ -312,9 +312,8 @@ namespace Stubs
 			return Reply.List(Data.AssignmentTemplates, t => t.Fields);
 		}
 
-		// Val: "a", assignment: per employee of its team the planned assignments of that day; no
-		// Atlas recordings or time requests are kept here. Val: "d", date, employee: the same for one
-		// employee and day.
+		// Val: "a", assignment: per employee of its team the Atlas times, time requests and planned
+		// assignments of that day. Val: "d", date, employee: the same for one employee and day.
 		[Command("getEstWT2")]
 		Reply GetEstimatedWorkTime(Request r)
 		{
@@ -326,7 +325,7 @@ namespace Stubs
 			foreach (var e in employees.Distinct())
 				result[e.ToString()] = new JsonObject
 				{
-					["atlas"] = new JsonArray(), ["time_requests"] = new JsonArray(),
+					["atlas"] = AtlasTimesJson(e, day), ["time_requests"] = TimeRequestsJson(e, day),
 					["plannedAssignments"] = new JsonArray(Data.Assignments.Where(a => a.Employee == e && a.Start.Date == day)
 						.Select(a => (JsonNode)new JsonObject { ["from"] = DbTime(a.Start), ["to"] = DbTime(a.End), ["number"] = a.Id }).ToArray()),
 				};

@@ -4,6 +4,7 @@
 // is stored with the time the client sends.
 using System.Globalization;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace Stubs
 {
@@ -205,30 +206,18 @@ namespace Stubs
 
 		// ("d", date, employee): the employee's Atlas times and extra-time requests of that day.
 		// Planned assignments are not part of this area's data.
-		[Command("getEstWT2")]
-		Reply GetEstimatedWorkTime(Request r)
-		{
-			_ = r.User;
-			if (r.Arg(0) != "d")
-				throw new NotSupportedException("getEstWT2 " + r.Arg(0));
-			int employee = int.Parse(r.Arg(2));
-			var date = ParseDate(r.Arg(1)).Date;
-			var requests = Data.TimeRequests.Where(q => q.User == employee && q.Start.Date == date).Select(q => new
+		// The Atlas times and time requests of one employee and day, as getEstWT2 (Assignments.cs) answers them.
+		JsonNode AtlasTimesJson(int employee, DateTime date)
+			=> JsonSerializer.SerializeToNode(AtlasTimes(employee, date).Select(t => t.ToString(DateTimeFormat, CultureInfo.InvariantCulture)));
+
+		JsonNode TimeRequestsJson(int employee, DateTime date)
+			=> JsonSerializer.SerializeToNode(Data.TimeRequests.Where(q => q.User == employee && q.Start.Date == date).Select(q => new
 			{
 				reason = q.Reason,
 				// Start, each break's start and end, end: consecutive pairs are the worked parts.
 				checkpoints = new[] { q.Start }.Concat(q.Breaks.SelectMany(b => b.Select(t => date + t))).Append(q.End)
 					.Select(t => new { date = t.ToString(DateTimeFormat, CultureInfo.InvariantCulture) }),
-			});
-			return Reply.Json(new Dictionary<string, object>
-			{
-				[employee.ToString()] = new
-				{
-					atlas = AtlasTimes(employee, date).Select(t => t.ToString(DateTimeFormat, CultureInfo.InvariantCulture)),
-					time_requests = requests,
-				},
-			});
-		}
+			}));
 
 		// Val: user, assignments, customers, created, start, end, category, subcategory, two breaks'
 		// start and end, reason; the field breaks lists every break as "start,end" pairs.

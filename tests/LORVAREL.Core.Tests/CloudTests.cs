@@ -29,7 +29,7 @@ namespace LORVAREL.Core.Tests
 
         async Task<(ClaireUtils, Guid)> CreatePlan()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var utils = await Claire.GetUtils();
             var tags = new[] { new FileTagQueryPair("", utils.FindTag("Kunde"), "5001"), new FileTagQueryPair("", utils.FindTag("auftrag"), "900") };
             return (utils, await Claire.CreateFile(utils.TagListToDefinitionString(tags), "plan.pdf", "Lageplan", Write("upload.pdf", 300, 0)));

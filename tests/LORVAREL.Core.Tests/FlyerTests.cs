@@ -21,7 +21,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task UploadedPointsOfOnePseudonymAreTheFriendDataOfAnother()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var me = await LORVARELConnection.GetPseudonym(true);
             var waypoints = new List<WaypointDB>
             {
@@ -49,7 +49,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task AreasRoutesDistributionsAndBlacklistAreRead()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var areas = await LORVARELConnection.GetDistributionAreas();
             Assert.Equal(new[] { (1, "Bremen Mitte", true, true, 4), (2, "Bremen Rest", false, false, 3) }, areas.Select(a => (a.ID, a.Name, a.IsActive, a.IsFallback, a.Polygon.Count)));
 
@@ -69,7 +69,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task OfflineRoutesSinceATimeAndTheirImages()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var route = Assert.Single(await LORVARELConnection.GetOfflineRoutes(new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc)));
             Assert.Equal((11, 1, 53.076f, 8.81f, 2, 15), (route.ID, route.Area, route.CenterLat, route.CenterLon, route.Scale, route.Zoom));
             Assert.Equal(2, (await LORVARELConnection.GetOfflineRoutes(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc))).Count);
@@ -83,7 +83,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task ManualDistributionIsUploadedWithItsSectionsPointsAndBatteryStates()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var section = new ManualSection { ID = 4, FlyerCount = 120, Created = T0, Start = T0.AddMinutes(5), End = T0.AddMinutes(65) };
             var point = new ManualPoint { Section = 4, Lat = 53.0751, Lon = 8.8061 };
             section.Points.Add(point);

@@ -17,7 +17,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task ToolsAreReadWithTheirKindAndState()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var tool = (await LORVARELConnection.GetTools()).Single(t => t.ID == 41);
             Assert.Equal(("M-041", new ToolKind(3, "Heckenschere", "HS", ToolCategory.Machinery), "Stihl HSA 66", ToolMaintenanceState.Active, "Messer geschliffen", "Akku 2 Stück"),
                 (tool.Code, tool.Kind, tool.Name, tool.State, tool.StateNotes, tool.Notes));
@@ -30,7 +30,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task InventoryModelsGroupsSuppliersAndSupplies()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             var models = await LORVARELConnection.GetInventoryModels();
             Assert.Equal(new[] { ("Rasendünger 10 kg", "RD-10", "Sack"), ("Spaten", "SP-1", "Stück") }, models.Select(m => (m.NameInternal, m.ModelCode, m.Unit)));
 
@@ -46,7 +46,7 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task TransactionsAndCreationsLoadFromTheLastID()
         {
-            await TestServer.Login(server);
+            await TestServer.Login(server, "jkrueger", "Hecke#7");
             Assert.Equal(new[] { 1, 2 }, (await LORVARELConnection.GetInventoryModelTransactions(0)).Select(t => t.ID));
             var later = Assert.Single(await LORVARELConnection.GetInventoryModelTransactions(1));
             Assert.Equal((1, -2.5m, 900, 27, 1), (later.Model, later.Quantity, later.Assignment, later.Employee, later.ReferenceTA));
