@@ -1,13 +1,14 @@
 using LORVAREL.Core.Alice.DrawElements;
+using LORVAREL.Core.Alice.Organizer;
 using LORVAREL.Core.Alice.Tools;
 
 namespace LORVAREL.Core.Alice.Commands
 {
     /// <summary>
-    /// A request for the UI to thin a stroke. It is not a drawing command, so it has no undo or
-    /// redo.
+    /// A request for the UI to thin a stroke. Run on a drawing, it adds the stroke thinned by its
+    /// Quality; undo removes it again.
     /// </summary>
-    public class ReduceStrokeCommand : IUICommand
+    public class ReduceStrokeCommand : IUICommand, IDrawCommand
     {
         public IDrawTool Source { get; }
         public StrokeTool Tool { get; }
@@ -21,6 +22,19 @@ namespace LORVAREL.Core.Alice.Commands
             Tool = source;
             Stroke = stroke;
             Text = "Reduce stroke stops";
+        }
+
+        private IDrawElement reduced;
+
+        public void Redo(Drawing drawing)
+        {
+            reduced = reduced ?? Stroke.ToStroke();
+            drawing.AddElement(reduced);
+        }
+
+        public void Undo(Drawing drawing)
+        {
+            drawing.RemoveElement(reduced);
         }
     }
 }

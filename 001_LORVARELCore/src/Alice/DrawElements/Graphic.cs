@@ -58,7 +58,7 @@ namespace LORVAREL.Core.Alice.DrawElements
             // Without image data, nothing is drawn and no exception is thrown.
             if (Data != null)
             {
-                canvas.DrawImage(rect: Size, data: Data);
+                canvas.DrawImage(Size, Data);
             }
         }
 
@@ -76,12 +76,10 @@ namespace LORVAREL.Core.Alice.DrawElements
             XmlElement image = doc.CreateElement(qualifiedName: "image", namespaceURI: "http://www.w3.org/2000/svg");
 
             image.SetAttribute(name: "id", value: "graphic" + index);
-            // These values use the current culture, unlike the other writers, so a locale with a
-            // decimal comma writes values that SVG cannot read.
-            image.SetAttribute(name: "x", value: (Size.X * norm).ToString());
-            image.SetAttribute(name: "y", value: (Size.Y * norm).ToString());
-            image.SetAttribute(name: "width", value: (Size.Width * norm).ToString());
-            image.SetAttribute(name: "height", value: (Size.Height * norm).ToString());
+            image.SetAttribute(name: "x", value: (Size.X * norm).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            image.SetAttribute(name: "y", value: (Size.Y * norm).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            image.SetAttribute(name: "width", value: (Size.Width * norm).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            image.SetAttribute(name: "height", value: (Size.Height * norm).ToString(System.Globalization.CultureInfo.InvariantCulture));
             // The link goes in the xlink namespace so SVG viewers resolve the image reference.
             image.SetAttribute(localName: "href", namespaceURI: "http://www.w3.org/1999/xlink", value: DataUri);
 

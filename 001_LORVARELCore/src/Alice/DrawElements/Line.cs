@@ -76,8 +76,7 @@ namespace LORVAREL.Core.Alice.DrawElements
         }
 
         /// <summary>
-        /// Saved as a "line" element, but FactoryManager only reads "path", so lines are not loaded
-        /// back.
+        /// Saved as a "line" element, which LineFactory reads back.
         /// </summary>
         public void Save(XmlDocument doc, XmlElement parent, int index, float norm)
         {

@@ -36,9 +36,8 @@ namespace LORVAREL.Core.Alice.DrawElements
                 throw new NullReferenceException("Attempted to save to xml with null data uri string in vector graphic");
             }
 
-            // Only Size.X and Size.Y are used, so width and height are not applied. The current
-            // culture applies here.
-            string transform = "translate(" + (Size.X * norm).ToString() + "," + (Size.Y * norm).ToString() + ")";
+            // Only Size.X and Size.Y are used, so width and height are not applied.
+            string transform = "translate(" + (Size.X * norm).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + (Size.Y * norm).ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
 
             XmlElement g = doc.CreateElement(qualifiedName: "g", namespaceURI: "http://www.w3.org/2000/svg");
             g.SetAttribute(name: "id", value: "group" + index);

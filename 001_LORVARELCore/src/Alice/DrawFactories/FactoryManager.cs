@@ -6,8 +6,7 @@ using System.Xml;
 namespace LORVAREL.Core.Alice.DrawFactories
 {
     /// <summary>
-    /// Maps an SVG element name to the factory that parses it. Only "path" is registered, so
-    /// loading any other element throws.
+    /// Maps an SVG element name to the factory that parses it. Any other element name throws.
     /// </summary>
     public class FactoryManager
     {
@@ -17,6 +16,10 @@ namespace LORVAREL.Core.Alice.DrawFactories
         {
             factDic = new Dictionary<string, IDrawFactory>();
             factDic.Add(key: "path", value: new StrokeFactory());
+            factDic.Add(key: "line", value: new LineFactory());
+            factDic.Add(key: "text", value: new TextFactory());
+            factDic.Add(key: "image", value: new GraphicFactory());
+            factDic.Add(key: "g", value: new VectorGraphicFactory());
         }
 
         /// <summary>

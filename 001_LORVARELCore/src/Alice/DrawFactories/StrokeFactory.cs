@@ -74,7 +74,7 @@ namespace LORVAREL.Core.Alice.DrawFactories
         }
 
         //style="fill:none;stroke:#b89d44;stroke-width:1.32292px;stroke-linecap:butt;stroke-linejoin:miter;stroke-opacity:1" <-- my "path"
-        private Paint GetPaint(XmlNode xml, float norm)
+        internal static Paint GetPaint(XmlNode xml, float norm)
         {
             float strokeWidth = 0f;
             float opacity = 0f;

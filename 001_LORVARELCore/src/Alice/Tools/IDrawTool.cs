@@ -129,6 +129,6 @@ namespace LORVAREL.Core.Alice.Tools
 		/// Turns the tool's result into a command that can be replayed on a drawing independently
 		/// of this tool instance.
 		/// </summary>
-		ICommand ToCommand();
+		IDrawCommand ToCommand();
 	}
 }

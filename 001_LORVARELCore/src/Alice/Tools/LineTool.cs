@@ -263,7 +263,7 @@ namespace LORVAREL.Core.Alice.Tools
         /// Resets the tool for the next line and returns one group: the stroke, the "unit" layer if
         /// absent, then one label per segment.
         /// </summary>
-        public ICommand ToCommand()
+        public IDrawCommand ToCommand()
         {
             HasPreview = false;
             lineComplete = false;

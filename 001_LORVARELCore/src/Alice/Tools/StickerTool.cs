@@ -80,7 +80,7 @@ namespace LORVAREL.Core.Alice.Tools
             return false;
         }
 
-        public ICommand ToCommand()
+        public IDrawCommand ToCommand()
         {
             // Hands the graphic to a command and clears the tool's own copy.
             return new AddDrawElement(Graphic.CopyAndClear());

@@ -65,7 +65,7 @@ namespace LORVAREL.Core.Alice.Tools
 		/// The collected points are copied into the command and the tool's stroke is cleared for
 		/// the next one.
 		/// </summary>
-		public ICommand ToCommand()
+		public IDrawCommand ToCommand()
 		{
 			HasPreview = false;
 			Finished = false;
