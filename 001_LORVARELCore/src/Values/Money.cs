@@ -199,7 +199,7 @@ namespace LORVAREL.Core.Values
                 wert = wert.Remove(wert.Length - 1); // Euro-Zeichen entfernen
             }
 
-            decimal wertNeu = decimal.Parse(wert, CultureInfo.InvariantCulture); // Achtung! Die Culture ist für den Trennvorgang entscheidend.
+            decimal wertNeu = decimal.Parse(wert.Replace(',', '.'), CultureInfo.InvariantCulture); // Achtung! Die Culture ist für den Trennvorgang entscheidend.
             return FromDecimal(wertNeu);
         }
 
@@ -274,8 +274,7 @@ namespace LORVAREL.Core.Values
             // an optional trailing euro sign; a thousands separator such as "1.234,56" fails the
             // match.
             Regex compiledRegex = new Regex(@"^(([+-]?[0-9]+([,.][0-9]+)?\s*[€]?))$");
-            // A comma fraction passes the pattern, but with NumberStyles.Any under the invariant
-            // culture the comma counts as a group separator, so "12,34" is accepted here as 1234.
+            // A comma fraction passes the pattern; Parse_DB reads "12,34" as 12.34.
             return (
                 compiledRegex.IsMatch(wert.Trim()) &&
                 decimal.TryParse(wert.Trim().Trim('€'), NumberStyles.Any, CultureInfo.InvariantCulture, out decimal _));

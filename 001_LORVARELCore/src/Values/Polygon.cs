@@ -274,9 +274,10 @@ namespace LORVAREL.Core.Values
             }
 
             // The signed area is used without Abs, so the centroid formula works for both
-            // orientations; a degenerate polygon with area 0 yields NaN or infinity.
-            x /= 6 * area;
-            y /= 6 * area;
+            // orientations; a degenerate polygon with area 0 yields NaN or infinity. The sum is
+            // twice the area, so 6 * A is 3 * area.
+            x /= 3 * area;
+            y /= 3 * area;
             return new Vector2D(x, y);
         }
 
@@ -297,8 +298,9 @@ namespace LORVAREL.Core.Values
                 }
 
                 // Ray casting towards +X: each edge that spans the point's Y and crosses at or
-                // right of the point flips the parity.
-                if (points[i].Y <= point.Y && points[j].Y >= point.Y || points[i].Y >= point.Y && points[j].Y <= point.Y)
+                // right of the point flips the parity. An edge counts its lower end only, so a ray
+                // through a vertex is not counted twice.
+                if (points[i].Y <= point.Y && points[j].Y > point.Y || points[i].Y > point.Y && points[j].Y <= point.Y)
                 {
                     // Nearly vertical edges are handled separately so the slope m never divides by
                     // a near-zero X difference.
