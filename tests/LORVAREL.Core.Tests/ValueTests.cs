@@ -1,11 +1,39 @@
 using LORVAREL.Core.Util;
 using LORVAREL.Core.Values;
+using LORVAREL.Core.Values.Tax;
 using Xunit;
 
 namespace LORVAREL.Core.Tests
 {
     public class ValueTests
     {
+        [Fact]
+        public void PriceWithDiscountAndTaxGivesTheGross()
+        {
+            var price = Money.Parse_DB("100,00 €");
+            var net = Rabattwert.Parse_UI("5;10 %").VerrechneRabatt(price);
+            var taxes = TaxValues.Parse(JSON.Parse("[{'time':'2020-07-01 00:00:00','normal':0.16,'reduced':0.05},{'time':'2021-01-01 00:00:00','normal':0.19,'reduced':0.07}]"), false);
+            var rate = taxes.GetSteuersatz(ParserUStKategorie.FromString("voll"), new DateTime(2024, 5, 1));
+            var gross = (net * (1 + rate)).Round(2);
+
+            Assert.Equal(Money.FromDecimal(101.15m), gross);
+            Assert.Equal(0.05m, taxes.GetSteuersatz(UStKategorie.Reduziert, new DateTime(2020, 12, 31)));
+            Assert.Equal(0m, taxes.CloneForSmallCompany(true).GetSteuersatz(UStKategorie.Voll, new DateTime(2024, 5, 1)));
+            Assert.Equal(net, Money.CalculateMatchingNet(gross, 1 + rate, 2));
+            Assert.Equal("101.150", gross.ToDatenbankString());
+        }
+
+        [Fact]
+        public void PolygonCentreAndRayThroughAVertex()
+        {
+            var triangle = new Polygon(new[] { new Vector2D(0, 0), new Vector2D(10, 5), new Vector2D(0, 10) });
+
+            Assert.Equal(new Vector2D(10 / 3.0, 5), triangle.CalculateCenterOfGravity());
+            Assert.True(triangle.ContainsPoint(new Vector2D(2, 5)));
+            Assert.False(triangle.ContainsPoint(new Vector2D(11, 5)));
+            Assert.Equal(3, triangle.DistancePoint(new Vector2D(-3, 5)), 9);
+        }
+
         [Fact]
         public void IbanWithWrongCheckDigitIsRefused()
         {
