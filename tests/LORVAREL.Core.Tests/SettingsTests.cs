@@ -1,0 +1,44 @@
+using System.Reflection;
+using LORVAREL.Core.Materials.Employee;
+using LORVAREL.Core.Materials.Office;
+using LORVAREL.Core.Util;
+using LORVAREL.Core.Values.CountryInfos;
+using LORVAREL.Core.Values.Employee;
+using LORVAREL.Core.Values.Office;
+using Xunit;
+
+namespace LORVAREL.Core.Tests
+{
+    public class SettingsTests
+    {
+        [Fact]
+        public void SettingsAndFilesLiveBelowTheRootAndSurviveARestart()
+        {
+            var root = Directory.CreateTempSubdirectory().FullName;
+            StorageManager.SetRoot(root);
+            var office = new Standort(1, "Essen", Standortkürzel.Parse("ES"), CountryInfo.CountryInfo_de_DE, null, (string)null, null, null, null, "", null, null, null, null, false, false);
+            StorageManager.SetUser(office, new MitarbeiterEinfach(Mitarbeiternummer.FromNumber(42), false, "Anna", "Berg"));
+
+            Assert.Equal(Path.Combine(root, "ES", "user", "42"), StorageManager.GetDirectory(StorageDirectory.UserData).FullName);
+            Assert.StartsWith(Path.Combine(root, "ES", "temp"), StorageManager.TempFile(".svg"));
+            StorageManager.ClearTemp();
+            Assert.Empty(StorageManager.GetDirectory(StorageDirectory.Temp).GetFiles());
+
+            var settings = AppSettings.Load();
+            settings.UserName = "anna";
+            settings.ShowArrivalTooltip = false;
+            settings.OfflineRouteRetrieval = new DateTime(2024, 5, 3, 13, 14, 0);
+            new UserSettings(7, "Anna Berg").LastNotification = 80000;
+
+            // A restart of the program: the singleton is gone and the files are read again.
+            typeof(AppSettings).GetField("settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            var again = AppSettings.Load();
+            Assert.NotSame(settings, again);
+            Assert.Equal("anna", again.UserName);
+            Assert.False(again.ShowArrivalTooltip);
+            Assert.Equal(new DateTime(2024, 5, 3, 13, 14, 0), again.OfflineRouteRetrieval);
+            Assert.Equal(80000, new UserSettings(7, "Anna Berg").LastNotification);
+            Assert.True(File.Exists(Path.Combine(root, "settings.json")));
+        }
+    }
+}
