@@ -1,5 +1,6 @@
 using LORVAREL.Core.Util;
 using LORVAREL.Core.Values;
+using LORVAREL.Core.Values.CountryInfos;
 using LORVAREL.Core.Values.Tax;
 using Xunit;
 
@@ -32,6 +33,29 @@ namespace LORVAREL.Core.Tests
             Assert.True(triangle.ContainsPoint(new Vector2D(2, 5)));
             Assert.False(triangle.ContainsPoint(new Vector2D(11, 5)));
             Assert.Equal(3, triangle.DistancePoint(new Vector2D(-3, 5)), 9);
+        }
+
+        [Fact]
+        public void JsonSurvivesARoundTrip()
+        {
+            var text = "{\"a\":[1,-2.5,\"x\\\"y\\n\u00e4\",true,null],\"b\":{\"c\":{}}}";
+            var json = JSON.Parse(text);
+
+            Assert.Equal(text, JSON.Parse(json.ToJson(true)).ToJson(false));
+            Assert.Equal("x\"y\n\u00e4", json["a"][2].String);
+            Assert.Equal(-2.5m, json["a"][1].Decimal);
+        }
+
+        [Fact]
+        public void PhoneNumbersGetTheCountryCode()
+        {
+            var mobile = Telefonnummer.GibTelefonnummer("0171 / 123 45-67");
+
+            Assert.Equal("+491711234567", mobile.AddInternationalDialingCodeAndClean());
+            Assert.True(mobile.IsMobil);
+            Assert.Equal("AT", CountryInfo.GetCountryInfoFromTelephoneNumberWithFallBack("0043 1 234", "DE").CountryCode);
+            Assert.Equal("AT", CountryInfo.GetCountryInfoFromCode("österreich").CountryCode);
+            Assert.False(Telefonnummer.FormatPrüfen("030 CALL-ME"));
         }
 
         [Fact]
