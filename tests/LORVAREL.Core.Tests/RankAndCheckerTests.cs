@@ -1,3 +1,6 @@
+using LORVAREL.Core.Connection;
+using LORVAREL.Core.Exceptions;
+using LORVAREL.Core.Materials.Employee;
 using LORVAREL.Core.Materials.WorkTime;
 using LORVAREL.Core.Values.Employee;
 using Xunit;
@@ -7,24 +10,21 @@ namespace LORVAREL.Core.Tests
 {
     public class RankAndCheckerTests
     {
-        // Login and Mitarbeiter.RangVonString parse the rank name the server sends.
-        static UserRank FromLogin(string text) => (UserRank)Enum.Parse(typeof(UserRank), text.Trim());
-
+        // Login and Mitarbeiter.RangVonString parse the rank name the server sends; the gates check it
+        // before anything is sent, so no server is needed to see them stop a rank.
         [Fact]
-        public void LoginRankPassesOrStopsTheGates()
+        public async Task LoginRankPassesOrStopsTheGates()
         {
-            var office = FromLogin("Sekretär ");
-            Assert.False(office < UserRank.Buero);          // UpdateAssignmentStateAsync, GetCallLog
-            Assert.False(office < UserRank.Advanced);       // GetCustomerData
-            Assert.True(office < UserRank.SG_LL);           // GetEmployeeData stops it
-            Assert.False(office >= UserRank.Mitarbeiterführend);
+            var office = Mitarbeiter.RangVonString("Sekretär ");
+            Assert.Equal(UserRank.Repräsentant, office);
+            await Assert.ThrowsAsync<PrivilegeException>(() => LORVARELConnection.GetEmployeeData(office));
+            Assert.False(office >= User.RANK_MANAGER);
 
-            var gardener = FromLogin("Gartenpfleger");
-            Assert.False(gardener < UserRank.Mitarbeiter);  // CreateAssignment
-            Assert.False(gardener < UserRank.user);         // SetQuoteToServiceCentral
-            Assert.True(gardener < UserRank.Sekretär);      // GetCallLog stops it
-            Assert.True(FromLogin("Gast") < UserRank.user);
-            Assert.Equal("Gartenpfleger", FromLogin("Mitarbeiter").ToString());
+            var gardener = Mitarbeiter.RangVonString("Mitarbeiter");
+            Assert.Equal("Gartenpfleger", gardener.ToString());
+            await Assert.ThrowsAsync<PrivilegeException>(() => LORVARELConnection.GetCallLog(gardener));
+            Assert.Throws<PrivilegeException>(() => { _ = LORVARELConnection.GetCustomerData("x", gardener); });
+            Assert.Equal(UserRank.VOID, Mitarbeiter.RangVonString("Hausmeister"));
         }
 
         static readonly DateTimeOffset Day = new DateTimeOffset(2024, 3, 4, 8, 0, 0, TimeSpan.FromHours(1));
