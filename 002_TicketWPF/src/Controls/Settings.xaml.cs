@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using LORVAREL.Core.Exceptions;
 using Ticket.WPF.Connection;
 using Ticket.WPF.Data;
@@ -5,6 +7,7 @@ using Ticket.WPF.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using Ticket.WPF.View;
+using Ticket.WPF.Dialog;
 
 namespace Ticket.WPF.Controls
 {
@@ -114,8 +117,19 @@ namespace Ticket.WPF.Controls
             }
         }
 
-        private void Done_Click(object sender, RoutedEventArgs e)
+        private async void Done_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                // The edit page works on copies of the names; Done writes them back and saves.
+                model.SelectedUser.Firstname = model.Firstname;
+                model.SelectedUser.Lastname = model.Lastname;
+                await ServerConnection.UpdateUser(model.SelectedUser);
+            }
+            catch (ServerException ex)
+            {
+                App.LogException(ex, true);
+            }
             model.SelectedUser = null;
         }
 
@@ -124,9 +138,31 @@ namespace Ticket.WPF.Controls
             model.SelectedUser = null;
         }
 
-        private void AddRole_Click(object sender, RoutedEventArgs e)
+        private async void AddRole_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                App.DialogOpen = true;
+                var permissions = await ServerConnection.GetPermissions();
+                CreateRoleDialog dialog = new(permissions);
+                if (dialog.ShowDialog() == true)
+                {
+                    // The role gets the permissions ticked in the dialog.
+                    await ServerConnection.CreateRole(new Role
+                    {
+                        Name = dialog.RoleName,
+                        Permissions = new(permissions.Where(x => x.HasPermission))
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                App.LogException(ex, true);
+            }
+            finally
+            {
+                App.DialogOpen = false;
+            }
         }
     }
 }

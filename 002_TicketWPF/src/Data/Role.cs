@@ -1,4 +1,6 @@
 using System.Collections.ObjectModel;
+using System.Linq;
+using LORVAREL.Core.Util;
 using System.Windows;
 
 namespace Ticket.WPF.Data;
@@ -14,4 +16,30 @@ public class Role : DependencyObject
 
     public static readonly DependencyProperty NameProperty =
         DependencyProperty.Register("Name", typeof(string), typeof(Role), new PropertyMetadata(string.Empty));
+
+    /// <summary>
+    /// {"ID": 1, "Name": "...", "Permissions": [{"Name": "...", "HasPermission": true}, ...]}; the
+    /// permission list may be absent.
+    /// </summary>
+    public static Role FromJson(JSONObject json)
+    {
+        return new Role
+        {
+            ID = json["ID"].Int,
+            Name = json["Name"].String,
+            Permissions = json.TryGetValue("Permissions", out var p) && !p.IsNull
+                ? new ObservableCollection<Permission>(p.Array.Select(Permission.FromJson))
+                : new ObservableCollection<Permission>()
+        };
+    }
+
+    public JSONObject ToJson()
+    {
+        return new JSONMap
+        {
+            { "ID", ID },
+            { "Name", Name },
+            { "Permissions", JSON.Array(Permissions.Select(x => x.ToJson()).ToArray()) }
+        }.ToJson();
+    }
 }
