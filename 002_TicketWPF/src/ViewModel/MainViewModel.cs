@@ -163,7 +163,7 @@ namespace Ticket.WPF.ViewModel
             ActivityLogViewModel log = Tabs.OfType<ActivityLogViewModel>().FirstOrDefault();
             if (log == null)
             {
-                log = new ActivityLogViewModel();
+                log = new ActivityLogViewModel(General);
                 Tabs.Add(log);
             }
             SelectedTab = log;
