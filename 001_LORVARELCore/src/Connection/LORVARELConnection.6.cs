@@ -321,41 +321,41 @@ namespace LORVAREL.Core.Connection
                                                   (split, i) =>
                                                   {
                                                       var id = int.Parse(split[i++]);
-                                                      var office = int.Parse(split[i++]);
-                                                      var from = split[i++];
-                                                      var to = split[i++];
-                                                      var user = split[i++];
+                                                      var priority = int.Parse(split[i++]);
+                                                      var therapistnumber = split[i++];
+                                                      var taskname = split[i++];
+                                                      var callerid = split[i++];
                                                       // The direction is upper-cased before the enum
                                                       // parse, so the server's letter case does not
                                                       // matter.
                                                       var direction = Converter.ParseEnum<CallDirection>(split[i++].ToUpperInvariant());
                                                       var created = Converter.MySQLDateToDateTime(split[i++]);
-                                                      var answered = Converter.MySQLDateToDateTimeNull(split[i++]);
-                                                      var hangup = Converter.MySQLDateToDateTimeNull(split[i++]);
+                                                      var closed = Converter.MySQLDateToDateTimeNull(split[i++]);
+                                                      var followup = Converter.MySQLDateToDateTimeNull(split[i++]);
                                                       var cause = Converter.ParseEnum<HangupCause>(split[i++]);
-                                                      var priority = int.Parse(split[i++]);
-                                                      var followUp = Converter.MySQLDateToDateTimeNull(split[i++]);
-                                                      var notes = split[i++];
+                                                      var duration = int.Parse(split[i++]);
+                                                      var recordingEndTime = Converter.MySQLDateToDateTimeNull(split[i++]);
+                                                      var recording = split[i++];
                                                       var lastedit = Converter.MySQLDateToDateTime(split[i++]);
                                                       // The result of TryParse is ignored, so a malformed
                                                       // extra field passes on whatever TryParse leaves in
                                                       // its output.
-                                                      JSON.TryParse(split[i++], out JSONObject noteLinks);
+                                                      JSON.TryParse(split[i++], out JSONObject extra);
                                                       return new Tuple<DateTime, SipgateCall>(lastedit,
                                                                                               new SipgateCall(id,
-                                                                                                              office,
-                                                                                                              from,
-                                                                                                              to,
-                                                                                                              user,
+                                                                                                              priority,
+                                                                                                              therapistnumber,
+                                                                                                              taskname,
+                                                                                                              callerid,
                                                                                                               direction,
                                                                                                               created,
-                                                                                                              answered,
-                                                                                                              hangup,
+                                                                                                              closed,
+                                                                                                              followup,
                                                                                                               cause,
-                                                                                                              priority,
-                                                                                                              followUp,
-                                                                                                              notes,
-                                                                                                              noteLinks));
+                                                                                                              duration,
+                                                                                                              recordingEndTime,
+                                                                                                              recording,
+                                                                                                              extra));
                                                   }, null, null, null, default, true, true);
 
             // The newest edit time is returned for use as lastcheck in the next call. An empty

@@ -223,24 +223,24 @@ namespace LORVAREL.Core.Connection {
         public static AuftragDetailed ParseAssignmentDetailed(string[] split, int i, ArtikelListe articles) {
             var id = int.Parse(split[i++]);
             Auftragstyp type = (Auftragstyp) Enum.Parse(typeof(Auftragstyp), split[i++]);
-            var arbeitsdatum = Converter.MySQLDateToDateTime(split[i++]);
-            var was = split[i++];
+            var created = Converter.MySQLDateToDateTime(split[i++]);
+            var docID = split[i++];
             var customer = new KundeEinfach(Kundennummer.Parse(split[i++]),split[i++], split[i++], split[i++], split[i++], split[i++], split[i++]);
             var employee = new MitarbeiterEinfach(Mitarbeiternummer.Parse(split[i++]), false,split[i++], split[i++]);
-            var abgegeben = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
+            var creationTime = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
             var status = (Auftragsstatus) int.Parse(split[i++]);
-            var owningTourID = Converter.ParseInt(split[i++]);
+            var statusChanged = Converter.ParseInt(split[i++]);
             var subBusinnessLine = Converter.ParseEnumFlags<SubBusinessLine>(split[i++]);
-            var endzeit = Converter.MySQLDateToDateTime(split[i++]);
-            var erteilt = Converter.MySQLDateToDateTime(split[i++]);
-            var zusatz = split[i++];
-            var anfahrtskosten = Money.Parse_DB(split[i++]);
-            var anfahrtserstattung = Money.Parse_DB(split[i++]);
-            var arbeitszeit = int.Parse(split[i++]);
-            var statusÄnderung = Converter.MySQLDateToDateTimeNull(split[i++]);
-            var gesendetAm = Converter.MySQLDateToDateTimeNull(split[i++]);
-            // A comma-separated list of machine IDs; an empty field gives an empty array.
-            var machineIDs = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
+            var dateFrom = Converter.MySQLDateToDateTime(split[i++]);
+            var dateTo = Converter.MySQLDateToDateTime(split[i++]);
+            var dateNote = split[i++];
+            var price = Money.Parse_DB(split[i++]);
+            var charged = Money.Parse_DB(split[i++]);
+            var paymentType = int.Parse(split[i++]);
+            var statusChangeIssueDate = Converter.MySQLDateToDateTimeNull(split[i++]);
+            var statusChangeResponseDate = Converter.MySQLDateToDateTimeNull(split[i++]);
+            // A comma-separated list of employee numbers; an empty field gives an empty array.
+            var secondaryEmployees = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
 
             var invObjsJson = split[i++];
 
@@ -254,7 +254,7 @@ namespace LORVAREL.Core.Connection {
             }
 
             var posten =
-                Zusatzposten.Parse_DB(split[i++], articles, arbeitsdatum.Date);
+                Zusatzposten.Parse_DB(split[i++], articles, created.Date);
 
             // i is passed by value, so the 5 address fields read here have to be skipped by hand.
             var adresseAuftrag = WebClient.ParseAddress5(split, i);
@@ -266,36 +266,36 @@ namespace LORVAREL.Core.Connection {
             var telefon = telefonNotizen.FirstOrDefault(x => !x.Telefonnummer.IsMobil)?.Telefonnummer;
             var mobil = telefonNotizen.FirstOrDefault(x => x.Telefonnummer.IsMobil)?.Telefonnummer;
 
-            var teamString = split[i++];
-            var customerNotes = split[i++];
-            var employeeNotes = split[i++];
-            var employerNotes = split[i++];
-            var checklist = split[i++];
+            var email = split[i++];
+            var name1 = split[i++];
+            var name2 = split[i++];
+            var bemerkung = split[i++];
+            var fremdbemerkung = split[i++];
             var tariff = Converter.ParseEnumFlags<Tariff>(split[i++]);
 
-            return new AuftragDetailed(id, type, arbeitsdatum, was, customer, employee, abgegeben, status, owningTourID, subBusinnessLine, endzeit, erteilt, zusatz, anfahrtskosten, anfahrtserstattung, arbeitszeit, statusÄnderung, gesendetAm, posten, adresseAuftrag, telefon, mobil, teamString, customerNotes, employeeNotes, employerNotes, checklist, tariff, machineIDs, invObj);
+            return new AuftragDetailed(id, type, created, docID, customer, employee, creationTime, status, statusChanged, subBusinnessLine, dateFrom, dateTo, dateNote, price, charged, paymentType, statusChangeIssueDate, statusChangeResponseDate, posten, adresseAuftrag, telefon, mobil, email, name1, name2, bemerkung, fremdbemerkung, tariff, secondaryEmployees, invObj);
         }
 
         public static Auftrag ParseAssignment(string[] split, int i) {
             var id = int.Parse(split[i++]);
             Auftragstyp type = (Auftragstyp) Enum.Parse(typeof(Auftragstyp), split[i++]);
-            var arbeitsdatum = Converter.MySQLDateToDateTime(split[i++]);
-            var was = split[i++];
+            var created = Converter.MySQLDateToDateTime(split[i++]);
+            var docID = split[i++];
             var customer = new KundeEinfach(Kundennummer.Parse(split[i++]), split[i++], split[i++], split[i++], split[i++], split[i++], split[i++]);
             var employee = new MitarbeiterEinfach(Mitarbeiternummer.Parse(split[i++]), false,split[i++], split[i++]);
-            var abgegeben = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
+            var creationTime = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
             var status = (Auftragsstatus) int.Parse(split[i++]);
-            var owningTourID = Converter.ParseInt(split[i++]);
+            var statusChanged = Converter.ParseInt(split[i++]);
             var subBusinnessLine = Converter.ParseEnumFlags<SubBusinessLine>(split[i++]);
-            var endzeit = Converter.MySQLDateToDateTime(split[i++]);
-            var erteilt = Converter.MySQLDateToDateTime(split[i++]);
-            var zusatz = split[i++];
-            var anfahrtskosten = Money.Parse_DB(split[i++]);
-            var anfahrtserstattung = Money.Parse_DB(split[i++]);
-            var arbeitszeit = int.Parse(split[i++]);
-            var statusÄnderung = Converter.MySQLDateToDateTimeNull(split[i++]);
-            var gesendetAm = Converter.MySQLDateToDateTimeNull(split[i++]);
-            var machineIDs = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
+            var dateFrom = Converter.MySQLDateToDateTime(split[i++]);
+            var dateTo = Converter.MySQLDateToDateTime(split[i++]);
+            var dateNote = split[i++];
+            var price = Money.Parse_DB(split[i++]);
+            var charged = Money.Parse_DB(split[i++]);
+            var paymentType = int.Parse(split[i++]);
+            var statusChangeIssueDate = Converter.MySQLDateToDateTimeNull(split[i++]);
+            var statusChangeResponseDate = Converter.MySQLDateToDateTimeNull(split[i++]);
+            var secondaryEmployees = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
 
             var invObjsJson = split[i++];
 
@@ -306,7 +306,7 @@ namespace LORVAREL.Core.Connection {
                 invObj = objs.Array.Select(x => new ManualInventoryMachinaObject(x["d"].String, x["ss"].String, Converter.ParseEnum<ManualInventoryMachinaObjectSourceCategory>(x["st"].String), x["n"].String)).ToArray();
             }
 
-            return new Auftrag(id, type, arbeitsdatum, was, customer, employee, abgegeben, status, owningTourID, subBusinnessLine, endzeit, erteilt, zusatz, anfahrtskosten, anfahrtserstattung, arbeitszeit, statusÄnderung, gesendetAm, machineIDs, invObj);
+            return new Auftrag(id, type, created, docID, customer, employee, creationTime, status, statusChanged, subBusinnessLine, dateFrom, dateTo, dateNote, price, charged, paymentType, statusChangeIssueDate, statusChangeResponseDate, secondaryEmployees, invObj);
         }
         #endregion
         
