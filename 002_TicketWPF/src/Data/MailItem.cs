@@ -63,6 +63,19 @@ public class MailItem : TicketItem
         return map;
     }
 
+    protected override void ReadJson(JSONObject json)
+    {
+        ServerID = json.TryGetValue("ServerID", out JSONObject serverId) ? serverId.IntOrNull : null;
+        Sent = json.TryGetValue("Sent", out JSONObject sent) && !sent.IsNull ? sent.DateTimeUTC.ToLocalTime() : null;
+        From = json["From"].String;
+        To = json["To"].String;
+        CC = json["CC"].String;
+        BCC = json["BCC"].String;
+        Subject = json["Subject"].String;
+        Plain = json["Plain"].String;
+        HTML = json["HTML"].String;
+    }
+
     /// <summary>
     /// Removes leading blank lines and collapses each run of blank or whitespace-only lines into
     /// one; a null text becomes empty.

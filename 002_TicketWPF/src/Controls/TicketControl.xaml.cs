@@ -26,68 +26,33 @@ namespace Ticket.WPF.Controls {
     /// <summary>
     /// TicketControl
     /// </summary>
-    public partial class TicketControl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public partial class TicketControl : System.Windows.Controls.UserControl {
         
         private TicketViewModel model;
         
         private bool isTagging;
         
-        internal Ticket.WPF.Controls.TicketControl Root;
-        
-        internal Ticket.WPF.Controls.CustomRichtextBox CRB;
-        
-        internal System.Windows.Controls.Button OpenOperations;
-        
-        internal System.Windows.Controls.Primitives.Popup OperationsPopup;
-        
-        internal System.Windows.Controls.Button TemplateButton;
-        
-        internal System.Windows.Controls.Primitives.Popup TemplatePopup;
-        
-        internal System.Windows.Controls.Button UserListButton;
-        
-        internal System.Windows.Controls.Primitives.Popup UserListPopup;
-        
-        internal System.Windows.Controls.Button DraftsButton;
-        
-        internal System.Windows.Controls.Primitives.Popup DraftsPopup;
-        
-        internal System.Windows.Controls.Button ForwardButton;
-        
-        internal System.Windows.Controls.Button MoveButton;
-        
-        internal System.Windows.Controls.Primitives.Popup MovePopup;
-        
-        internal System.Windows.Controls.ItemsControl PoolList;
-        
-        internal System.Windows.Controls.Button SendButton;
-        
-        internal System.Windows.Controls.Border CommentBorder;
-        
-        internal System.Windows.Controls.TextBox CommentBox;
-        
-        internal System.Windows.Controls.Primitives.Popup CommentTagPopup;
-        
-        internal System.Windows.Controls.TextBlock CommentTagNotFound;
-        
-        internal System.Windows.Controls.ItemsControl CommentUserList;
-        
-        internal Microsoft.Web.WebView2.Wpf.WebView2 Web;
-        
-        internal System.Windows.Controls.ScrollViewer Scroller;
-        
-        private bool _contentLoaded;
-        
         public TicketControl() {
             InitializeComponent();
         }
         
-        private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
+        private async void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
+            if (e.OldValue is TicketViewModel old) {
+                old.WebView = null;
+            }
             model = DataContext as TicketViewModel;
             if (model != null) {
                 model.WebView = Web;
             }
             Scroller.ScrollToHome();
+            try {
+                if (model != null && !model.IsInitialized) {
+                    await model.Initialize();
+                }
+                model?.UpdateBrowser();
+            } catch (Exception ex) {
+                App.LogException(ex, true);
+            }
         }
         
         private async void Border_PreviewMouseDown(object sender, MouseButtonEventArgs e) {
@@ -569,63 +534,6 @@ namespace Ticket.WPF.Controls {
         private async void FileItem_Click(object sender, EventArgs e) {
             if (sender is FrameworkElement frame && frame.DataContext is Data.FileItem file) {
                 await model.ShowTicketFile(file);
-            }
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "6.0.9.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Ticket;V1.11.0.0;component/controls/ticketcontrol.xaml", System.UriKind.Relative);
-            
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "6.0.9.0")]
-        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "6.0.9.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IStyleConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 5:
-            ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.RemoveTag_Click);
-            break;
-            case 17:
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Template_Click);
-            break;
-            case 21:
-            ((System.Windows.Controls.DockPanel)(target)).PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(this.SetUser_PreviewMouseDown);
-            break;
-            case 25:
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Draft_Click);
-            break;
-            case 30:
-            ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.Pool_Click);
-            break;
-            case 43:
-            ((System.Windows.Controls.DockPanel)(target)).PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(this.TagUser_PreviewMouseDown);
-            break;
-            case 50:
-            ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MoveItem_Click);
-            break;
-            case 51:
-            ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.ForwardMail_Click);
-            break;
-            case 52:
-            ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.RemoveItem_Click);
-            break;
             }
         }
     }
