@@ -105,7 +105,6 @@ namespace Ticket.WPF.ViewModel
                 Created = DateTime.Now,
                 User = General.User,
                 Identity = identity,
-                Type = TicketType.Callback,
                 Deadline = DateTime.TryParse(When, out DateTime when) ? when : null,
                 Title = Handler.Title,
                 Contact = string.IsNullOrWhiteSpace(Handler.Contact) ? null : Handler.Contact,
