@@ -85,11 +85,6 @@ namespace Ticket.WPF.Connection
             JSONObject reply;
             try
             {
-                if (!context.Request.IsLocal)
-                {
-                    context.Response.StatusCode = 403;
-                    throw new InvalidOperationException("Only requests from this machine are taken");
-                }
                 string body;
                 using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                 {
