@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using Ticket.WPF.Util;
@@ -39,15 +38,7 @@ namespace Ticket.WPF.Dialog
                 CanInstall = false;
                 Message = "Die WebView2 Runtime wird installiert...";
 
-                string root = Path.Combine(Path.GetTempPath(), "dorbevel_ticket");
-                Directory.CreateDirectory(root);
-                string setup = Path.Combine(root, "MicrosoftEdgeWebview2Setup.exe");
-                using (HttpClient client = new HttpClient())
-                {
-                    await File.WriteAllBytesAsync(setup, await client.GetByteArrayAsync(BootstrapperUrl));
-                }
-
-                using (Process? process = Process.Start(new ProcessStartInfo(setup, "/install") { UseShellExecute = true }))
+                using (Process? process = await WebUtils.DownloadAndStart(BootstrapperUrl, "MicrosoftEdgeWebview2Setup.exe", "/install"))
                 {
                     if (process is not null) await process.WaitForExitAsync();
                 }

@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using System.Diagnostics;
 
 namespace Ticket.WPF.Util
 {
@@ -35,6 +36,20 @@ namespace Ticket.WPF.Util
                 return new InstallInfo(InstallType.PerUser, user);
 
             return new InstallInfo(InstallType.NotInstalled, null);
+        }
+
+        /// <summary>
+        /// Downloads an installer into %TEMP%/dorbevel_ticket and starts it.
+        /// </summary>
+        public static async Task<Process?> DownloadAndStart(string url, string fileName, string arguments = "")
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dorbevel_ticket", fileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+            using (HttpClient client = new HttpClient())
+            {
+                await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(url));
+            }
+            return Process.Start(new ProcessStartInfo(file, arguments) { UseShellExecute = true });
         }
 
         private static string? ReadVersion(RegistryKey root, string path)

@@ -2,14 +2,13 @@ using LORVAREL.Core.Exceptions;
 using LORVAREL.Core.Util;
 using System;
 using System.Collections.ObjectModel;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Ticket.WPF.Connection;
 using Ticket.WPF.Data;
 using Ticket.WPF.Dialog;
+using Ticket.WPF.Util;
 
 namespace Ticket.WPF.ViewModel
 {
@@ -184,13 +183,7 @@ namespace Ticket.WPF.ViewModel
         {
             try
             {
-                string file = Path.Combine(Path.GetTempPath(), "dorbevel_ticket", "windowsdesktop-runtime-6-win-x64.exe");
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                using (HttpClient client = new HttpClient())
-                {
-                    await File.WriteAllBytesAsync(file, await client.GetByteArrayAsync(DotNet6Installer));
-                }
-                Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
+                await WebUtils.DownloadAndStart(DotNet6Installer, "windowsdesktop-runtime-6-win-x64.exe");
             }
             catch (Exception ex)
             {
