@@ -54,7 +54,7 @@ namespace LORVAREL.Core.Tests
             Error.AppName = "Ticket";
             var error = new Error { Time = new DateTime(2024, 6, 3, 10, 0, 0), AppVersion = "1.0", Title = "Absturz", Type = "NullReferenceException", Message = "Object reference not set", Traces = new[] { "at A", "at B" } };
 
-            await new TicketConnection(null).ReportError(error.GetTicketJson("Protokoll", null, null));
+            await new TicketConnection("Ticket/1.0").ReportError(error.GetTicketJson("Protokoll", null, null));
             var report = Assert.Single(server.Data.ErrorReports);
             Assert.Equal(("Absturz", "Protokoll", "Ticket", "Object reference not set", 2), ((string)report["title"], (string)report["notes"], (string)report["application"]["name"], (string)report["error"]["message"], report["traces"].AsArray().Count));
         }

@@ -34,7 +34,7 @@ namespace LORVAREL.Core.Connection
             // The path is appended by plain string concatenation, so it must begin with a slash.
             var reqUri = new Uri((uri ?? ticketUrl) + path);
             var message = new HttpRequestMessage(method, reqUri);
-            message.Headers.TryAddWithoutValidation("User-Agent", userAgent);
+            message.Headers.Add("User-Agent", userAgent);
             if (content != null)
             {
                 message.Content = new StringContent(content.ToJson(false), Encoding.UTF8, "application/json");
