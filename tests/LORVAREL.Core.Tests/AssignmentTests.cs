@@ -225,6 +225,7 @@ namespace LORVAREL.Core.Tests
             model.RootAssignment.BreakTimes.Add(new TimeInterval(TimeSpan.FromHours(11), TimeSpan.FromHours(11.5), true));
             Assert.Equal((-1, AssignmentValidationError.ToolsNotConfirmed), model.Validate());
             model.Tools = "Heckenschere";
+            model.Coupon = Gutscheincode.FromString("sommer 24");
             Assert.Equal((-1, AssignmentValidationError.None), model.Validate());
             Assert.Empty(await model.ValidateAtlasTimes());
             Assert.False(model.CheckShortageFee());
@@ -235,6 +236,7 @@ namespace LORVAREL.Core.Tests
             var stored = test.Server.Data.Assignments.Single(x => x.Id == model.AssignmentID);
             Assert.Equal((5, "30"), (stored.Status, stored.Settlement["Val2"].Split('|')[1]));
             Assert.Contains("Hecke geschnitten", stored.Settlement["Val5"]);
+            Assert.Equal("SOMMER24", stored.Settlement["Val4"]);
             Assert.Contains("11:00", stored.Settlement["Val8"]);
             Assert.True(complete.SynchronizedAssignment);
             Assert.Equal(new object[] { "Save " + complete, "DeleteOfflineAssignment " + model.AssignmentID }, db.Calls);

@@ -135,7 +135,8 @@ namespace LORVAREL.Core.Tests
             var walk = new GPSTime(T0.AddSeconds(10), new GPSTuple(53.0001, 8.0));
             Assert.True((await model.AddWayPoint(start, false)).IsInsideAccelerationLimit);
             Assert.True((await model.AddWayPoint(walk, false)).IsInsideAccelerationLimit);
-            Assert.Equal(GPSTuple.Distance(start, walk) / 10, model.LastVelocity, 3);
+            // 0.0001° of latitude is 11.12 m on the great circle.
+            Assert.Equal(1.112, model.LastVelocity, 3);
             // 1 km in one second, and a fix older than the last one.
             Assert.False((await model.AddWayPoint(new GPSTime(T0.AddSeconds(11), new GPSTuple(53.01, 8.0)), false)).IsInsideAccelerationLimit);
             Assert.False((await model.AddWayPoint(new GPSTime(T0.AddSeconds(5), new GPSTuple(53.0, 8.0)), false)).IsInsideAccelerationLimit);

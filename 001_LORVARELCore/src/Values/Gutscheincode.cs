@@ -9,7 +9,7 @@ namespace LORVAREL.Core.Values
     /// group the code and letters are upper-cased, so "ab12-cd34" and "AB12 CD34" are the same
     /// code "AB12CD34".
     /// </summary>
-    public sealed class Gutscheincode : IEquatable<Gutscheincode>
+    public sealed class Gutscheincode
     {
         private readonly string _code;
 
@@ -65,19 +65,5 @@ namespace LORVAREL.Core.Values
             }
             return sb.ToString();
         }
-
-        public static bool operator ==(Gutscheincode a, Gutscheincode b)
-        {
-            if (ReferenceEquals(a, b)) return true;
-            if (a is null || b is null) return false;
-            return a.Equals(b);
-        }
-        public static bool operator !=(Gutscheincode a, Gutscheincode b) => !(a == b);
-
-        public override int GetHashCode() => _code.GetHashCode();
-        public override bool Equals(object obj) => Equals(obj as Gutscheincode);
-        public bool Equals(Gutscheincode other) => other is not null && _code == other._code;
-
-        public override string ToString() => _code;
     }
 }
