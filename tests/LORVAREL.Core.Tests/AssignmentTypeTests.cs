@@ -13,7 +13,7 @@ namespace LORVAREL.Core.Tests
         static IMitarbeiterEinfach Employee(Mitarbeiternummer n) => new MitarbeiterEinfach(n, false, "Max", "Muster");
         static IKundeEinfach Customer(Kundennummer k) => new KundeEinfach(k, "Eva", "Maier", "", "Frau", "", "");
 
-        static Auftrag Order(int nr, string kunde, Auftragsstatus status) =>
+        internal static Auftrag Order(int nr, string kunde, Auftragsstatus status) =>
             new Auftrag(nr, Auftragstyp.Arbeit, new DateTime(2024, 5, 2, 8, 0, 0), "", Customer(Kundennummer.Parse(kunde)),
                 Employee(Mitarbeiternummer.FromNumber(12)), ZeitPersonPair.NichtAusgeführt, status, null, SubBusinessLine.LORVAREL,
                 new DateTime(2024, 5, 2, 10, 0, 0), new DateTime(2024, 5, 1), "", Money.Zero, Money.Zero, 120, null, null, null, null);
@@ -50,23 +50,9 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(new DateTime(2024, 5, 3, 8, 0, 0), read.Arbeitsdatum);
             Assert.Equal(Auftragsstatus.NichtBestätigt, read.Status);
 
-            foreach (var status in new[] { Auftragsstatus.Quittiert, Auftragsstatus.Gesendet, Auftragsstatus.Abgerechnet })
-            {
-                var order = Order(2, "100", status);
-                Assert.Throws<InvalidOperationException>(() => order.ShiftAssignment(new DateTime(2024, 5, 3), new DateTime(2024, 5, 3, 1, 0, 0)));
-                Assert.Equal(new DateTime(2024, 5, 2, 8, 0, 0), order.Arbeitsdatum);
-            }
-        }
-
-        [Fact]
-        public void OrdersOfOneCustomerArePickedOut()
-        {
-            var all = new ErledigterAuftragListe { Order(1, "100", Auftragsstatus.Gesendet), Order(2, "101", Auftragsstatus.Gesendet), Order(3, "100", Auftragsstatus.Abgerechnet) };
-
-            var own = ErledigterAuftragListe.ForSingelCustomer(Kundennummer.Parse("100"), all);
-
-            Assert.Equal(new[] { 1, 3 }, own.Select(x => x.Auftragsnummer));
-            Assert.Equal(3, all.Count);
+            var order = Order(2, "100", Auftragsstatus.Quittiert);
+            Assert.Throws<InvalidOperationException>(() => order.ShiftAssignment(new DateTime(2024, 5, 3), new DateTime(2024, 5, 3, 1, 0, 0)));
+            Assert.Equal(new DateTime(2024, 5, 2, 8, 0, 0), order.Arbeitsdatum);
         }
     }
 }

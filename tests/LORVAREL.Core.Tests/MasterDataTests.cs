@@ -1,6 +1,7 @@
 using LORVAREL.Core.Connection;
 using LORVAREL.Core.Exceptions;
 using LORVAREL.Core.Materials;
+using LORVAREL.Core.Materials.Assignments;
 using LORVAREL.Core.Materials.Customer;
 using LORVAREL.Core.Materials.Employee;
 using LORVAREL.Core.Materials.Office;
@@ -90,6 +91,10 @@ namespace LORVAREL.Core.Tests
             Assert.Equal((M(12.5m), M(8m), kunde.Juniorrabatt, kunde.Seniorrabatt, kunde.Profirabatt), (found.DefaultAnfahrtskosten, found.DefaultAnfahrtserstattung_MA, found.Juniorrabatt, found.Seniorrabatt, found.Profirabatt));
             Assert.Equal(("Flyer", "Hund im Garten", DateTime.Today, "0170 1234567:mobil"), (found.AngeworbenVon, found.Notizen, found.KundeSeit.Date, found.Telefon.ToDatenbankString()));
             Assert.Equal((1, "Rückruf", kunde.Kundennummer), (found.Wiedervorlagen[0].ID, found.Wiedervorlagen[0].Title, found.Wiedervorlagen[0].Customer));
+            var bills = new Kundenabrechnungsliste();
+            found.KundenInfoErweitern(bills, new ErledigterAuftragListe { AssignmentTypeTests.Order(1, "20002", Auftragsstatus.Gesendet), AssignmentTypeTests.Order(2, "100", Auftragsstatus.Gesendet) });
+            Assert.Same(found, bills.Kunde);
+            Assert.Equal(1, Assert.Single(found.Aufträge).Auftragsnummer);
 
             var change = new Customer(found) { Notizen = "Hund ist weg" };
             change.Wiedervorlagen.Add(new SimpleCustomerReminder(-1, change.Kundennummer, false, new DateTime(2025, 6, 1), "Pflege", ""));
