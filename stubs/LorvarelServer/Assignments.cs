@@ -151,7 +151,7 @@ namespace Stubs
 			return new object[]
 			{
 				a.Id, a.Type, DbTime(a.Start), a.Description,
-				a.Customer, customer?.Forename, customer?.Surname, "", customer?.Salutation, "", customer?.Business == true ? customer.Surname : "",
+				a.Customer, customer?.Forename, customer?.Surname, customer?.Alias, customer?.Salutation, customer?.Title, customer?.Company,
 				a.Employee, employee?.Forename, employee?.Surname,
 				a.SettledBy, a.Settled == null ? "0000-00-00 00:00:00" : DbTime(a.Settled), a.Status, "", a.SubBusinessLine,
 				DbTime(a.End), DbTime(a.Created), a.Notes, a.ArrivalFee, a.TravelBonus, (int)(a.End - a.Start).TotalMinutes,
@@ -165,8 +165,8 @@ namespace Stubs
 			var team = Data.Assignments.Where(x => a.Team != 0 && x.Team == a.Team && x.Id != a.Id).Select(x => x.Employee);
 			return AssignmentFields(a).Concat(new object[]
 			{
-				a.Extras, customer?.Street, customer?.Location, customer?.PostalCode, customer?.Country, "",
-				string.IsNullOrEmpty(customer?.Phone) ? "" : customer.Phone + ":", string.Join(",", team), "", a.EmployeeNotes, a.EmployerNotes, a.Checklist, a.Tariff,
+				a.Extras, customer?.Street, customer?.Location, customer?.PostalCode, customer?.Country, customer?.Extra,
+				customer?.Phone, string.Join(",", team), customer?.Notes, a.EmployeeNotes, a.EmployerNotes, a.Checklist, a.Tariff,
 			}).ToArray();
 		}
 
