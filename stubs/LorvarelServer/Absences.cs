@@ -71,7 +71,7 @@ namespace Stubs
 			return Reply.List(absences, x => new object[]
 			{
 				x.a.Id, x.e.Number, x.e.Inactive, x.e.Forename, x.e.Surname, x.a.Start, x.a.End, x.a.Reason,
-				new DateTimeOffset(x.a.Created).ToUnixTimeSeconds(), x.a.Creator, x.a.Notes, "",
+				UnixTime(x.a.Created), x.a.Creator, x.a.Notes, "",
 			});
 		}
 
@@ -84,7 +84,7 @@ namespace Stubs
 				return "false|Nur ins wird unterstützt";
 			var absence = new Absence
 			{
-				Id = Data.Absences.Select(a => a.Id).DefaultIfEmpty().Max() + 1,
+				Id = NextId(Data.Absences, a => a.Id),
 				Employee = user.Number, Start = ParseDate(r.Arg(2)), End = ParseDate(r.Arg(3)), Reason = r.Arg(4), Notes = r.Arg(5),
 				Created = DateTime.Now, Creator = user.Number,
 			};
@@ -109,7 +109,7 @@ namespace Stubs
 		Reply SetVacationRequest(Request r)
 		{
 			_ = r.User;
-			var request = new VacationRequest { Id = Data.VacationRequests.Select(v => v.Id).DefaultIfEmpty().Max() + 1, Fields = r.Args };
+			var request = new VacationRequest { Id = NextId(Data.VacationRequests, v => v.Id), Fields = r.Args };
 			Data.VacationRequests.Add(request);
 			return Reply.Json(request.Id);
 		}
@@ -131,7 +131,7 @@ namespace Stubs
 		Reply SetReimbursement(Request r)
 		{
 			_ = r.User;
-			var claim = new Reimbursement { Id = Data.Reimbursements.Select(x => x.Id).DefaultIfEmpty().Max() + 1, Fields = r.Args };
+			var claim = new Reimbursement { Id = NextId(Data.Reimbursements, x => x.Id), Fields = r.Args };
 			for (int i = 2; r["Val" + i] != null; i++)
 				claim.Expenses.Add(r["Val" + i].Split('|'));
 			Data.Reimbursements.Add(claim);

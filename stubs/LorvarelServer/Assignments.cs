@@ -86,8 +86,6 @@ namespace Stubs
 
 		static string Part(string[] list, int i) => i < list.Length ? list[i] : "";
 
-		static string DbTime(DateTime? time) => time?.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) ?? "";
-
 		static string[] Fields(string encoded) => string.IsNullOrEmpty(encoded) ? new string[0] : encoded.Split('|');
 
 		Assignment FindAssignment(string id) => Data.Assignments.FirstOrDefault(a => a.Id.ToString() == id) ?? throw new InvalidOperationException("Auftrag nicht gefunden");
@@ -129,7 +127,7 @@ namespace Stubs
 			int teamID = team.Length > 1 && Part(team, 1) != "0" ? FindAssignment(team[1]).Team : team.Length > 0 && Part(team, 0) != "0" ? int.Parse(team[0]) : 0;
 			var created = employees.Select((e, i) => new Assignment
 			{
-				Id = Data.Assignments.Select(a => a.Id).DefaultIfEmpty(1000).Max() + 1 + i,
+				Id = NextId(Data.Assignments, a => a.Id, 1000) + i,
 				Type = r.Arg(0), SubBusinessLine = r.Arg(1), Employee = e, Customer = r.Arg(4), Description = r.Arg(5),
 				Start = start, End = end, Created = DateTime.Now, Notes = r.Arg(11), FixPrice = r.Arg(12),
 				EmployerNotes = Part(val3, 0), Checklist = Part(val3, 1), Tariff = Part(Split(Part(val3, 2)), i),
@@ -153,7 +151,7 @@ namespace Stubs
 				a.Id, a.Type, DbTime(a.Start), a.Description,
 				a.Customer, customer?.Forename, customer?.Surname, customer?.Alias, customer?.Salutation, customer?.Title, customer?.Company,
 				a.Employee, employee?.Forename, employee?.Surname,
-				a.SettledBy, a.Settled == null ? "0000-00-00 00:00:00" : DbTime(a.Settled), a.Status, "", a.SubBusinessLine,
+				a.SettledBy, DbTime(a.Settled, NoTime), a.Status, "", a.SubBusinessLine,
 				DbTime(a.End), DbTime(a.Created), a.Notes, a.ArrivalFee, a.TravelBonus, (int)(a.End - a.Start).TotalMinutes,
 				DbTime(a.StatusChanged), a.Status >= 5 ? DbTime(a.Settled) : "", string.Join(",", a.Machines), a.ManualMachines.Count == 0 ? "" : manual.ToJsonString(),
 			};
@@ -175,7 +173,7 @@ namespace Stubs
 		Reply GetAssignments(Request r)
 		{
 			_ = r.User;
-			DateTime from = DateTime.Parse(r.Arg(1), CultureInfo.InvariantCulture), to = DateTime.Parse(r.Arg(2), CultureInfo.InvariantCulture);
+			DateTime from = ParseDate(r.Arg(1)), to = ParseDate(r.Arg(2));
 			return Reply.List(Data.Assignments.Where(a => from <= a.Start && a.Start <= to), AssignmentFields);
 		}
 
@@ -290,8 +288,8 @@ namespace Stubs
 			// where the loader reads them as numbers.
 			JsonArray Rows(string list, int width, params int[] numeric) => new JsonArray(Split(list, '`').Where(_ => list != "").Chunk(width)
 				.Select(row => (JsonNode)new JsonArray(row.Select((v, i) => v == "" || v == "<null>" ? null
-					: numeric.Contains(i) ? JsonValue.Create(decimal.Parse(v, CultureInfo.InvariantCulture)) : (JsonNode)JsonValue.Create(v)).ToArray())).ToArray());
-			var template = a[0] == "ins" ? new AssignmentTemplate { Id = Data.AssignmentTemplates.Select(t => t.Id).DefaultIfEmpty(0).Max() + 1 }
+					: numeric.Contains(i) ? JsonValue.Create(Number(v)) : (JsonNode)JsonValue.Create(v)).ToArray())).ToArray());
+			var template = a[0] == "ins" ? new AssignmentTemplate { Id = NextId(Data.AssignmentTemplates, t => t.Id) }
 				: Data.AssignmentTemplates.FirstOrDefault(t => t.Id.ToString() == a[1]);
 			if (template == null)
 				return "false|Vorlage nicht gefunden";
@@ -318,7 +316,7 @@ namespace Stubs
 		Reply GetEstimatedWorkTime(Request r)
 		{
 			_ = r.User;
-			var day = r.Arg(0) == "a" ? FindAssignment(r.Arg(1)).Start.Date : DateTime.Parse(r.Arg(1), CultureInfo.InvariantCulture);
+			var day = r.Arg(0) == "a" ? FindAssignment(r.Arg(1)).Start.Date : ParseDate(r.Arg(1));
 			var employees = r.Arg(0) == "a" ? Data.Assignments.Where(a => a.Id.ToString() == r.Arg(1) || a.Team != 0 && a.Team == FindAssignment(r.Arg(1)).Team).Select(a => a.Employee)
 				: new[] { int.Parse(r.Arg(2)) };
 			var result = new JsonObject();

@@ -2,7 +2,6 @@
 // travel times and direct debit mandates (job J3). Fields are kept as the library sends them
 // and answered in the order of the Kunde constructor that LORVARELConnection.GetCustomerData
 // hands them to.
-using System.Globalization;
 using System.Text.Json.Nodes;
 
 namespace Stubs
@@ -104,10 +103,6 @@ namespace Stubs
 
 	public partial class LorvarelServer
 	{
-		/// <summary>Seconds since 1970 of a local time, as Converter.UnixTimeStampToDateTime reads them; "" for none.</summary>
-		internal static object UnixTime(DateTime? time)
-			=> time == null ? "" : new DateTimeOffset(DateTime.SpecifyKind(time.Value, DateTimeKind.Local)).ToUnixTimeSeconds();
-
 		static object[] AddressFields(string street, string location, string postalCode, string country, string extra, decimal? lat, decimal? lon)
 			=> new object[] { street, location, postalCode, country, extra, lat, lon };
 
@@ -143,10 +138,6 @@ namespace Stubs
 			}), CustomerFields);
 		}
 
-		static decimal Number(string value) => decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
-
-		static decimal? NumberOrNull(string value) => string.IsNullOrWhiteSpace(value) ? null : Number(value);
-
 		// The 55 fields of LORVARELConnection.SetCustomerData. A negative id creates the customer;
 		// the reply then carries its id, number and creditor number. Every reply ends with the new
 		// ids of the reminders sent without one, comma-separated in the order they came.
@@ -163,8 +154,8 @@ namespace Stubs
 			{
 				c = new Customer
 				{
-					Id = Data.Customers.Select(x => x.Id).DefaultIfEmpty(0).Max() + 1,
-					Number = (Data.Customers.Select(x => int.Parse(x.Number)).DefaultIfEmpty(0).Max() + 1).ToString(),
+					Id = NextId(Data.Customers, x => x.Id),
+					Number = NextId(Data.Customers, x => int.Parse(x.Number)).ToString(),
 					Created = DateTime.Now,
 				};
 				Data.Customers.Add(c);
@@ -183,7 +174,7 @@ namespace Stubs
 			c.Sms = a[31]; c.Dratavan = a[32] == "1"; c.DratavanFields = a[33..44]; c.Title = a[44];
 
 			var created = new List<int>();
-			int nextReminder = Data.Customers.SelectMany(x => x.Reminders).Select(x => x.Id).DefaultIfEmpty(0).Max() + 1;
+			int nextReminder = NextId(Data.Customers.SelectMany(x => x.Reminders), x => x.Id);
 			c.Reminders = a[30].Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(line =>
 			{
 				var t = line.Split(',');

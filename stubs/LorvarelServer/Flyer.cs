@@ -82,16 +82,12 @@ namespace Stubs
 	public sealed record FlyerPseudonym(Guid Id, string Name, int Employee, bool InUse);
 
 	/// <summary>An uploaded waypoint (Area null) or flyer point.</summary>
-	public sealed record FlyerPoint(int Id, Guid Pseudo, int Employee, int? Area, DateTime Time, double Lat, double Lon, double Accuracy);
+	public sealed record FlyerPoint(int Id, Guid Pseudo, int Employee, int? Area, DateTime Time, decimal Lat, decimal Lon, decimal Accuracy);
 
 	public sealed record ManualDistributionRecord(int Id, int Distribution, int Area, string CreatedUtc, int Employee);
 
 	public partial class LorvarelServer
 	{
-		static string MySqlTime(DateTime? time) => time?.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) ?? "0000-00-00 00:00:00";
-
-		static double Coordinate(string text) => double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
-
 		[Command("createPseudo")]
 		Reply CreatePseudonym(Request r)
 		{
@@ -108,7 +104,7 @@ namespace Stubs
 			return Reply.List(Data.Distributions.Where(d => (r.Arg(1) == "1" || d.Employee == user.Number) && (r.Arg(0) == "1" || d.Active)), d =>
 			{
 				var employee = Data.Employees.FirstOrDefault(e => e.Number == d.Employee);
-				return new object[] { d.Id, d.Area, d.Employee, employee?.Forename, employee?.Surname, MySqlTime(d.Created), MySqlTime(d.CheckIn), MySqlTime(d.CheckOut), d.Note, d.FileNumber, d.Flyers, d.Active };
+				return new object[] { d.Id, d.Area, d.Employee, employee?.Forename, employee?.Surname, DbTime(d.Created), DbTime(d.CheckIn, NoTime), DbTime(d.CheckOut, NoTime), d.Note, d.FileNumber, d.Flyers, d.Active };
 			});
 		}
 
@@ -161,7 +157,7 @@ namespace Stubs
 		{
 			_ = r.User;
 			var (pseudo, area, last) = (Guid.Parse(r.Arg(0)), int.Parse(r.Arg(1)), int.Parse(r.Arg(2)));
-			return Reply.List(Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area && p.Id > last), p => new object[] { p.Id, p.Lat, p.Lon, MySqlTime(p.Time) });
+			return Reply.List(Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area && p.Id > last), p => new object[] { p.Id, p.Lat, p.Lon, p.Time });
 		}
 
 		// The last position (waypoint or flyer point) of every other pseudonym that distributes in
@@ -175,7 +171,7 @@ namespace Stubs
 			return Reply.List(friends, friend =>
 			{
 				var last = Data.Waypoints.Concat(Data.Flyerpoints).Where(p => p.Pseudo == friend).MaxBy(p => p.Time);
-				return new object[] { Data.Pseudonyms.FirstOrDefault(x => x.Id == friend)?.Name, last.Lat, last.Lon, MySqlTime(last.Time) };
+				return new object[] { Data.Pseudonyms.FirstOrDefault(x => x.Id == friend)?.Name, last.Lat, last.Lon, last.Time };
 			});
 		}
 
@@ -189,7 +185,7 @@ namespace Stubs
 
 		static object AddPoint(List<FlyerPoint> list, Employee user, string pseudo, int? area, string time, string lat, string lon, string accuracy)
 		{
-			var point = new FlyerPoint(list.Count + 1, Guid.Parse(pseudo), user.Number, area, DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), Coordinate(lat), Coordinate(lon), Coordinate(accuracy));
+			var point = new FlyerPoint(list.Count + 1, Guid.Parse(pseudo), user.Number, area, ParseDate(time), Number(lat), Number(lon), Number(accuracy));
 			list.Add(point);
 			return point.Id;
 		}

@@ -12,6 +12,7 @@
 // server, [Command("POST /path", Site.Ticket)]. Without Open = true a command is refused unless
 // the request carries a valid session; r.User refuses it unless that session is logged in.
 // Requests are handled one at a time, so handlers need no locking.
+using System.Globalization;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -193,6 +194,28 @@ namespace Stubs
 
 		/// <summary>The sessions of one server; getStart adds, logout removes.</summary>
 		protected Dictionary<string, Session> Sessions(Site site) => sites[site].Sessions;
+
+		// Text formats of the fields, as the library's Converter writes and reads them, and new ids;
+		// shared by the area files.
+		const string DateFormat = "yyyy-MM-dd";
+		const string DateTimeFormat = "yyyy-MM-dd HH:mm:ss";
+		/// <summary>A date time field with no value, where the library reads a date time all the same.</summary>
+		const string NoTime = "0000-00-00 00:00:00";
+
+		internal static string DbTime(DateTime? time, string none = "") => time?.ToString(DateTimeFormat, CultureInfo.InvariantCulture) ?? none;
+
+		static DateTime ParseDate(string text) => DateTime.ParseExact(text, new[] { DateTimeFormat, DateFormat }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+
+		static decimal Number(string value) => decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
+
+		static decimal? NumberOrNull(string value) => string.IsNullOrWhiteSpace(value) ? null : Number(value);
+
+		/// <summary>Seconds since 1970 of a local time, as Converter.UnixTimeStampToDateTime reads them; "" for none.</summary>
+		static object UnixTime(DateTime? time)
+			=> time == null ? "" : new DateTimeOffset(DateTime.SpecifyKind(time.Value, DateTimeKind.Local)).ToUnixTimeSeconds();
+
+		/// <summary>One above the highest id in the list (none + 1 for an empty list).</summary>
+		static int NextId<T>(IEnumerable<T> list, Func<T, int> id, int none = 0) => list.Select(id).DefaultIfEmpty(none).Max() + 1;
 	}
 
 	public enum Site { Main, Atlas, Ticket }

@@ -52,7 +52,7 @@ namespace Stubs
 		Reply GetCallLog(Request r)
 		{
 			var office = r.User.Office;
-			var since = r.Arg(0) is { Length: > 0 } s ? DateTime.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue;
+			var since = r.Arg(0) is { Length: > 0 } s ? ParseDate(s) : DateTime.MinValue;
 			var max = r.Arg(1) is { Length: > 0 } m ? int.Parse(m) : int.MaxValue;
 			return Reply.List(Data.Calls.Where(c => c.Office == office && c.LastEdit >= since).OrderBy(c => c.LastEdit).Take(max), c => new object[]
 			{
@@ -86,7 +86,7 @@ namespace Stubs
 			var now = DateTime.Now;
 			var call = new LoggedCall
 			{
-				Id = Data.Calls.Select(c => c.Id).DefaultIfEmpty(0).Max() + 1, Office = user.Office, From = r.Arg(4) ?? "", To = r.Arg(1),
+				Id = NextId(Data.Calls, c => c.Id), Office = user.Office, From = r.Arg(4) ?? "", To = r.Arg(1),
 				User = user.User, Direction = "OUT", Time = now, LastEdit = now, Device = r.Arg(3),
 			};
 			Data.Calls.Add(call);

@@ -5,7 +5,6 @@
 // ParseQuote / ParseQuoteTaskItem read: items as text, splitter, index, article, name, quantity, unit,
 // single price, tax factor, notes, link, parent place, quote number (the price sum is not kept; the
 // library computes it). Global templates (getQ with 1) come from the data file.
-using System.Globalization;
 
 namespace Stubs
 {
@@ -105,16 +104,16 @@ namespace Stubs
 			var items = fields.Chunk(width).Select(f => new SavedQuoteItem
 			{
 				Index = f[0], Article = int.TryParse(f[1], out var article) ? article : null, Name = f[2],
-				Quantity = decimal.Parse(f[3], CultureInfo.InvariantCulture), Unit = f[4],
-				Price = decimal.Parse(f[5], CultureInfo.InvariantCulture),
-				TaxFactor = decimal.Parse(f[6], CultureInfo.InvariantCulture),
+				Quantity = Number(f[3]), Unit = f[4],
+				Price = Number(f[5]),
+				TaxFactor = Number(f[6]),
 				IsText = f[8] == "1", IsSplitter = f[9] == "1",
 				Notes = width == 13 ? f[10] : "", LinkToChildrenSum = width == 13 && f[11] == "1", Parent = width == 13 ? int.Parse(f[12]) : 0,
 			}).ToList();
 
 			if (stored == null)
 			{
-				number = Data.Quotes.Select(q => q.Number).DefaultIfEmpty(0).Max() + 1;
+				number = NextId(Data.Quotes, q => q.Number);
 				stored = new SavedQuote { Number = number, Office = office };
 				Data.Quotes.Add(stored);
 			}
@@ -128,8 +127,8 @@ namespace Stubs
 			stored.LaterChanges = a[9];
 			(stored.NotesEmployer, stored.NotesEmployee, stored.NotesPlanning) = (a[10], a[11], a[12]);
 			(stored.TextSalutation, stored.TextFirstLine, stored.TextPlanningExecution) = (a[13], a[14], a[15]);
-			stored.TaxReduced = decimal.Parse(a[16], CultureInfo.InvariantCulture);
-			stored.TaxFull = decimal.Parse(a[17], CultureInfo.InvariantCulture);
+			stored.TaxReduced = Number(a[16]);
+			stored.TaxFull = Number(a[17]);
 			stored.Analytics = r["lytics"];
 			return number.ToString();
 		}

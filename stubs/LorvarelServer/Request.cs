@@ -156,7 +156,7 @@ namespace Stubs
 		{
 			null => "",
 			bool b => b ? "1" : "0",
-			DateTime time => time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+			DateTime time => LorvarelServer.DbTime(time),
 			IFormattable number => number.ToString(null, CultureInfo.InvariantCulture),
 			_ => value.ToString().Replace("|", ""),
 		};

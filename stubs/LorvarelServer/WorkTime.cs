@@ -90,11 +90,6 @@ namespace Stubs
 
 	public partial class LorvarelServer
 	{
-		const string DateFormat = "yyyy-MM-dd";
-		const string DateTimeFormat = "yyyy-MM-dd HH:mm:ss";
-
-		static DateTime ParseDate(string text) => DateTime.ParseExact(text, new[] { DateTimeFormat, DateFormat }, CultureInfo.InvariantCulture, DateTimeStyles.None);
-
 		static string Time(TimeSpan span) => (span < TimeSpan.Zero ? "-" : "") + span.Duration().ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
 
 		// getTRec and setTRec carry Val as key=value pairs.
@@ -111,7 +106,7 @@ namespace Stubs
 			return Reply.List(Data.AtlasDays.Where(d => d.Employee == employee && d.Day >= from && d.Day <= to).OrderBy(d => d.Day), d => new object[]
 			{
 				d.Id, d.Employee, d.Day.ToString(DateFormat), d.Confirmed, d.IsConfirmed, d.IsWorkday, d.IsHoliday,
-				string.Join(",", d.Checkpoints.OrderBy(c => c.Order).Select(c => $"{c.Order},{c.Point.UtcDateTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
+				string.Join(",", d.Checkpoints.OrderBy(c => c.Order).Select(c => $"{c.Order},{DbTime(c.Point.UtcDateTime)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
 				d.EmployeeNotes, d.ExecutiveNotes,
 			});
 		}
@@ -133,7 +128,7 @@ namespace Stubs
 			AtlasDay day;
 			if (p["op"] == "cre")
 			{
-				day = new AtlasDay { Id = Data.AtlasDays.Select(d => d.Id).DefaultIfEmpty().Max() + 1, Employee = int.Parse(p["em"]), Day = ParseDate(p["wd"]).Date };
+				day = new AtlasDay { Id = NextId(Data.AtlasDays, d => d.Id), Employee = int.Parse(p["em"]), Day = ParseDate(p["wd"]).Date };
 				Data.AtlasDays.Add(day);
 			}
 			else
@@ -208,7 +203,7 @@ namespace Stubs
 		// Planned assignments are not part of this area's data.
 		// The Atlas times and time requests of one employee and day, as getEstWT2 (Assignments.cs) answers them.
 		JsonNode AtlasTimesJson(int employee, DateTime date)
-			=> JsonSerializer.SerializeToNode(AtlasTimes(employee, date).Select(t => t.ToString(DateTimeFormat, CultureInfo.InvariantCulture)));
+			=> JsonSerializer.SerializeToNode(AtlasTimes(employee, date).Select(t => DbTime(t)));
 
 		JsonNode TimeRequestsJson(int employee, DateTime date)
 			=> JsonSerializer.SerializeToNode(Data.TimeRequests.Where(q => q.User == employee && q.Start.Date == date).Select(q => new
@@ -216,7 +211,7 @@ namespace Stubs
 				reason = q.Reason,
 				// Start, each break's start and end, end: consecutive pairs are the worked parts.
 				checkpoints = new[] { q.Start }.Concat(q.Breaks.SelectMany(b => b.Select(t => date + t))).Append(q.End)
-					.Select(t => new { date = t.ToString(DateTimeFormat, CultureInfo.InvariantCulture) }),
+					.Select(t => new { date = DbTime(t) }),
 			}));
 
 		// Val: user, assignments, customers, created, start, end, category, subcategory, two breaks'
@@ -227,7 +222,7 @@ namespace Stubs
 			_ = r.User;
 			var request = new TimeRequest
 			{
-				Id = Data.TimeRequests.Select(q => q.Id).DefaultIfEmpty().Max() + 1,
+				Id = NextId(Data.TimeRequests, q => q.Id),
 				User = int.Parse(r.Arg(0)),
 				Assignments = r.Arg(1),
 				Customers = r.Arg(2),
@@ -287,8 +282,8 @@ namespace Stubs
 				assignment = s.Assignment,
 				poi_id = s.PoiId,
 				poi_name = s.PoiName,
-				enterTime = s.EnterTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture),
-				exitTime = s.ExitTime?.ToString(DateTimeFormat, CultureInfo.InvariantCulture) ?? "",
+				enterTime = DbTime(s.EnterTime),
+				exitTime = DbTime(s.ExitTime),
 				isUnexpected = s.IsUnexpected,
 			}));
 		}
