@@ -52,11 +52,7 @@ namespace Stubs
 	public partial class LorvarelServer
 	{
 		static SheetFile Upload(Request r, string text = null, bool isPdf = false)
-		{
-			if (!r.Files.TryGetValue("file", out var file))
-				throw new ArgumentException("Keine Datei empfangen");
-			return new SheetFile { Id = Guid.NewGuid(), FileName = file.FileName, Bytes = file.Bytes, Text = text, IsPdf = isPdf };
-		}
+			=> new SheetFile { Id = Guid.NewGuid(), FileName = r.File.FileName, Bytes = r.File.Bytes, Text = text, IsPdf = isPdf };
 
 		// 12 fields per absence of the user's office whose start year lies in the range asked for.
 		[Command("getAllAusfä")]

@@ -354,7 +354,7 @@ namespace Stubs
 			_ = r.User;
 			if (r["Val2"] == "1")
 				return Reply.Json(true);
-			Data.AssignmentBitmaps.Add((a.Id, r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei")));
+			Data.AssignmentBitmaps.Add((a.Id, r.File));
 			return Reply.Json(true);
 		}
 
@@ -362,7 +362,7 @@ namespace Stubs
 		Reply SaveBlankBitmap(Request r)
 		{
 			_ = r.User;
-			Data.AssignmentBitmaps.Add((0, r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei")));
+			Data.AssignmentBitmaps.Add((0, r.File));
 			return "true";
 		}
 
@@ -381,17 +381,9 @@ namespace Stubs
 		[Command("ccCreateF4A")]
 		Reply CreateAssignmentFile(Request r)
 		{
+			var user = r.User;
 			var a = FindAssignment(r.Arg(0));
-			if (r["Val2"] == "1")
-				return "true";
-			var upload = r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei");
-			var file = new CloudFile
-			{
-				Id = Guid.NewGuid(), Name = upload.FileName, Notes = r.Arg(2), Tags = ParseTags($"/auftrag:{a.Id}/maupload:{r.User.Number}").Select(t => (t.Tag.Id, t.Value)).ToList(),
-				Bytes = upload.Bytes, Creator = r.User.Number, Created = DateTime.Now, LastUploader = r.User.Number, LastUpload = DateTime.Now,
-			};
-			Data.CloudFiles.Add(file);
-			return Reply.True(file.Id);
+			return r["Val2"] == "1" ? "true" : Reply.True(AddCloudFile(r, r.Arg(2), $"/auftrag:{a.Id}/maupload:{user.Number}").Id);
 		}
 
 		// Val: assignment, file; a new version of the photo.

@@ -89,16 +89,18 @@ namespace Stubs
 
 		// Val: notes, tag path; the file comes as the upload part "file".
 		[Command("ccCreateF")]
-		Reply CreateCloudFile(Request r)
+		Reply CreateCloudFile(Request r) => Reply.True(AddCloudFile(r, r.Arg(0), r.Arg(1)).Id);
+
+		/// <summary>Stores the uploaded file as a new cloud file of the signed-in user.</summary>
+		CloudFile AddCloudFile(Request r, string notes, string tagPath)
 		{
-			var upload = r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei");
 			var file = new CloudFile
 			{
-				Id = Guid.NewGuid(), Name = upload.FileName, Notes = r.Arg(0), Tags = ParseTags(r.Arg(1)).Select(t => (t.Tag.Id, t.Value)).ToList(),
-				Bytes = upload.Bytes, Creator = r.User.Number, Created = DateTime.Now, LastUploader = r.User.Number, LastUpload = DateTime.Now,
+				Id = Guid.NewGuid(), Name = r.File.FileName, Notes = notes, Tags = ParseTags(tagPath).Select(t => (t.Tag.Id, t.Value)).ToList(),
+				Bytes = r.File.Bytes, Creator = r.User.Number, Created = DateTime.Now, LastUploader = r.User.Number, LastUpload = DateTime.Now,
 			};
 			Data.CloudFiles.Add(file);
-			return Reply.True(file.Id);
+			return file;
 		}
 
 		// A new version of the file's content.
@@ -106,7 +108,7 @@ namespace Stubs
 		Reply UploadCloudFile(Request r)
 		{
 			var file = FindFile(r.Arg(0));
-			file.Bytes = (r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei")).Bytes;
+			file.Bytes = r.File.Bytes;
 			file.Version++;
 			(file.LastUploader, file.LastUpload) = (r.User.Number, DateTime.Now);
 			return "true";

@@ -59,9 +59,7 @@ namespace Stubs
 		[Command("errUploadFile")]
 		Reply UploadProblemFile(Request r)
 		{
-			if (!r.Files.TryGetValue("file", out var file))
-				return "false|Keine Datei";
-			Data.ProblemFiles.Add(new ProblemFile { Description = r.Arg(0), Notes = r.Arg(1), File = file });
+			Data.ProblemFiles.Add(new ProblemFile { Description = r.Arg(0), Notes = r.Arg(1), File = r.File });
 			return "true";
 		}
 	}

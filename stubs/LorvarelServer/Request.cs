@@ -9,19 +9,7 @@ using System.Text.RegularExpressions;
 
 namespace Stubs
 {
-	public sealed class UploadedFile
-	{
-		public UploadedFile(string fileName, string contentType, byte[] bytes)
-		{
-			FileName = fileName;
-			ContentType = contentType;
-			Bytes = bytes;
-		}
-
-		public string FileName { get; }
-		public string ContentType { get; }
-		public byte[] Bytes { get; }
-	}
+	public sealed record UploadedFile(string FileName, byte[] Bytes);
 
 	public sealed class Request
 	{
@@ -32,8 +20,9 @@ namespace Stubs
 		public string Api { get; private set; }
 		/// <summary>Form fields, from url-encoded or multipart bodies.</summary>
 		public Dictionary<string, string> Form { get; } = new Dictionary<string, string>();
-		/// <summary>Uploaded files by part name (FileUploadHelper names them "file").</summary>
-		public Dictionary<string, UploadedFile> Files { get; } = new Dictionary<string, UploadedFile>();
+		UploadedFile file;
+		/// <summary>The uploaded file (FileUploadHelper's part "file"); refuses the command when none came.</summary>
+		public UploadedFile File => file ?? throw new InvalidOperationException("Keine Datei");
 		/// <summary>The raw body as text (the ticket server's JSON).</summary>
 		public string Body { get; private set; }
 		/// <summary>From the form field PHPSESSID or else the PHPSESSID cookie (einloggen sends no field).</summary>
@@ -103,12 +92,11 @@ namespace Stubs
 				{
 					var headers = Encoding.UTF8.GetString(part.Slice(0, headerEnd));
 					var content = part.Slice(headerEnd + blank.Length).ToArray();
-					var name = Regex.Match(headers, "(?:^|;)\\s*name=\"?([^\";\\r\\n]*)", RegexOptions.Multiline).Groups[1].Value;
 					var fileName = Regex.Match(headers, "filename=\"?([^\";\\r\\n]*)");
 					if (fileName.Success)
-						Files[name] = new UploadedFile(fileName.Groups[1].Value, Regex.Match(headers, "Content-Type:\\s*([^\\r\\n]*)", RegexOptions.IgnoreCase).Groups[1].Value, content);
+						file = new UploadedFile(fileName.Groups[1].Value, content);
 					else
-						Form[name] = Encoding.UTF8.GetString(content);
+						Form[Regex.Match(headers, "(?:^|;)\\s*name=\"?([^\";\\r\\n]*)", RegexOptions.Multiline).Groups[1].Value] = Encoding.UTF8.GetString(content);
 				}
 				start += length;
 			}
