@@ -335,6 +335,7 @@ namespace Stubs
 		[Command("abrechnungM")]
 		Reply SettleAssignment(Request r)
 		{
+			var user = r.User;
 			var a = FindAssignment(r.Arg(0));
 			if (a.Status >= AssignmentStates["Gesendet"] && a.Status != AssignmentStates["Abgesagt"])
 				return "false|Der Auftrag wurde bereits gesendet!";
@@ -342,7 +343,7 @@ namespace Stubs
 			if (coupon != null && !Data.Coupons.Any(c => c.Code == coupon && c.From <= DateTime.Now && DateTime.Now <= c.To))
 				return "false|Der Gutschein ist ungültig";
 			a.Settlement = r.Form.Where(f => f.Key.StartsWith("Val")).ToDictionary(f => f.Key, f => f.Value);
-			(a.Status, a.StatusChanged, a.Settled, a.SettledBy) = (AssignmentStates["Gesendet"], DateTime.Now, DateTime.Now, r.User.Forename + " " + r.User.Surname);
+			(a.Status, a.StatusChanged, a.Settled, a.SettledBy) = (AssignmentStates["Gesendet"], DateTime.Now, DateTime.Now, user.Forename + " " + user.Surname);
 			return "true";
 		}
 
@@ -350,8 +351,8 @@ namespace Stubs
 		[Command("saveAssignmentBitmap")]
 		Reply SaveAssignmentBitmap(Request r)
 		{
-			var a = FindAssignment(r.Arg(0));
 			_ = r.User;
+			var a = FindAssignment(r.Arg(0));
 			if (r["Val2"] == "1")
 				return Reply.Json(true);
 			Data.AssignmentBitmaps.Add((a.Id, r.File));

@@ -107,10 +107,11 @@ namespace Stubs
 		[Command("ccUplF")]
 		Reply UploadCloudFile(Request r)
 		{
+			var user = r.User;
 			var file = FindFile(r.Arg(0));
 			file.Bytes = r.File.Bytes;
 			file.Version++;
-			(file.LastUploader, file.LastUpload) = (r.User.Number, DateTime.Now);
+			(file.LastUploader, file.LastUpload) = (user.Number, DateTime.Now);
 			return "true";
 		}
 

@@ -16,8 +16,6 @@ namespace Stubs
 		public Site Site { get; private set; }
 		/// <summary>The form field cmd; on the ticket server "METHOD /path" (path after /v1).</summary>
 		public string Cmd { get; private set; }
-		/// <summary>The query value v (API version), null when absent.</summary>
-		public string Api { get; private set; }
 		/// <summary>Form fields, from url-encoded or multipart bodies.</summary>
 		public Dictionary<string, string> Form { get; } = new Dictionary<string, string>();
 		UploadedFile file;
@@ -50,7 +48,7 @@ namespace Stubs
 				body = memory.ToArray();
 			}
 
-			var r = new Request { Site = site, Api = http.QueryString["v"], Body = Encoding.UTF8.GetString(body) };
+			var r = new Request { Site = site, Body = Encoding.UTF8.GetString(body) };
 			var type = http.ContentType ?? "";
 			if (type.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
 				r.ReadMultipart(body, Regex.Match(type, "boundary=\"?([^\";]+)\"?").Groups[1].Value);
