@@ -86,8 +86,6 @@ namespace Stubs
 
 		static string Part(string[] list, int i) => i < list.Length ? list[i] : "";
 
-		static string[] Fields(string encoded) => string.IsNullOrEmpty(encoded) ? new string[0] : encoded.Split('|');
-
 		Assignment FindAssignment(string id) => Data.Assignments.FirstOrDefault(a => a.Id.ToString() == id) ?? throw new InvalidOperationException("Auftrag nicht gefunden");
 
 		// Val: type, business line, employees, sms, customer, description, dd-MM-yyyy, HH:mm, HH:mm,
@@ -102,11 +100,11 @@ namespace Stubs
 			var day = DateTime.ParseExact(r.Arg(6), "dd-MM-yyyy", CultureInfo.InvariantCulture);
 			var start = day + TimeSpan.Parse(r.Arg(7), CultureInfo.InvariantCulture);
 			var end = day + TimeSpan.Parse(r.Arg(8), CultureInfo.InvariantCulture);
-			var val3 = Fields(r["Val3"]);
-			var notes = Fields(r["Val4"]);
+			var val3 = r.Fields("Val3");
+			var notes = r.Fields("Val4");
 			var machines = string.IsNullOrEmpty(r["Val7"]) ? new List<int>() : Split(r["Val7"]).Select(int.Parse).ToList();
-			var manual = Fields(r["Val8"]).Chunk(4).ToList();
-			var team = Fields(r["Val9"]);
+			var manual = r.Fields("Val8").Chunk(4).ToList();
+			var team = r.Fields("Val9");
 
 			if (r.Arg(10) != "1")
 			{
@@ -339,7 +337,7 @@ namespace Stubs
 			var a = FindAssignment(r.Arg(0));
 			if (a.Status >= AssignmentStates["Gesendet"] && a.Status != AssignmentStates["Abgesagt"])
 				return "false|Der Auftrag wurde bereits gesendet!";
-			var coupon = Fields(r["Val4"]).FirstOrDefault();
+			var coupon = r.Fields("Val4").FirstOrDefault();
 			if (coupon != null && !Data.Coupons.Any(c => c.Code == coupon && c.From <= DateTime.Now && DateTime.Now <= c.To))
 				return "false|Der Gutschein ist ungültig";
 			a.Settlement = r.Form.Where(f => f.Key.StartsWith("Val")).ToDictionary(f => f.Key, f => f.Value);

@@ -30,8 +30,11 @@ namespace Stubs
 
 		public string this[string field] => Form.TryGetValue(field, out var value) ? value : null;
 
-		/// <summary>The positional arguments: Val split at '|' (WebClient.Encode); none when Val is missing or empty.</summary>
-		public string[] Args => string.IsNullOrEmpty(this["Val"]) ? new string[0] : this["Val"].Split('|');
+		/// <summary>A form field split at '|' (WebClient.Encode); none when the field is missing or empty.</summary>
+		public string[] Fields(string field) => string.IsNullOrEmpty(this[field]) ? new string[0] : this[field].Split('|');
+
+		/// <summary>The positional arguments: Val split at '|'.</summary>
+		public string[] Args => Fields("Val");
 
 		/// <summary>Args[i], or null when there are fewer arguments.</summary>
 		public string Arg(int i) => i < Args.Length ? Args[i] : null;

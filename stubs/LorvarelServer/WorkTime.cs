@@ -199,8 +199,6 @@ namespace Stubs
 			return Reply.List(AtlasTimes(int.Parse(r.Arg(2)), ParseDate(r.Arg(1))), t => new object[] { t });
 		}
 
-		// ("d", date, employee): the employee's Atlas times and extra-time requests of that day.
-		// Planned assignments are not part of this area's data.
 		// The Atlas times and time requests of one employee and day, as getEstWT2 (Assignments.cs) answers them.
 		JsonNode AtlasTimesJson(int employee, DateTime date)
 			=> JsonSerializer.SerializeToNode(AtlasTimes(employee, date).Select(t => DbTime(t)));
