@@ -92,7 +92,6 @@ namespace Stubs
 		[Command("ccCreateF4Ab")]
 		Reply UploadAbsencePicture(Request r)
 		{
-			_ = r.User;
 			var absence = Data.Absences.FirstOrDefault(a => a.Id.ToString() == r.Arg(0));
 			if (absence == null)
 				return "false|Ausfall " + r.Arg(0) + " nicht gefunden";
@@ -104,7 +103,6 @@ namespace Stubs
 		[Command("setEVReq")]
 		Reply SetVacationRequest(Request r)
 		{
-			_ = r.User;
 			var request = new VacationRequest { Id = NextId(Data.VacationRequests, v => v.Id), Fields = r.Args };
 			Data.VacationRequests.Add(request);
 			return Reply.Json(request.Id);
@@ -114,7 +112,6 @@ namespace Stubs
 		[Command("setEVImg")]
 		Reply UploadVacationPicture(Request r)
 		{
-			_ = r.User;
 			var request = Data.VacationRequests.FirstOrDefault(v => v.Id.ToString() == r.Arg(0));
 			if (request == null)
 				return "false|Urlaubsantrag " + r.Arg(0) + " nicht gefunden";
@@ -126,7 +123,6 @@ namespace Stubs
 		[Command("setEReim")]
 		Reply SetReimbursement(Request r)
 		{
-			_ = r.User;
 			var claim = new Reimbursement { Id = NextId(Data.Reimbursements, x => x.Id), Fields = r.Args };
 			for (int i = 2; r["Val" + i] != null; i++)
 				claim.Expenses.Add(r["Val" + i].Split('|'));
@@ -138,7 +134,6 @@ namespace Stubs
 		[Command("ccCreateF4R")]
 		Reply UploadReimbursementFile(Request r)
 		{
-			_ = r.User;
 			var claim = Data.Reimbursements.FirstOrDefault(x => x.Id.ToString() == r.Arg(0));
 			if (claim == null)
 				return "false|Erstattung " + r.Arg(0) + " nicht gefunden";

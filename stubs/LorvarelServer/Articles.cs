@@ -16,7 +16,6 @@ namespace Stubs
 		[Command("getArtikel")]
 		Reply GetArticles(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.Articles, a => new object[]
 			{
 				a.Office, a.Id, a.Number, a.Name, a.InvoiceName,

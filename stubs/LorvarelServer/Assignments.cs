@@ -95,7 +95,6 @@ namespace Stubs
 		[Command("auftragErteilen")]
 		Reply CreateAssignment(Request r)
 		{
-			_ = r.User;
 			var employees = Split(r.Arg(2)).Select(int.Parse).ToList();
 			var day = DateTime.ParseExact(r.Arg(6), "dd-MM-yyyy", CultureInfo.InvariantCulture);
 			var start = day + TimeSpan.Parse(r.Arg(7), CultureInfo.InvariantCulture);
@@ -170,7 +169,6 @@ namespace Stubs
 		[Command("getAllAuft2")]
 		Reply GetAssignments(Request r)
 		{
-			_ = r.User;
 			DateTime from = ParseDate(r.Arg(1)), to = ParseDate(r.Arg(2));
 			return Reply.List(Data.Assignments.Where(a => from <= a.Start && a.Start <= to), AssignmentFields);
 		}
@@ -193,7 +191,6 @@ namespace Stubs
 		[Command("getAssTMap")]
 		Reply GetTeamMappings(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.Assignments.Where(a => a.Team != 0),
 				a => new object[] { a.Id, a.Team, string.Join(",", Data.Assignments.Where(x => x.Team == a.Team).Select(x => x.Id)) });
 		}
@@ -202,7 +199,6 @@ namespace Stubs
 		[Command("getFAuftr")]
 		Reply GetAssignmentFlags(Request r)
 		{
-			_ = r.User;
 			var list = Data.Assignments.Where(a => (a.Start < DateTime.Now) == (r.Arg(1) == "verg")).Take(int.Parse(r.Arg(0)));
 			return Reply.List(list, a => AssignmentFields(a).Take(22).Append(a.Flags).ToArray());
 		}
@@ -210,7 +206,6 @@ namespace Stubs
 		[Command("setChAuftCF")]
 		Reply SetAssignmentFlag(Request r)
 		{
-			_ = r.User;
 			FindAssignment(r.Arg(0)).Flags = int.Parse(r.Arg(1));
 			return "true";
 		}
@@ -219,7 +214,6 @@ namespace Stubs
 		[Command("auftrAktuSta")]
 		Reply UpdateAssignmentState(Request r)
 		{
-			_ = r.User;
 			var a = FindAssignment(r.Arg(0));
 			if (r.Arg(1) == "Löschen")
 				Data.Assignments.Remove(a);
@@ -232,7 +226,6 @@ namespace Stubs
 		[Command("checkGtsch")]
 		Reply CheckCoupon(Request r)
 		{
-			_ = r.User;
 			FindAssignment(r.Arg(2));
 			var code = new string(r.Arg(1).Where(char.IsLetterOrDigit).ToArray()).ToUpperInvariant();
 			var coupon = Data.Coupons.FirstOrDefault(c => c.Code == code);
@@ -249,7 +242,6 @@ namespace Stubs
 		[Command("getAssIs")]
 		Reply GetAssignmentInventory(Request r)
 		{
-			_ = r.User;
 			return Reply.List(AssignmentsOf(r).SelectMany(a => Split(a.Inventory).Where(x => x != "").Chunk(2).Select(p => (a, Model: Data.InventoryModels.First(m => m.Id.ToString() == p[0]), Quantity: p[1]))),
 				x => new object[] { x.a.Id, x.Model.Id, x.Model.ItemKind, x.Model.Category, x.Model.NameInternal, x.Model.ModelCode, x.Model.Note, x.Model.EmployeeNote, x.Model.Unit, x.Quantity });
 		}
@@ -258,18 +250,13 @@ namespace Stubs
 		[Command("getAssMs")]
 		Reply GetAssignmentMachines(Request r)
 		{
-			_ = r.User;
 			return Reply.List(AssignmentsOf(r).SelectMany(a => a.Machines.Select(m => (a, Tool: Data.Tools.First(t => t.Id == m)))),
 				x => new object[] { x.a.Id, x.Tool.Id, x.Tool.Code, x.Tool.KindId, x.Tool.KindName, x.Tool.KindCode, x.Tool.Category, x.Tool.Name, x.Tool.State, x.Tool.StateNotes, x.Tool.Notes });
 		}
 
 		// 5 fields per manual machine of the listed assignments.
 		[Command("getAssMMs")]
-		Reply GetAssignmentManualMachines(Request r)
-		{
-			_ = r.User;
-			return Reply.List(AssignmentsOf(r).SelectMany(a => a.ManualMachines.Select(m => (a, m))), x => new object[] { x.a.Id, x.m[0], x.m[2], x.m[1], x.m[3] });
-		}
+		Reply GetAssignmentManualMachines(Request r) => Reply.List(AssignmentsOf(r).SelectMany(a => a.ManualMachines.Select(m => (a, m))), x => new object[] { x.a.Id, x.m[0], x.m[2], x.m[1], x.m[3] });
 
 		// Val: "ins"/"upd", id, name, office, notes, auto, business line, employees (6 fields each,
 		// joined with '`'), customer, description, start date, start time, end date, end time,
@@ -278,7 +265,6 @@ namespace Stubs
 		[Command("setAssTemp")]
 		Reply SetAssignmentTemplate(Request r)
 		{
-			_ = r.User;
 			var a = r.Args;
 			if (a[0] == "del")
 				return Data.AssignmentTemplates.RemoveAll(t => t.Id.ToString() == a[1]) > 0 ? "true" : "false|Vorlage nicht gefunden";
@@ -302,18 +288,13 @@ namespace Stubs
 		}
 
 		[Command("getAssTemp")]
-		Reply GetAssignmentTemplates(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.AssignmentTemplates, t => t.Fields);
-		}
+		Reply GetAssignmentTemplates(Request r) => Reply.List(Data.AssignmentTemplates, t => t.Fields);
 
 		// Val: "a", assignment: per employee of its team the Atlas times, time requests and planned
 		// assignments of that day. Val: "d", date, employee: the same for one employee and day.
 		[Command("getEstWT2")]
 		Reply GetEstimatedWorkTime(Request r)
 		{
-			_ = r.User;
 			var day = r.Arg(0) == "a" ? FindAssignment(r.Arg(1)).Start.Date : ParseDate(r.Arg(1));
 			var employees = r.Arg(0) == "a" ? Data.Assignments.Where(a => a.Id.ToString() == r.Arg(1) || a.Team != 0 && a.Team == FindAssignment(r.Arg(1)).Team).Select(a => a.Employee)
 				: new[] { int.Parse(r.Arg(2)) };
@@ -349,7 +330,6 @@ namespace Stubs
 		[Command("saveAssignmentBitmap")]
 		Reply SaveAssignmentBitmap(Request r)
 		{
-			_ = r.User;
 			var a = FindAssignment(r.Arg(0));
 			if (r["Val2"] == "1")
 				return Reply.Json(true);
@@ -360,7 +340,6 @@ namespace Stubs
 		[Command("ccCreateF4B")]
 		Reply SaveBlankBitmap(Request r)
 		{
-			_ = r.User;
 			Data.AssignmentBitmaps.Add((0, r.File));
 			return "true";
 		}
@@ -369,7 +348,6 @@ namespace Stubs
 		[Command("flowPressure")]
 		Reply SaveAssignmentSheet(Request r)
 		{
-			_ = r.User;
 			FindAssignment(r.Arg(0));
 			Data.AssignmentSheets.Add((r.Cmd, r.Args));
 			return "true";

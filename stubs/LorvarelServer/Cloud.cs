@@ -58,17 +58,12 @@ namespace Stubs
 		CloudFile FindFile(string guid) => Data.CloudFiles.FirstOrDefault(f => !f.Deleted && f.Id == Guid.Parse(guid)) ?? throw new InvalidOperationException("Datei nicht gefunden");
 
 		[Command("ccGetTagT")]
-		Reply GetCloudTags(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.CloudTags, t => new object[] { t.Id, t.Name, t.Type });
-		}
+		Reply GetCloudTags(Request r) => Reply.List(Data.CloudTags, t => new object[] { t.Id, t.Name, t.Type });
 
 		// Header: the number of files found; then 13 fields per file in FileDefinition's order.
 		[Command("ccQueryF")]
 		Reply QueryCloudFiles(Request r)
 		{
-			_ = r.User;
 			var query = ParseTags(r["Val"]);
 			var files = Data.CloudFiles.Where(f => !f.Deleted && query.All(q => Matches(f, q))).ToList();
 			return Reply.True(new object[] { files.Count }.Concat(files.SelectMany(f => new object[]
@@ -82,7 +77,6 @@ namespace Stubs
 		[Command("ccDownF")]
 		Reply DownloadCloudFile(Request r)
 		{
-			_ = r.User;
 			var file = FindFile(r.Arg(0));
 			return r.Arg(1) == "1" ? "false|Keine Vorschau vorhanden" : Reply.File(file.Bytes);
 		}
@@ -119,7 +113,6 @@ namespace Stubs
 		[Command("ccUpdFM")]
 		Reply UpdateCloudFile(Request r)
 		{
-			_ = r.User;
 			var json = JsonNode.Parse(r["Val"]);
 			var file = FindFile((string)json["g"]);
 			file.Name = (string)json["f"] ?? file.Name;
@@ -133,7 +126,6 @@ namespace Stubs
 		[Command("ccDelF")]
 		Reply DeleteCloudFile(Request r)
 		{
-			_ = r.User;
 			FindFile(r.Arg(0)).Deleted = true;
 			return "true";
 		}

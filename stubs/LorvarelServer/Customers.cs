@@ -128,7 +128,6 @@ namespace Stubs
 		[Command("getKunden")]
 		Reply GetCustomers(Request r)
 		{
-			_ = r.User;
 			var words = r["Val"] == "1" ? new string[0] : (r["Val"] ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			return Reply.List(Data.Customers.Where(c =>
 			{
@@ -144,7 +143,6 @@ namespace Stubs
 		[Command("setKunden")]
 		Reply SetCustomer(Request r)
 		{
-			_ = r.User;
 			var a = r.Args;
 			if (a.Length != 55)
 				return "false|55 Felder erwartet, " + a.Length + " erhalten";
@@ -194,7 +192,6 @@ namespace Stubs
 		[Command("getCustDistMapO")]
 		Reply GetOfficeTravelTimes(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.OfficeTravelTimes.Where(t => Asked(r, t.Customer)),
 				t => new object[] { t.Customer, t.Duration, t.Distance, t.BackDuration, t.BackDistance, t.Time });
 		}
@@ -203,7 +200,6 @@ namespace Stubs
 		[Command("getCustDistMap")]
 		Reply GetCustomerTravelTimes(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.CustomerTravelTimes.Where(t => Asked(r, t.From) && Asked(r, t.To)),
 				t => new object[] { t.From, t.To, t.Duration, t.Distance, t.Time });
 		}
@@ -212,7 +208,6 @@ namespace Stubs
 		[Command("getDirectDebitMandate")]
 		Reply GetDirectDebitMandate(Request r)
 		{
-			_ = r.User;
 			int customer = JsonNode.Parse(r["Val"])["Customer"].GetValue<int>();
 			return Reply.Json(Data.Mandates.FirstOrDefault(m => m.Customer == customer));
 		}

@@ -61,11 +61,7 @@ namespace Stubs
 		};
 
 		[Command("getArbInfo")]
-		Reply GetEmployees(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.Employees, EmployeeFields);
-		}
+		Reply GetEmployees(Request r) => Reply.List(Data.Employees, EmployeeFields);
 
 		[Command("getEigInfo")]
 		Reply GetOwnEmployeeRecord(Request r) => Reply.List(new[] { r.User }, EmployeeFields);

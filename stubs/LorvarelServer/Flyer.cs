@@ -109,25 +109,16 @@ namespace Stubs
 		}
 
 		[Command("getFlyArea")]
-		Reply GetFlyerAreas(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.FlyerAreas, a => new object[] { a.Id, a.Name, a.Inactive, a.Distribution, a.Polygon });
-		}
+		Reply GetFlyerAreas(Request r) => Reply.List(Data.FlyerAreas, a => new object[] { a.Id, a.Name, a.Inactive, a.Distribution, a.Polygon });
 
 		// All routes, or those of the area given.
 		[Command("getFlyRoute")]
-		Reply GetFlyerRoutes(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.FlyerRoutes.Where(x => r.Arg(0) == null || x.Area.ToString() == r.Arg(0)), x => new object[] { x.Id, x.Area, x.Name, x.Path });
-		}
+		Reply GetFlyerRoutes(Request r) => Reply.List(Data.FlyerRoutes.Where(x => r.Arg(0) == null || x.Area.ToString() == r.Arg(0)), x => new object[] { x.Id, x.Area, x.Name, x.Path });
 
 		// Routes changed after the given UTC minute.
 		[Command("getFlyRouteOffline")]
 		Reply GetOfflineRoutes(Request r)
 		{
-			_ = r.User;
 			var since = DateTime.ParseExact(r.Arg(0), "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 			return Reply.Json(Data.FlyerRoutes.Where(x => x.Changed > since).Select(x => new Dictionary<string, object>
 			{
@@ -138,7 +129,6 @@ namespace Stubs
 		[Command("getFlyRouteImage")]
 		Reply GetOfflineRouteImage(Request r)
 		{
-			_ = r.User;
 			var route = Data.FlyerRoutes.FirstOrDefault(x => x.Id.ToString() == r.Arg(0) && x.Image != null);
 			return route == null ? "false|Kein Bild zur Route" : Reply.File(route.Image, "image/bmp");
 		}
@@ -155,7 +145,6 @@ namespace Stubs
 		[Command("getFriendDist")]
 		Reply GetFriendDistributions(Request r)
 		{
-			_ = r.User;
 			var (pseudo, area, last) = (Guid.Parse(r.Arg(0)), int.Parse(r.Arg(1)), int.Parse(r.Arg(2)));
 			return Reply.List(Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area && p.Id > last), p => new object[] { p.Id, p.Lat, p.Lon, p.Time });
 		}
@@ -165,7 +154,6 @@ namespace Stubs
 		[Command("getFriendPos")]
 		Reply GetFriendPositions(Request r)
 		{
-			_ = r.User;
 			var (pseudo, area) = (Guid.Parse(r.Arg(0)), int.Parse(r.Arg(1)));
 			var friends = Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area).Select(p => p.Pseudo).Distinct();
 			return Reply.List(friends, friend =>
@@ -207,7 +195,6 @@ namespace Stubs
 		// Val in rows of "size" fields, each row of a manual distribution of this server.
 		int AddRows(Request r, List<string[]> list, int size)
 		{
-			_ = r.User;
 			var rows = r.Args.Chunk(size).ToList();
 			if (rows.Any(x => x.Length != size || !Data.ManualDistributions.Any(d => d.Id.ToString() == x[0])))
 				throw new InvalidOperationException("Unbekannte Verteilung oder unvollständige Zeile");
@@ -218,7 +205,6 @@ namespace Stubs
 		[Command("setBatteryStates")]
 		Reply SetBatteryStates(Request r)
 		{
-			_ = r.User;
 			var states = JsonNode.Parse(r["Val"]).AsArray();
 			Data.BatteryStates.AddRange(states.Select(x => x.DeepClone()));
 			return Reply.Json(states.Count);

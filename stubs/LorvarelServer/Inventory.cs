@@ -104,64 +104,32 @@ namespace Stubs
 	{
 		// 10 fields: id, code, kind (id, name, code, category), name, state, state notes, notes.
 		[Command("getMacObjS")]
-		Reply GetTools(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.Tools, t => new object[] { t.Id, t.Code, t.KindId, t.KindName, t.KindCode, t.Category, t.Name, t.State, t.StateNotes, t.Notes });
-		}
+		Reply GetTools(Request r) => Reply.List(Data.Tools, t => new object[] { t.Id, t.Code, t.KindId, t.KindName, t.KindCode, t.Category, t.Name, t.State, t.StateNotes, t.Notes });
 
 		// 13 fields: id, code, kind id, name, state, state notes, notes, purchased, price, insurance,
 		// savings, office, article IDs.
 		[Command("getMacObj")]
-		Reply GetToolsExtended(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.Tools, t => new object[] { t.Id, t.Code, t.KindId, t.Name, t.State, t.StateNotes, t.Notes, t.Purchased, t.Price, t.Insurance, t.Savings, t.Office, t.Articles });
-		}
+		Reply GetToolsExtended(Request r) => Reply.List(Data.Tools, t => new object[] { t.Id, t.Code, t.KindId, t.Name, t.State, t.StateNotes, t.Notes, t.Purchased, t.Price, t.Insurance, t.Savings, t.Office, t.Articles });
 
 		[Command("getIATGrp")]
-		Reply GetInventoryGroups(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.InventoryGroups, g => new object[] { g.Template, g.Id, g.Name, g.Notes, g.Models });
-		}
+		Reply GetInventoryGroups(Request r) => Reply.List(Data.InventoryGroups, g => new object[] { g.Template, g.Id, g.Name, g.Notes, g.Models });
 
 		// 9 fields: id, 7 texts, AfA months.
 		[Command("getIMod")]
-		Reply GetInventoryModels(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.InventoryModels, m => new object[] { m.Id, m.ItemKind, m.Category, m.NameInternal, m.ModelCode, m.Unit, m.Note, m.EmployeeNote, m.AfaMonths });
-		}
+		Reply GetInventoryModels(Request r) => Reply.List(Data.InventoryModels, m => new object[] { m.Id, m.ItemKind, m.Category, m.NameInternal, m.ModelCode, m.Unit, m.Note, m.EmployeeNote, m.AfaMonths });
 
 		[Command("getISpler")]
-		Reply GetInventorySuppliers(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.InventorySuppliers, s => new object[] { s.Id, s.Name, s.Notes });
-		}
+		Reply GetInventorySuppliers(Request r) => Reply.List(Data.InventorySuppliers, s => new object[] { s.Id, s.Name, s.Notes });
 
 		[Command("getISplLst")]
-		Reply GetInventorySupplies(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.InventorySupplies, s => new object[] { s.Id, s.Name, s.Model, s.Supplier, s.Price, s.Days, s.Delivery });
-		}
+		Reply GetInventorySupplies(Request r) => Reply.List(Data.InventorySupplies, s => new object[] { s.Id, s.Name, s.Model, s.Supplier, s.Price, s.Days, s.Delivery });
 
 		// Transactions with an ID above the one given.
 		[Command("getIMTrans")]
-		Reply GetInventoryTransactions(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.InventoryTransactions.Where(t => t.Id > int.Parse(r.Arg(0))), t => new object[] { t.Id, t.Time, t.Model, t.Quantity, t.Assignment, t.Employee, t.Undo, t.Reference });
-		}
+		Reply GetInventoryTransactions(Request r) => Reply.List(Data.InventoryTransactions.Where(t => t.Id > int.Parse(r.Arg(0))), t => new object[] { t.Id, t.Time, t.Model, t.Quantity, t.Assignment, t.Employee, t.Undo, t.Reference });
 
 		// Creation records with an ID above the one given.
 		[Command("getIICre")]
-		Reply GetInventoryCreations(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.InventoryCreations.Where(c => c.Id > int.Parse(r.Arg(0))), c => new object[] { c.Id, c.Model, c.Transaction, c.Price, c.AfaMonths, c.Value, c.Purchased });
-		}
+		Reply GetInventoryCreations(Request r) => Reply.List(Data.InventoryCreations.Where(c => c.Id > int.Parse(r.Arg(0))), c => new object[] { c.Id, c.Model, c.Transaction, c.Price, c.AfaMonths, c.Value, c.Purchased });
 	}
 }

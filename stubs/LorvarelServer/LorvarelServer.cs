@@ -9,8 +9,8 @@
 //
 // Adding commands: write a method `Reply Name(Request r)` in a partial file of this class (one
 // file per area) and mark it [Command("cmd")], [Command("cmd", Site.Atlas)] or, for the ticket
-// server, [Command("POST /path", Site.Ticket)]. Without Open = true a command is refused unless
-// the request carries a valid session; r.User refuses it unless that session is logged in.
+// server, [Command("POST /path", Site.Ticket)]. A command is refused unless the request's session
+// is logged in; Access = Access.Session serves any valid session, Access.Open serves everyone.
 // Requests are handled one at a time, so handlers need no locking.
 using System.Globalization;
 using System.IO.Compression;
@@ -40,7 +40,7 @@ namespace Stubs
 
 		sealed class SiteState
 		{
-			public readonly Dictionary<string, (Func<Request, Reply> Handler, bool Open)> Commands = new Dictionary<string, (Func<Request, Reply>, bool)>();
+			public readonly Dictionary<string, (Func<Request, Reply> Handler, Access Access)> Commands = new Dictionary<string, (Func<Request, Reply>, Access)>();
 			public readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
 		}
 
@@ -51,7 +51,7 @@ namespace Stubs
 				sites[site] = new SiteState();
 			foreach (var method in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				foreach (var attr in method.GetCustomAttributes<CommandAttribute>())
-					sites[attr.Site].Commands[attr.Name] = (method.CreateDelegate<Func<Request, Reply>>(this), attr.Open || attr.Site == Site.Ticket);
+					sites[attr.Site].Commands[attr.Name] = (method.CreateDelegate<Func<Request, Reply>>(this), attr.Site == Site.Ticket ? Access.Open : attr.Access);
 
 			Address = $"http://127.0.0.1:{port}/";
 			listener.Prefixes.Add(Address);
@@ -152,7 +152,7 @@ namespace Stubs
 				return r.Site == Site.Ticket ? Reply.JsonError(404, "Unknown path " + r.Cmd) : (Reply)("false|Unbekannter Befehl: " + r.Cmd);
 			try
 			{
-				if (!command.Open && r.Session == null)
+				if (command.Access != Access.Open && r.Session == null || command.Access == Access.Login && r.Session.User == null)
 					throw new RefusedException();
 				return command.Handler(r);
 			}
@@ -231,9 +231,11 @@ namespace Stubs
 
 		public string Name { get; }
 		public Site Site { get; }
-		/// <summary>Served without a valid session (getStart, einloggen, Xping).</summary>
-		public bool Open { get; set; }
+		public Access Access { get; set; } = Access.Login;
 	}
+
+	/// <summary>Who a command serves: everyone (getStart, einloggen, Xping), any valid session, or only a logged-in one.</summary>
+	public enum Access { Open, Session, Login }
 
 	/// <summary>Answered as "false|Zugang verweigert!" (JSON error 403 on the ticket server).</summary>
 	public sealed class RefusedException : Exception

@@ -67,11 +67,7 @@ namespace Stubs
 	public partial class LorvarelServer
 	{
 		[Command("nfGetChannels")]
-		Reply GetChannels(Request r)
-		{
-			_ = r.User;
-			return Reply.Json(Data.Channels.Select(c => new { id = c.Id, name = c.Name }));
-		}
+		Reply GetChannels(Request r) => Reply.Json(Data.Channels.Select(c => new { id = c.Id, name = c.Name }));
 
 		// Val: channel
 		[Command("nfGetPosts")]
@@ -95,7 +91,6 @@ namespace Stubs
 		[Command("nfDwnAttFile")]
 		Reply DownloadAttachment(Request r)
 		{
-			_ = r.User;
 			var attachment = Data.Postings.SelectMany(p => p.Attachments).FirstOrDefault(a => a.Id.ToString() == r.Arg(0));
 			var file = r.Arg(1) == "1" ? attachment?.Thumbnail : attachment?.Content;
 			return file == null ? "false|Datei nicht gefunden" : Reply.File(Encoding.UTF8.GetBytes(file), "image/svg+xml");
@@ -105,7 +100,6 @@ namespace Stubs
 		[Command("nfDwnAvatar")]
 		Reply DownloadAvatar(Request r)
 		{
-			_ = r.User;
 			return int.TryParse(r.Arg(0), out var number) && Data.Avatars.TryGetValue(number, out var avatar)
 				? Reply.File(Encoding.UTF8.GetBytes(avatar), "image/svg+xml")
 				: "false|Kein Bild";
@@ -129,7 +123,6 @@ namespace Stubs
 		[Command("getNotLE")]
 		Reply GetNotifications(Request r)
 		{
-			_ = r.User;
 			var after = int.TryParse(r.Arg(0), out var last) ? last : 0;
 			return Reply.List(Data.Notifications.Where(n => n.Id > after), n => new object[]
 			{

@@ -54,11 +54,7 @@ namespace Stubs
 		};
 
 		[Command("getStdOrte")]
-		Reply GetOffices(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.Offices, OfficeFields);
-		}
+		Reply GetOffices(Request r) => Reply.List(Data.Offices, OfficeFields);
 
 		// 31 fields: the 20 above and those of the StandortErweitert constructor; "1" gives only
 		// the user's own office.

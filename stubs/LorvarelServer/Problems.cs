@@ -34,7 +34,7 @@ namespace Stubs
 	public partial class LorvarelServer
 	{
 		// Val: app, office, employee, user agent, gps on (1/0), log, errors JSON
-		[Command("errCreTicket")]
+		[Command("errCreTicket", Access = Access.Session)]
 		Reply CreateProblemTicket(Request r)
 		{
 			var ticket = new ProblemTicket
@@ -47,7 +47,7 @@ namespace Stubs
 		}
 
 		// Val: ticket, lat, lon, time; true|1 when the ticket exists, true|0 when not
-		[Command("errAddTicLoc")]
+		[Command("errAddTicLoc", Access = Access.Session)]
 		Reply AddProblemLocation(Request r)
 		{
 			var ticket = Data.Problems.FirstOrDefault(t => t.Id.ToString() == r.Arg(0));
@@ -56,7 +56,7 @@ namespace Stubs
 		}
 
 		// Val: description, notes; the file part "file"
-		[Command("errUploadFile")]
+		[Command("errUploadFile", Access = Access.Session)]
 		Reply UploadProblemFile(Request r)
 		{
 			Data.ProblemFiles.Add(new ProblemFile { Description = r.Arg(0), Notes = r.Arg(1), File = r.File });

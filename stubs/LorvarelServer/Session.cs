@@ -7,8 +7,8 @@ namespace Stubs
 {
 	public partial class LorvarelServer
 	{
-		[Command("getStart", Open = true)]
-		[Command("getStart", Site.Atlas, Open = true)]
+		[Command("getStart", Access = Access.Open)]
+		[Command("getStart", Site.Atlas, Access = Access.Open)]
 		Reply GetStart(Request r)
 		{
 			var session = new Session(RandomNumberGenerator.GetString("abcdefghijklmnopqrstuvwxyz0123456789", 26));
@@ -20,11 +20,11 @@ namespace Stubs
 			return reply;
 		}
 
-		[Command("Xping", Open = true)]
+		[Command("Xping", Access = Access.Open)]
 		Reply Ping(Request r) => r.Session != null ? "true" : "false";
 
-		[Command("logout", Open = true)]
-		[Command("logout", Site.Atlas, Open = true)]
+		[Command("logout", Access = Access.Open)]
+		[Command("logout", Site.Atlas, Access = Access.Open)]
 		Reply Logout(Request r)
 		{
 			if (r.Session != null)
@@ -35,7 +35,7 @@ namespace Stubs
 		Employee FindEmployee(string user, string password)
 			=> Data.Employees.FirstOrDefault(e => !e.Inactive && string.Equals(e.User, user, StringComparison.OrdinalIgnoreCase) && e.Password == password);
 
-		[Command("einloggen", Open = true)]
+		[Command("einloggen", Access = Access.Open)]
 		Reply Login(Request r)
 		{
 			var employee = FindEmployee(r.Arg(0), r.Arg(1));
@@ -56,7 +56,7 @@ namespace Stubs
 		}
 
 		// Atlas signs in with the same user name and password; its employee number is Employee.Atlas.
-		[Command("login", Site.Atlas)]
+		[Command("login", Site.Atlas, Access = Access.Session)]
 		Reply AtlasLogin(Request r)
 		{
 			var employee = FindEmployee(r.Arg(0), r.Arg(1));

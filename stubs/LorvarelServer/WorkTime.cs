@@ -99,7 +99,6 @@ namespace Stubs
 		[Command("getTRec", Site.Atlas)]
 		Reply GetTimeRecording(Request r)
 		{
-			_ = r.User;
 			var p = Pairs(r);
 			int employee = int.Parse(p["e"]);
 			DateTime from = ParseDate(p["drs"]).Date, to = ParseDate(p["dre"]);
@@ -116,7 +115,6 @@ namespace Stubs
 		[Command("setTRec", Site.Atlas)]
 		Reply SetTimeRecording(Request r)
 		{
-			_ = r.User;
 			var p = Pairs(r);
 			var offset = TimeSpan.Parse(p["of"], CultureInfo.InvariantCulture);
 			var checkpoint = new AtlasCheckpoint
@@ -193,11 +191,7 @@ namespace Stubs
 		}
 
 		[Command("getEstWT")]
-		Reply GetEstimatedWorkTimeLegacy(Request r)
-		{
-			_ = r.User;
-			return Reply.List(AtlasTimes(int.Parse(r.Arg(2)), ParseDate(r.Arg(1))), t => new object[] { t });
-		}
+		Reply GetEstimatedWorkTimeLegacy(Request r) => Reply.List(AtlasTimes(int.Parse(r.Arg(2)), ParseDate(r.Arg(1))), t => new object[] { t });
 
 		// The Atlas times and time requests of one employee and day, as getEstWT2 (Assignments.cs) answers them.
 		JsonNode AtlasTimesJson(int employee, DateTime date)
@@ -217,7 +211,6 @@ namespace Stubs
 		[Command("setATReq")]
 		Reply SetTimeRequest(Request r)
 		{
-			_ = r.User;
 			var request = new TimeRequest
 			{
 				Id = NextId(Data.TimeRequests, q => q.Id),
@@ -269,7 +262,6 @@ namespace Stubs
 		[Command("getDeviceStates")]
 		Reply GetDeviceStates(Request r)
 		{
-			_ = r.User;
 			using var json = JsonDocument.Parse(r["Val"]);
 			var date = ParseDate(json.RootElement.GetProperty("date").GetString().Substring(0, 10));
 			int employee = json.RootElement.GetProperty("employee").GetInt32();
