@@ -56,7 +56,7 @@ namespace Stubs
 			e.Office, e.Street, e.PostalCode + " " + e.Location, e.Country, "", "", e.ShareAddress,
 			e.Phone, e.Phone2, e.Mobile, e.MobileSms, e.Email, e.Email2, e.EmailParents,
 			e.Points, UnixTime(e.Start), e.Etin, e.Employment, e.Tariff, e.Status, e.Iban, e.Bic, e.Bank, e.AccountHolder,
-			e.RvNumber, e.RvExempt?.ToString("yyyy-MM-dd"), e.TaxId, e.TaxRate, e.KvNumber, e.KvName, e.KvPrivate, e.TaxClass,
+			e.RvNumber, DbDate(e.RvExempt), e.TaxId, e.TaxRate, e.KvNumber, e.KvName, e.KvPrivate, e.TaxClass,
 			e.Children, e.User, e.Salutation, e.Atlas,
 		};
 

@@ -204,6 +204,11 @@ namespace Stubs
 
 		internal static string DbTime(DateTime? time, string none = "") => time?.ToString(DateTimeFormat, CultureInfo.InvariantCulture) ?? none;
 
+		static string DbDate(DateTime? date) => date?.ToString(DateFormat, CultureInfo.InvariantCulture) ?? "";
+
+		/// <summary>A time of day or offset as a MySQL TIME ("hh:mm:ss", "-" before a negative one).</summary>
+		static string Time(TimeSpan span) => (span < TimeSpan.Zero ? "-" : "") + span.Duration().ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
+
 		static DateTime ParseDate(string text) => DateTime.ParseExact(text, new[] { DateTimeFormat, DateFormat }, CultureInfo.InvariantCulture, DateTimeStyles.None);
 
 		static decimal Number(string value) => decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);

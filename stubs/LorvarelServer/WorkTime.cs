@@ -90,8 +90,6 @@ namespace Stubs
 
 	public partial class LorvarelServer
 	{
-		static string Time(TimeSpan span) => (span < TimeSpan.Zero ? "-" : "") + span.Duration().ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
-
 		// getTRec and setTRec carry Val as key=value pairs.
 		static Dictionary<string, string> Pairs(Request r) => r.Args.Select(a => a.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
 
@@ -104,7 +102,7 @@ namespace Stubs
 			DateTime from = ParseDate(p["drs"]).Date, to = ParseDate(p["dre"]);
 			return Reply.List(Data.AtlasDays.Where(d => d.Employee == employee && d.Day >= from && d.Day <= to).OrderBy(d => d.Day), d => new object[]
 			{
-				d.Id, d.Employee, d.Day.ToString(DateFormat), d.Confirmed, d.IsConfirmed, d.IsWorkday, d.IsHoliday,
+				d.Id, d.Employee, DbDate(d.Day), d.Confirmed, d.IsConfirmed, d.IsWorkday, d.IsHoliday,
 				string.Join(",", d.Checkpoints.OrderBy(c => c.Order).Select(c => $"{c.Order},{DbTime(c.Point.UtcDateTime)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
 				d.EmployeeNotes, d.ExecutiveNotes,
 			});
@@ -161,7 +159,7 @@ namespace Stubs
 			var user = r.User;
 			return Reply.List(Data.AvailableDays.Where(d => r.Arg(0) == "1" ? OfficeOf(d.User) == user.Office : d.User == user.Number).OrderBy(d => d.Date), d => new object[]
 			{
-				d.User, d.Date.ToString(DateFormat), d.Start, d.End, d.ClaireImport, d.Deleted, "", d.Changed, d.ChangedBy,
+				d.User, DbDate(d.Date), d.Start, d.End, d.ClaireImport, d.Deleted, "", d.Changed, d.ChangedBy,
 			});
 		}
 
@@ -238,7 +236,7 @@ namespace Stubs
 			string BreakTime(TimeRequest q, int i, int end) => i < q.Breaks.Count ? Time(q.Breaks[i][end]) : "";
 			return Reply.List(Data.TimeRequests.Where(q => r.Arg(0) == "1" ? OfficeOf(q.User) == user.Office : q.User == user.Number), q => new object[]
 			{
-				q.Id, q.User, q.Created, "", q.Start.ToString(DateFormat), Time(q.Start.TimeOfDay), Time(q.End.TimeOfDay), q.Category, q.Subcategory,
+				q.Id, q.User, q.Created, "", DbDate(q.Start), Time(q.Start.TimeOfDay), Time(q.End.TimeOfDay), q.Category, q.Subcategory,
 				BreakTime(q, 0, 0), BreakTime(q, 0, 1), BreakTime(q, 1, 0), BreakTime(q, 1, 1),
 				q.Reason, q.Assignments, q.Customers, q.Status, q.Notes, "", q.Changed, q.ChangedBy,
 			});
