@@ -52,11 +52,7 @@ namespace Stubs
 	public partial class LorvarelServer
 	{
 		static SheetFile Upload(Request r, string text = null, bool isPdf = false)
-		{
-			if (!r.Files.TryGetValue("file", out var file))
-				throw new ArgumentException("Keine Datei empfangen");
-			return new SheetFile { Id = Guid.NewGuid(), FileName = file.FileName, Bytes = file.Bytes, Text = text, IsPdf = isPdf };
-		}
+			=> new SheetFile { Id = Guid.NewGuid(), FileName = r.File.FileName, Bytes = r.File.Bytes, Text = text, IsPdf = isPdf };
 
 		// 12 fields per absence of the user's office whose start year lies in the range asked for.
 		[Command("getAllAusfä")]
@@ -71,7 +67,7 @@ namespace Stubs
 			return Reply.List(absences, x => new object[]
 			{
 				x.a.Id, x.e.Number, x.e.Inactive, x.e.Forename, x.e.Surname, x.a.Start, x.a.End, x.a.Reason,
-				new DateTimeOffset(x.a.Created).ToUnixTimeSeconds(), x.a.Creator, x.a.Notes, "",
+				UnixTime(x.a.Created), x.a.Creator, x.a.Notes, "",
 			});
 		}
 
@@ -84,7 +80,7 @@ namespace Stubs
 				return "false|Nur ins wird unterstützt";
 			var absence = new Absence
 			{
-				Id = Data.Absences.Select(a => a.Id).DefaultIfEmpty().Max() + 1,
+				Id = NextId(Data.Absences, a => a.Id),
 				Employee = user.Number, Start = ParseDate(r.Arg(2)), End = ParseDate(r.Arg(3)), Reason = r.Arg(4), Notes = r.Arg(5),
 				Created = DateTime.Now, Creator = user.Number,
 			};
@@ -96,7 +92,6 @@ namespace Stubs
 		[Command("ccCreateF4Ab")]
 		Reply UploadAbsencePicture(Request r)
 		{
-			_ = r.User;
 			var absence = Data.Absences.FirstOrDefault(a => a.Id.ToString() == r.Arg(0));
 			if (absence == null)
 				return "false|Ausfall " + r.Arg(0) + " nicht gefunden";
@@ -108,8 +103,7 @@ namespace Stubs
 		[Command("setEVReq")]
 		Reply SetVacationRequest(Request r)
 		{
-			_ = r.User;
-			var request = new VacationRequest { Id = Data.VacationRequests.Select(v => v.Id).DefaultIfEmpty().Max() + 1, Fields = r.Args };
+			var request = new VacationRequest { Id = NextId(Data.VacationRequests, v => v.Id), Fields = r.Args };
 			Data.VacationRequests.Add(request);
 			return Reply.Json(request.Id);
 		}
@@ -118,7 +112,6 @@ namespace Stubs
 		[Command("setEVImg")]
 		Reply UploadVacationPicture(Request r)
 		{
-			_ = r.User;
 			var request = Data.VacationRequests.FirstOrDefault(v => v.Id.ToString() == r.Arg(0));
 			if (request == null)
 				return "false|Urlaubsantrag " + r.Arg(0) + " nicht gefunden";
@@ -130,8 +123,7 @@ namespace Stubs
 		[Command("setEReim")]
 		Reply SetReimbursement(Request r)
 		{
-			_ = r.User;
-			var claim = new Reimbursement { Id = Data.Reimbursements.Select(x => x.Id).DefaultIfEmpty().Max() + 1, Fields = r.Args };
+			var claim = new Reimbursement { Id = NextId(Data.Reimbursements, x => x.Id), Fields = r.Args };
 			for (int i = 2; r["Val" + i] != null; i++)
 				claim.Expenses.Add(r["Val" + i].Split('|'));
 			Data.Reimbursements.Add(claim);
@@ -142,7 +134,6 @@ namespace Stubs
 		[Command("ccCreateF4R")]
 		Reply UploadReimbursementFile(Request r)
 		{
-			_ = r.User;
 			var claim = Data.Reimbursements.FirstOrDefault(x => x.Id.ToString() == r.Arg(0));
 			if (claim == null)
 				return "false|Erstattung " + r.Arg(0) + " nicht gefunden";

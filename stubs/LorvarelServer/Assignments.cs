@@ -86,10 +86,6 @@ namespace Stubs
 
 		static string Part(string[] list, int i) => i < list.Length ? list[i] : "";
 
-		static string DbTime(DateTime? time) => time?.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) ?? "";
-
-		static string[] Fields(string encoded) => string.IsNullOrEmpty(encoded) ? new string[0] : encoded.Split('|');
-
 		Assignment FindAssignment(string id) => Data.Assignments.FirstOrDefault(a => a.Id.ToString() == id) ?? throw new InvalidOperationException("Auftrag nicht gefunden");
 
 		// Val: type, business line, employees, sms, customer, description, dd-MM-yyyy, HH:mm, HH:mm,
@@ -99,16 +95,15 @@ namespace Stubs
 		[Command("auftragErteilen")]
 		Reply CreateAssignment(Request r)
 		{
-			_ = r.User;
 			var employees = Split(r.Arg(2)).Select(int.Parse).ToList();
 			var day = DateTime.ParseExact(r.Arg(6), "dd-MM-yyyy", CultureInfo.InvariantCulture);
 			var start = day + TimeSpan.Parse(r.Arg(7), CultureInfo.InvariantCulture);
 			var end = day + TimeSpan.Parse(r.Arg(8), CultureInfo.InvariantCulture);
-			var val3 = Fields(r["Val3"]);
-			var notes = Fields(r["Val4"]);
+			var val3 = r.Fields("Val3");
+			var notes = r.Fields("Val4");
 			var machines = string.IsNullOrEmpty(r["Val7"]) ? new List<int>() : Split(r["Val7"]).Select(int.Parse).ToList();
-			var manual = Fields(r["Val8"]).Chunk(4).ToList();
-			var team = Fields(r["Val9"]);
+			var manual = r.Fields("Val8").Chunk(4).ToList();
+			var team = r.Fields("Val9");
 
 			if (r.Arg(10) != "1")
 			{
@@ -129,7 +124,7 @@ namespace Stubs
 			int teamID = team.Length > 1 && Part(team, 1) != "0" ? FindAssignment(team[1]).Team : team.Length > 0 && Part(team, 0) != "0" ? int.Parse(team[0]) : 0;
 			var created = employees.Select((e, i) => new Assignment
 			{
-				Id = Data.Assignments.Select(a => a.Id).DefaultIfEmpty(1000).Max() + 1 + i,
+				Id = NextId(Data.Assignments, a => a.Id, 1000) + i,
 				Type = r.Arg(0), SubBusinessLine = r.Arg(1), Employee = e, Customer = r.Arg(4), Description = r.Arg(5),
 				Start = start, End = end, Created = DateTime.Now, Notes = r.Arg(11), FixPrice = r.Arg(12),
 				EmployerNotes = Part(val3, 0), Checklist = Part(val3, 1), Tariff = Part(Split(Part(val3, 2)), i),
@@ -151,9 +146,9 @@ namespace Stubs
 			return new object[]
 			{
 				a.Id, a.Type, DbTime(a.Start), a.Description,
-				a.Customer, customer?.Forename, customer?.Surname, "", customer?.Salutation, "", customer?.Business == true ? customer.Surname : "",
+				a.Customer, customer?.Forename, customer?.Surname, customer?.Alias, customer?.Salutation, customer?.Title, customer?.Company,
 				a.Employee, employee?.Forename, employee?.Surname,
-				a.SettledBy, a.Settled == null ? "0000-00-00 00:00:00" : DbTime(a.Settled), a.Status, "", a.SubBusinessLine,
+				a.SettledBy, DbTime(a.Settled, NoTime), a.Status, "", a.SubBusinessLine,
 				DbTime(a.End), DbTime(a.Created), a.Notes, a.ArrivalFee, a.TravelBonus, (int)(a.End - a.Start).TotalMinutes,
 				DbTime(a.StatusChanged), a.Status >= 5 ? DbTime(a.Settled) : "", string.Join(",", a.Machines), a.ManualMachines.Count == 0 ? "" : manual.ToJsonString(),
 			};
@@ -165,8 +160,8 @@ namespace Stubs
 			var team = Data.Assignments.Where(x => a.Team != 0 && x.Team == a.Team && x.Id != a.Id).Select(x => x.Employee);
 			return AssignmentFields(a).Concat(new object[]
 			{
-				a.Extras, customer?.Street, customer?.Location, customer?.PostalCode, customer?.Country, "",
-				string.IsNullOrEmpty(customer?.Phone) ? "" : customer.Phone + ":", string.Join(",", team), "", a.EmployeeNotes, a.EmployerNotes, a.Checklist, a.Tariff,
+				a.Extras, customer?.Street, customer?.Location, customer?.PostalCode, customer?.Country, customer?.Extra,
+				customer?.Phone, string.Join(",", team), customer?.Notes, a.EmployeeNotes, a.EmployerNotes, a.Checklist, a.Tariff,
 			}).ToArray();
 		}
 
@@ -174,8 +169,7 @@ namespace Stubs
 		[Command("getAllAuft2")]
 		Reply GetAssignments(Request r)
 		{
-			_ = r.User;
-			DateTime from = DateTime.Parse(r.Arg(1), CultureInfo.InvariantCulture), to = DateTime.Parse(r.Arg(2), CultureInfo.InvariantCulture);
+			DateTime from = ParseDate(r.Arg(1)), to = ParseDate(r.Arg(2));
 			return Reply.List(Data.Assignments.Where(a => from <= a.Start && a.Start <= to), AssignmentFields);
 		}
 
@@ -197,7 +191,6 @@ namespace Stubs
 		[Command("getAssTMap")]
 		Reply GetTeamMappings(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.Assignments.Where(a => a.Team != 0),
 				a => new object[] { a.Id, a.Team, string.Join(",", Data.Assignments.Where(x => x.Team == a.Team).Select(x => x.Id)) });
 		}
@@ -206,7 +199,6 @@ namespace Stubs
 		[Command("getFAuftr")]
 		Reply GetAssignmentFlags(Request r)
 		{
-			_ = r.User;
 			var list = Data.Assignments.Where(a => (a.Start < DateTime.Now) == (r.Arg(1) == "verg")).Take(int.Parse(r.Arg(0)));
 			return Reply.List(list, a => AssignmentFields(a).Take(22).Append(a.Flags).ToArray());
 		}
@@ -214,7 +206,6 @@ namespace Stubs
 		[Command("setChAuftCF")]
 		Reply SetAssignmentFlag(Request r)
 		{
-			_ = r.User;
 			FindAssignment(r.Arg(0)).Flags = int.Parse(r.Arg(1));
 			return "true";
 		}
@@ -223,7 +214,6 @@ namespace Stubs
 		[Command("auftrAktuSta")]
 		Reply UpdateAssignmentState(Request r)
 		{
-			_ = r.User;
 			var a = FindAssignment(r.Arg(0));
 			if (r.Arg(1) == "Löschen")
 				Data.Assignments.Remove(a);
@@ -236,7 +226,6 @@ namespace Stubs
 		[Command("checkGtsch")]
 		Reply CheckCoupon(Request r)
 		{
-			_ = r.User;
 			FindAssignment(r.Arg(2));
 			var code = new string(r.Arg(1).Where(char.IsLetterOrDigit).ToArray()).ToUpperInvariant();
 			var coupon = Data.Coupons.FirstOrDefault(c => c.Code == code);
@@ -253,7 +242,6 @@ namespace Stubs
 		[Command("getAssIs")]
 		Reply GetAssignmentInventory(Request r)
 		{
-			_ = r.User;
 			return Reply.List(AssignmentsOf(r).SelectMany(a => Split(a.Inventory).Where(x => x != "").Chunk(2).Select(p => (a, Model: Data.InventoryModels.First(m => m.Id.ToString() == p[0]), Quantity: p[1]))),
 				x => new object[] { x.a.Id, x.Model.Id, x.Model.ItemKind, x.Model.Category, x.Model.NameInternal, x.Model.ModelCode, x.Model.Note, x.Model.EmployeeNote, x.Model.Unit, x.Quantity });
 		}
@@ -262,18 +250,13 @@ namespace Stubs
 		[Command("getAssMs")]
 		Reply GetAssignmentMachines(Request r)
 		{
-			_ = r.User;
 			return Reply.List(AssignmentsOf(r).SelectMany(a => a.Machines.Select(m => (a, Tool: Data.Tools.First(t => t.Id == m)))),
 				x => new object[] { x.a.Id, x.Tool.Id, x.Tool.Code, x.Tool.KindId, x.Tool.KindName, x.Tool.KindCode, x.Tool.Category, x.Tool.Name, x.Tool.State, x.Tool.StateNotes, x.Tool.Notes });
 		}
 
 		// 5 fields per manual machine of the listed assignments.
 		[Command("getAssMMs")]
-		Reply GetAssignmentManualMachines(Request r)
-		{
-			_ = r.User;
-			return Reply.List(AssignmentsOf(r).SelectMany(a => a.ManualMachines.Select(m => (a, m))), x => new object[] { x.a.Id, x.m[0], x.m[2], x.m[1], x.m[3] });
-		}
+		Reply GetAssignmentManualMachines(Request r) => Reply.List(AssignmentsOf(r).SelectMany(a => a.ManualMachines.Select(m => (a, m))), x => new object[] { x.a.Id, x.m[0], x.m[2], x.m[1], x.m[3] });
 
 		// Val: "ins"/"upd", id, name, office, notes, auto, business line, employees (6 fields each,
 		// joined with '`'), customer, description, start date, start time, end date, end time,
@@ -282,7 +265,6 @@ namespace Stubs
 		[Command("setAssTemp")]
 		Reply SetAssignmentTemplate(Request r)
 		{
-			_ = r.User;
 			var a = r.Args;
 			if (a[0] == "del")
 				return Data.AssignmentTemplates.RemoveAll(t => t.Id.ToString() == a[1]) > 0 ? "true" : "false|Vorlage nicht gefunden";
@@ -290,8 +272,8 @@ namespace Stubs
 			// where the loader reads them as numbers.
 			JsonArray Rows(string list, int width, params int[] numeric) => new JsonArray(Split(list, '`').Where(_ => list != "").Chunk(width)
 				.Select(row => (JsonNode)new JsonArray(row.Select((v, i) => v == "" || v == "<null>" ? null
-					: numeric.Contains(i) ? JsonValue.Create(decimal.Parse(v, CultureInfo.InvariantCulture)) : (JsonNode)JsonValue.Create(v)).ToArray())).ToArray());
-			var template = a[0] == "ins" ? new AssignmentTemplate { Id = Data.AssignmentTemplates.Select(t => t.Id).DefaultIfEmpty(0).Max() + 1 }
+					: numeric.Contains(i) ? JsonValue.Create(Number(v)) : (JsonNode)JsonValue.Create(v)).ToArray())).ToArray());
+			var template = a[0] == "ins" ? new AssignmentTemplate { Id = NextId(Data.AssignmentTemplates, t => t.Id) }
 				: Data.AssignmentTemplates.FirstOrDefault(t => t.Id.ToString() == a[1]);
 			if (template == null)
 				return "false|Vorlage nicht gefunden";
@@ -306,19 +288,14 @@ namespace Stubs
 		}
 
 		[Command("getAssTemp")]
-		Reply GetAssignmentTemplates(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.AssignmentTemplates, t => t.Fields);
-		}
+		Reply GetAssignmentTemplates(Request r) => Reply.List(Data.AssignmentTemplates, t => t.Fields);
 
 		// Val: "a", assignment: per employee of its team the Atlas times, time requests and planned
 		// assignments of that day. Val: "d", date, employee: the same for one employee and day.
 		[Command("getEstWT2")]
 		Reply GetEstimatedWorkTime(Request r)
 		{
-			_ = r.User;
-			var day = r.Arg(0) == "a" ? FindAssignment(r.Arg(1)).Start.Date : DateTime.Parse(r.Arg(1), CultureInfo.InvariantCulture);
+			var day = r.Arg(0) == "a" ? FindAssignment(r.Arg(1)).Start.Date : ParseDate(r.Arg(1));
 			var employees = r.Arg(0) == "a" ? Data.Assignments.Where(a => a.Id.ToString() == r.Arg(1) || a.Team != 0 && a.Team == FindAssignment(r.Arg(1)).Team).Select(a => a.Employee)
 				: new[] { int.Parse(r.Arg(2)) };
 			var result = new JsonObject();
@@ -337,14 +314,15 @@ namespace Stubs
 		[Command("abrechnungM")]
 		Reply SettleAssignment(Request r)
 		{
+			var user = r.User;
 			var a = FindAssignment(r.Arg(0));
 			if (a.Status >= AssignmentStates["Gesendet"] && a.Status != AssignmentStates["Abgesagt"])
 				return "false|Der Auftrag wurde bereits gesendet!";
-			var coupon = Fields(r["Val4"]).FirstOrDefault();
+			var coupon = r.Fields("Val4").FirstOrDefault();
 			if (coupon != null && !Data.Coupons.Any(c => c.Code == coupon && c.From <= DateTime.Now && DateTime.Now <= c.To))
 				return "false|Der Gutschein ist ungültig";
 			a.Settlement = r.Form.Where(f => f.Key.StartsWith("Val")).ToDictionary(f => f.Key, f => f.Value);
-			(a.Status, a.StatusChanged, a.Settled, a.SettledBy) = (AssignmentStates["Gesendet"], DateTime.Now, DateTime.Now, r.User.Forename + " " + r.User.Surname);
+			(a.Status, a.StatusChanged, a.Settled, a.SettledBy) = (AssignmentStates["Gesendet"], DateTime.Now, DateTime.Now, user.Forename + " " + user.Surname);
 			return "true";
 		}
 
@@ -353,18 +331,16 @@ namespace Stubs
 		Reply SaveAssignmentBitmap(Request r)
 		{
 			var a = FindAssignment(r.Arg(0));
-			_ = r.User;
 			if (r["Val2"] == "1")
 				return Reply.Json(true);
-			Data.AssignmentBitmaps.Add((a.Id, r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei")));
+			Data.AssignmentBitmaps.Add((a.Id, r.File));
 			return Reply.Json(true);
 		}
 
 		[Command("ccCreateF4B")]
 		Reply SaveBlankBitmap(Request r)
 		{
-			_ = r.User;
-			Data.AssignmentBitmaps.Add((0, r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei")));
+			Data.AssignmentBitmaps.Add((0, r.File));
 			return "true";
 		}
 
@@ -372,7 +348,6 @@ namespace Stubs
 		[Command("flowPressure")]
 		Reply SaveAssignmentSheet(Request r)
 		{
-			_ = r.User;
 			FindAssignment(r.Arg(0));
 			Data.AssignmentSheets.Add((r.Cmd, r.Args));
 			return "true";
@@ -383,17 +358,9 @@ namespace Stubs
 		[Command("ccCreateF4A")]
 		Reply CreateAssignmentFile(Request r)
 		{
+			var user = r.User;
 			var a = FindAssignment(r.Arg(0));
-			if (r["Val2"] == "1")
-				return "true";
-			var upload = r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei");
-			var file = new CloudFile
-			{
-				Id = Guid.NewGuid(), Name = upload.FileName, Notes = r.Arg(2), Tags = ParseTags($"/auftrag:{a.Id}/maupload:{r.User.Number}").Select(t => (t.Tag.Id, t.Value)).ToList(),
-				Bytes = upload.Bytes, Creator = r.User.Number, Created = DateTime.Now, LastUploader = r.User.Number, LastUpload = DateTime.Now,
-			};
-			Data.CloudFiles.Add(file);
-			return Reply.True(file.Id);
+			return r["Val2"] == "1" ? "true" : Reply.True(AddCloudFile(r, r.Arg(2), $"/auftrag:{a.Id}/maupload:{user.Number}").Id);
 		}
 
 		// Val: assignment, file; a new version of the photo.

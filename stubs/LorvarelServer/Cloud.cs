@@ -58,17 +58,12 @@ namespace Stubs
 		CloudFile FindFile(string guid) => Data.CloudFiles.FirstOrDefault(f => !f.Deleted && f.Id == Guid.Parse(guid)) ?? throw new InvalidOperationException("Datei nicht gefunden");
 
 		[Command("ccGetTagT")]
-		Reply GetCloudTags(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.CloudTags, t => new object[] { t.Id, t.Name, t.Type });
-		}
+		Reply GetCloudTags(Request r) => Reply.List(Data.CloudTags, t => new object[] { t.Id, t.Name, t.Type });
 
 		// Header: the number of files found; then 13 fields per file in FileDefinition's order.
 		[Command("ccQueryF")]
 		Reply QueryCloudFiles(Request r)
 		{
-			_ = r.User;
 			var query = ParseTags(r["Val"]);
 			var files = Data.CloudFiles.Where(f => !f.Deleted && query.All(q => Matches(f, q))).ToList();
 			return Reply.True(new object[] { files.Count }.Concat(files.SelectMany(f => new object[]
@@ -82,33 +77,35 @@ namespace Stubs
 		[Command("ccDownF")]
 		Reply DownloadCloudFile(Request r)
 		{
-			_ = r.User;
 			var file = FindFile(r.Arg(0));
 			return r.Arg(1) == "1" ? "false|Keine Vorschau vorhanden" : Reply.File(file.Bytes);
 		}
 
 		// Val: notes, tag path; the file comes as the upload part "file".
 		[Command("ccCreateF")]
-		Reply CreateCloudFile(Request r)
+		Reply CreateCloudFile(Request r) => Reply.True(AddCloudFile(r, r.Arg(0), r.Arg(1)).Id);
+
+		/// <summary>Stores the uploaded file as a new cloud file of the signed-in user.</summary>
+		CloudFile AddCloudFile(Request r, string notes, string tagPath)
 		{
-			var upload = r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei");
 			var file = new CloudFile
 			{
-				Id = Guid.NewGuid(), Name = upload.FileName, Notes = r.Arg(0), Tags = ParseTags(r.Arg(1)).Select(t => (t.Tag.Id, t.Value)).ToList(),
-				Bytes = upload.Bytes, Creator = r.User.Number, Created = DateTime.Now, LastUploader = r.User.Number, LastUpload = DateTime.Now,
+				Id = Guid.NewGuid(), Name = r.File.FileName, Notes = notes, Tags = ParseTags(tagPath).Select(t => (t.Tag.Id, t.Value)).ToList(),
+				Bytes = r.File.Bytes, Creator = r.User.Number, Created = DateTime.Now, LastUploader = r.User.Number, LastUpload = DateTime.Now,
 			};
 			Data.CloudFiles.Add(file);
-			return Reply.True(file.Id);
+			return file;
 		}
 
 		// A new version of the file's content.
 		[Command("ccUplF")]
 		Reply UploadCloudFile(Request r)
 		{
+			var user = r.User;
 			var file = FindFile(r.Arg(0));
-			file.Bytes = (r.Files.GetValueOrDefault("file") ?? throw new InvalidOperationException("Keine Datei")).Bytes;
+			file.Bytes = r.File.Bytes;
 			file.Version++;
-			(file.LastUploader, file.LastUpload) = (r.User.Number, DateTime.Now);
+			(file.LastUploader, file.LastUpload) = (user.Number, DateTime.Now);
 			return "true";
 		}
 
@@ -116,7 +113,6 @@ namespace Stubs
 		[Command("ccUpdFM")]
 		Reply UpdateCloudFile(Request r)
 		{
-			_ = r.User;
 			var json = JsonNode.Parse(r["Val"]);
 			var file = FindFile((string)json["g"]);
 			file.Name = (string)json["f"] ?? file.Name;
@@ -130,7 +126,6 @@ namespace Stubs
 		[Command("ccDelF")]
 		Reply DeleteCloudFile(Request r)
 		{
-			_ = r.User;
 			FindFile(r.Arg(0)).Deleted = true;
 			return "true";
 		}

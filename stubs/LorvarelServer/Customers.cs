@@ -2,7 +2,6 @@
 // travel times and direct debit mandates (job J3). Fields are kept as the library sends them
 // and answered in the order of the Kunde constructor that LORVARELConnection.GetCustomerData
 // hands them to.
-using System.Globalization;
 using System.Text.Json.Nodes;
 
 namespace Stubs
@@ -104,10 +103,6 @@ namespace Stubs
 
 	public partial class LorvarelServer
 	{
-		/// <summary>Seconds since 1970 of a local time, as Converter.UnixTimeStampToDateTime reads them; "" for none.</summary>
-		internal static object UnixTime(DateTime? time)
-			=> time == null ? "" : new DateTimeOffset(DateTime.SpecifyKind(time.Value, DateTimeKind.Local)).ToUnixTimeSeconds();
-
 		static object[] AddressFields(string street, string location, string postalCode, string country, string extra, decimal? lat, decimal? lon)
 			=> new object[] { street, location, postalCode, country, extra, lat, lon };
 
@@ -133,7 +128,6 @@ namespace Stubs
 		[Command("getKunden")]
 		Reply GetCustomers(Request r)
 		{
-			_ = r.User;
 			var words = r["Val"] == "1" ? new string[0] : (r["Val"] ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			return Reply.List(Data.Customers.Where(c =>
 			{
@@ -143,17 +137,12 @@ namespace Stubs
 			}), CustomerFields);
 		}
 
-		static decimal Number(string value) => decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
-
-		static decimal? NumberOrNull(string value) => string.IsNullOrWhiteSpace(value) ? null : Number(value);
-
 		// The 55 fields of LORVARELConnection.SetCustomerData. A negative id creates the customer;
 		// the reply then carries its id, number and creditor number. Every reply ends with the new
 		// ids of the reminders sent without one, comma-separated in the order they came.
 		[Command("setKunden")]
 		Reply SetCustomer(Request r)
 		{
-			_ = r.User;
 			var a = r.Args;
 			if (a.Length != 55)
 				return "false|55 Felder erwartet, " + a.Length + " erhalten";
@@ -163,8 +152,8 @@ namespace Stubs
 			{
 				c = new Customer
 				{
-					Id = Data.Customers.Select(x => x.Id).DefaultIfEmpty(0).Max() + 1,
-					Number = (Data.Customers.Select(x => int.Parse(x.Number)).DefaultIfEmpty(0).Max() + 1).ToString(),
+					Id = NextId(Data.Customers, x => x.Id),
+					Number = NextId(Data.Customers, x => int.Parse(x.Number)).ToString(),
 					Created = DateTime.Now,
 				};
 				Data.Customers.Add(c);
@@ -183,7 +172,7 @@ namespace Stubs
 			c.Sms = a[31]; c.Dratavan = a[32] == "1"; c.DratavanFields = a[33..44]; c.Title = a[44];
 
 			var created = new List<int>();
-			int nextReminder = Data.Customers.SelectMany(x => x.Reminders).Select(x => x.Id).DefaultIfEmpty(0).Max() + 1;
+			int nextReminder = NextId(Data.Customers.SelectMany(x => x.Reminders), x => x.Id);
 			c.Reminders = a[30].Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(line =>
 			{
 				var t = line.Split(',');
@@ -203,7 +192,6 @@ namespace Stubs
 		[Command("getCustDistMapO")]
 		Reply GetOfficeTravelTimes(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.OfficeTravelTimes.Where(t => Asked(r, t.Customer)),
 				t => new object[] { t.Customer, t.Duration, t.Distance, t.BackDuration, t.BackDistance, t.Time });
 		}
@@ -212,7 +200,6 @@ namespace Stubs
 		[Command("getCustDistMap")]
 		Reply GetCustomerTravelTimes(Request r)
 		{
-			_ = r.User;
 			return Reply.List(Data.CustomerTravelTimes.Where(t => Asked(r, t.From) && Asked(r, t.To)),
 				t => new object[] { t.From, t.To, t.Duration, t.Distance, t.Time });
 		}
@@ -221,7 +208,6 @@ namespace Stubs
 		[Command("getDirectDebitMandate")]
 		Reply GetDirectDebitMandate(Request r)
 		{
-			_ = r.User;
 			int customer = JsonNode.Parse(r["Val"])["Customer"].GetValue<int>();
 			return Reply.Json(Data.Mandates.FirstOrDefault(m => m.Customer == customer));
 		}

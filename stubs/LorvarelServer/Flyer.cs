@@ -82,16 +82,12 @@ namespace Stubs
 	public sealed record FlyerPseudonym(Guid Id, string Name, int Employee, bool InUse);
 
 	/// <summary>An uploaded waypoint (Area null) or flyer point.</summary>
-	public sealed record FlyerPoint(int Id, Guid Pseudo, int Employee, int? Area, DateTime Time, double Lat, double Lon, double Accuracy);
+	public sealed record FlyerPoint(int Id, Guid Pseudo, int Employee, int? Area, DateTime Time, decimal Lat, decimal Lon, decimal Accuracy);
 
 	public sealed record ManualDistributionRecord(int Id, int Distribution, int Area, string CreatedUtc, int Employee);
 
 	public partial class LorvarelServer
 	{
-		static string MySqlTime(DateTime? time) => time?.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) ?? "0000-00-00 00:00:00";
-
-		static double Coordinate(string text) => double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
-
 		[Command("createPseudo")]
 		Reply CreatePseudonym(Request r)
 		{
@@ -108,30 +104,21 @@ namespace Stubs
 			return Reply.List(Data.Distributions.Where(d => (r.Arg(1) == "1" || d.Employee == user.Number) && (r.Arg(0) == "1" || d.Active)), d =>
 			{
 				var employee = Data.Employees.FirstOrDefault(e => e.Number == d.Employee);
-				return new object[] { d.Id, d.Area, d.Employee, employee?.Forename, employee?.Surname, MySqlTime(d.Created), MySqlTime(d.CheckIn), MySqlTime(d.CheckOut), d.Note, d.FileNumber, d.Flyers, d.Active };
+				return new object[] { d.Id, d.Area, d.Employee, employee?.Forename, employee?.Surname, DbTime(d.Created), DbTime(d.CheckIn, NoTime), DbTime(d.CheckOut, NoTime), d.Note, d.FileNumber, d.Flyers, d.Active };
 			});
 		}
 
 		[Command("getFlyArea")]
-		Reply GetFlyerAreas(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.FlyerAreas, a => new object[] { a.Id, a.Name, a.Inactive, a.Distribution, a.Polygon });
-		}
+		Reply GetFlyerAreas(Request r) => Reply.List(Data.FlyerAreas, a => new object[] { a.Id, a.Name, a.Inactive, a.Distribution, a.Polygon });
 
 		// All routes, or those of the area given.
 		[Command("getFlyRoute")]
-		Reply GetFlyerRoutes(Request r)
-		{
-			_ = r.User;
-			return Reply.List(Data.FlyerRoutes.Where(x => r.Arg(0) == null || x.Area.ToString() == r.Arg(0)), x => new object[] { x.Id, x.Area, x.Name, x.Path });
-		}
+		Reply GetFlyerRoutes(Request r) => Reply.List(Data.FlyerRoutes.Where(x => r.Arg(0) == null || x.Area.ToString() == r.Arg(0)), x => new object[] { x.Id, x.Area, x.Name, x.Path });
 
 		// Routes changed after the given UTC minute.
 		[Command("getFlyRouteOffline")]
 		Reply GetOfflineRoutes(Request r)
 		{
-			_ = r.User;
 			var since = DateTime.ParseExact(r.Arg(0), "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 			return Reply.Json(Data.FlyerRoutes.Where(x => x.Changed > since).Select(x => new Dictionary<string, object>
 			{
@@ -142,7 +129,6 @@ namespace Stubs
 		[Command("getFlyRouteImage")]
 		Reply GetOfflineRouteImage(Request r)
 		{
-			_ = r.User;
 			var route = Data.FlyerRoutes.FirstOrDefault(x => x.Id.ToString() == r.Arg(0) && x.Image != null);
 			return route == null ? "false|Kein Bild zur Route" : Reply.File(route.Image, "image/bmp");
 		}
@@ -159,9 +145,8 @@ namespace Stubs
 		[Command("getFriendDist")]
 		Reply GetFriendDistributions(Request r)
 		{
-			_ = r.User;
 			var (pseudo, area, last) = (Guid.Parse(r.Arg(0)), int.Parse(r.Arg(1)), int.Parse(r.Arg(2)));
-			return Reply.List(Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area && p.Id > last), p => new object[] { p.Id, p.Lat, p.Lon, MySqlTime(p.Time) });
+			return Reply.List(Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area && p.Id > last), p => new object[] { p.Id, p.Lat, p.Lon, p.Time });
 		}
 
 		// The last position (waypoint or flyer point) of every other pseudonym that distributes in
@@ -169,13 +154,12 @@ namespace Stubs
 		[Command("getFriendPos")]
 		Reply GetFriendPositions(Request r)
 		{
-			_ = r.User;
 			var (pseudo, area) = (Guid.Parse(r.Arg(0)), int.Parse(r.Arg(1)));
 			var friends = Data.Flyerpoints.Where(p => p.Pseudo != pseudo && p.Area == area).Select(p => p.Pseudo).Distinct();
 			return Reply.List(friends, friend =>
 			{
 				var last = Data.Waypoints.Concat(Data.Flyerpoints).Where(p => p.Pseudo == friend).MaxBy(p => p.Time);
-				return new object[] { Data.Pseudonyms.FirstOrDefault(x => x.Id == friend)?.Name, last.Lat, last.Lon, MySqlTime(last.Time) };
+				return new object[] { Data.Pseudonyms.FirstOrDefault(x => x.Id == friend)?.Name, last.Lat, last.Lon, last.Time };
 			});
 		}
 
@@ -189,7 +173,7 @@ namespace Stubs
 
 		static object AddPoint(List<FlyerPoint> list, Employee user, string pseudo, int? area, string time, string lat, string lon, string accuracy)
 		{
-			var point = new FlyerPoint(list.Count + 1, Guid.Parse(pseudo), user.Number, area, DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), Coordinate(lat), Coordinate(lon), Coordinate(accuracy));
+			var point = new FlyerPoint(list.Count + 1, Guid.Parse(pseudo), user.Number, area, ParseDate(time), Number(lat), Number(lon), Number(accuracy));
 			list.Add(point);
 			return point.Id;
 		}
@@ -211,7 +195,6 @@ namespace Stubs
 		// Val in rows of "size" fields, each row of a manual distribution of this server.
 		int AddRows(Request r, List<string[]> list, int size)
 		{
-			_ = r.User;
 			var rows = r.Args.Chunk(size).ToList();
 			if (rows.Any(x => x.Length != size || !Data.ManualDistributions.Any(d => d.Id.ToString() == x[0])))
 				throw new InvalidOperationException("Unbekannte Verteilung oder unvollständige Zeile");
@@ -222,7 +205,6 @@ namespace Stubs
 		[Command("setBatteryStates")]
 		Reply SetBatteryStates(Request r)
 		{
-			_ = r.User;
 			var states = JsonNode.Parse(r["Val"]).AsArray();
 			Data.BatteryStates.AddRange(states.Select(x => x.DeepClone()));
 			return Reply.Json(states.Count);

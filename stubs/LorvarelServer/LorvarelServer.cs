@@ -9,9 +9,10 @@
 //
 // Adding commands: write a method `Reply Name(Request r)` in a partial file of this class (one
 // file per area) and mark it [Command("cmd")], [Command("cmd", Site.Atlas)] or, for the ticket
-// server, [Command("POST /path", Site.Ticket)]. Without Open = true a command is refused unless
-// the request carries a valid session; r.User refuses it unless that session is logged in.
+// server, [Command("POST /path", Site.Ticket)]. A command is refused unless the request's session
+// is logged in; Access = Access.Session serves any valid session, Access.Open serves everyone.
 // Requests are handled one at a time, so handlers need no locking.
+using System.Globalization;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
@@ -39,7 +40,7 @@ namespace Stubs
 
 		sealed class SiteState
 		{
-			public readonly Dictionary<string, (Func<Request, Reply> Handler, bool Open)> Commands = new Dictionary<string, (Func<Request, Reply>, bool)>();
+			public readonly Dictionary<string, (Func<Request, Reply> Handler, Access Access)> Commands = new Dictionary<string, (Func<Request, Reply>, Access)>();
 			public readonly Dictionary<string, Session> Sessions = new Dictionary<string, Session>();
 		}
 
@@ -50,7 +51,7 @@ namespace Stubs
 				sites[site] = new SiteState();
 			foreach (var method in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				foreach (var attr in method.GetCustomAttributes<CommandAttribute>())
-					sites[attr.Site].Commands[attr.Name] = (method.CreateDelegate<Func<Request, Reply>>(this), attr.Open || attr.Site == Site.Ticket);
+					sites[attr.Site].Commands[attr.Name] = (method.CreateDelegate<Func<Request, Reply>>(this), attr.Site == Site.Ticket ? Access.Open : attr.Access);
 
 			Address = $"http://127.0.0.1:{port}/";
 			listener.Prefixes.Add(Address);
@@ -151,7 +152,7 @@ namespace Stubs
 				return r.Site == Site.Ticket ? Reply.JsonError(404, "Unknown path " + r.Cmd) : (Reply)("false|Unbekannter Befehl: " + r.Cmd);
 			try
 			{
-				if (!command.Open && r.Session == null)
+				if (command.Access != Access.Open && r.Session == null || command.Access == Access.Login && r.Session.User == null)
 					throw new RefusedException();
 				return command.Handler(r);
 			}
@@ -193,6 +194,33 @@ namespace Stubs
 
 		/// <summary>The sessions of one server; getStart adds, logout removes.</summary>
 		protected Dictionary<string, Session> Sessions(Site site) => sites[site].Sessions;
+
+		// Text formats of the fields, as the library's Converter writes and reads them, and new ids;
+		// shared by the area files.
+		const string DateFormat = "yyyy-MM-dd";
+		const string DateTimeFormat = "yyyy-MM-dd HH:mm:ss";
+		/// <summary>A date time field with no value, where the library reads a date time all the same.</summary>
+		const string NoTime = "0000-00-00 00:00:00";
+
+		internal static string DbTime(DateTime? time, string none = "") => time?.ToString(DateTimeFormat, CultureInfo.InvariantCulture) ?? none;
+
+		static string DbDate(DateTime? date) => date?.ToString(DateFormat, CultureInfo.InvariantCulture) ?? "";
+
+		/// <summary>A time of day or offset as a MySQL TIME ("hh:mm:ss", "-" before a negative one).</summary>
+		static string Time(TimeSpan span) => (span < TimeSpan.Zero ? "-" : "") + span.Duration().ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
+
+		static DateTime ParseDate(string text) => DateTime.ParseExact(text, new[] { DateTimeFormat, DateFormat }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+
+		static decimal Number(string value) => decimal.Parse(value, NumberStyles.Number, CultureInfo.InvariantCulture);
+
+		static decimal? NumberOrNull(string value) => string.IsNullOrWhiteSpace(value) ? null : Number(value);
+
+		/// <summary>Seconds since 1970 of a local time, as Converter.UnixTimeStampToDateTime reads them; "" for none.</summary>
+		static object UnixTime(DateTime? time)
+			=> time == null ? "" : new DateTimeOffset(DateTime.SpecifyKind(time.Value, DateTimeKind.Local)).ToUnixTimeSeconds();
+
+		/// <summary>One above the highest id in the list (none + 1 for an empty list).</summary>
+		static int NextId<T>(IEnumerable<T> list, Func<T, int> id, int none = 0) => list.Select(id).DefaultIfEmpty(none).Max() + 1;
 	}
 
 	public enum Site { Main, Atlas, Ticket }
@@ -208,9 +236,11 @@ namespace Stubs
 
 		public string Name { get; }
 		public Site Site { get; }
-		/// <summary>Served without a valid session (getStart, einloggen, Xping).</summary>
-		public bool Open { get; set; }
+		public Access Access { get; set; } = Access.Login;
 	}
+
+	/// <summary>Who a command serves: everyone (getStart, einloggen, Xping), any valid session, or only a logged-in one.</summary>
+	public enum Access { Open, Session, Login }
 
 	/// <summary>Answered as "false|Zugang verweigert!" (JSON error 403 on the ticket server).</summary>
 	public sealed class RefusedException : Exception

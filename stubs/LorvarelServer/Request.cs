@@ -9,31 +9,18 @@ using System.Text.RegularExpressions;
 
 namespace Stubs
 {
-	public sealed class UploadedFile
-	{
-		public UploadedFile(string fileName, string contentType, byte[] bytes)
-		{
-			FileName = fileName;
-			ContentType = contentType;
-			Bytes = bytes;
-		}
-
-		public string FileName { get; }
-		public string ContentType { get; }
-		public byte[] Bytes { get; }
-	}
+	public sealed record UploadedFile(string FileName, byte[] Bytes);
 
 	public sealed class Request
 	{
 		public Site Site { get; private set; }
 		/// <summary>The form field cmd; on the ticket server "METHOD /path" (path after /v1).</summary>
 		public string Cmd { get; private set; }
-		/// <summary>The query value v (API version), null when absent.</summary>
-		public string Api { get; private set; }
 		/// <summary>Form fields, from url-encoded or multipart bodies.</summary>
 		public Dictionary<string, string> Form { get; } = new Dictionary<string, string>();
-		/// <summary>Uploaded files by part name (FileUploadHelper names them "file").</summary>
-		public Dictionary<string, UploadedFile> Files { get; } = new Dictionary<string, UploadedFile>();
+		UploadedFile file;
+		/// <summary>The uploaded file (FileUploadHelper's part "file"); refuses the command when none came.</summary>
+		public UploadedFile File => file ?? throw new InvalidOperationException("Keine Datei");
 		/// <summary>The raw body as text (the ticket server's JSON).</summary>
 		public string Body { get; private set; }
 		/// <summary>From the form field PHPSESSID or else the PHPSESSID cookie (einloggen sends no field).</summary>
@@ -43,8 +30,11 @@ namespace Stubs
 
 		public string this[string field] => Form.TryGetValue(field, out var value) ? value : null;
 
-		/// <summary>The positional arguments: Val split at '|' (WebClient.Encode); none when Val is missing or empty.</summary>
-		public string[] Args => string.IsNullOrEmpty(this["Val"]) ? new string[0] : this["Val"].Split('|');
+		/// <summary>A form field split at '|' (WebClient.Encode); none when the field is missing or empty.</summary>
+		public string[] Fields(string field) => string.IsNullOrEmpty(this[field]) ? new string[0] : this[field].Split('|');
+
+		/// <summary>The positional arguments: Val split at '|'.</summary>
+		public string[] Args => Fields("Val");
 
 		/// <summary>Args[i], or null when there are fewer arguments.</summary>
 		public string Arg(int i) => i < Args.Length ? Args[i] : null;
@@ -61,7 +51,7 @@ namespace Stubs
 				body = memory.ToArray();
 			}
 
-			var r = new Request { Site = site, Api = http.QueryString["v"], Body = Encoding.UTF8.GetString(body) };
+			var r = new Request { Site = site, Body = Encoding.UTF8.GetString(body) };
 			var type = http.ContentType ?? "";
 			if (type.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
 				r.ReadMultipart(body, Regex.Match(type, "boundary=\"?([^\";]+)\"?").Groups[1].Value);
@@ -103,12 +93,11 @@ namespace Stubs
 				{
 					var headers = Encoding.UTF8.GetString(part.Slice(0, headerEnd));
 					var content = part.Slice(headerEnd + blank.Length).ToArray();
-					var name = Regex.Match(headers, "(?:^|;)\\s*name=\"?([^\";\\r\\n]*)", RegexOptions.Multiline).Groups[1].Value;
 					var fileName = Regex.Match(headers, "filename=\"?([^\";\\r\\n]*)");
 					if (fileName.Success)
-						Files[name] = new UploadedFile(fileName.Groups[1].Value, Regex.Match(headers, "Content-Type:\\s*([^\\r\\n]*)", RegexOptions.IgnoreCase).Groups[1].Value, content);
+						file = new UploadedFile(fileName.Groups[1].Value, content);
 					else
-						Form[name] = Encoding.UTF8.GetString(content);
+						Form[Regex.Match(headers, "(?:^|;)\\s*name=\"?([^\";\\r\\n]*)", RegexOptions.Multiline).Groups[1].Value] = Encoding.UTF8.GetString(content);
 				}
 				start += length;
 			}
@@ -156,7 +145,7 @@ namespace Stubs
 		{
 			null => "",
 			bool b => b ? "1" : "0",
-			DateTime time => time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+			DateTime time => LorvarelServer.DbTime(time),
 			IFormattable number => number.ToString(null, CultureInfo.InvariantCulture),
 			_ => value.ToString().Replace("|", ""),
 		};

@@ -90,13 +90,6 @@ namespace Stubs
 
 	public partial class LorvarelServer
 	{
-		const string DateFormat = "yyyy-MM-dd";
-		const string DateTimeFormat = "yyyy-MM-dd HH:mm:ss";
-
-		static DateTime ParseDate(string text) => DateTime.ParseExact(text, new[] { DateTimeFormat, DateFormat }, CultureInfo.InvariantCulture, DateTimeStyles.None);
-
-		static string Time(TimeSpan span) => (span < TimeSpan.Zero ? "-" : "") + span.Duration().ToString(@"hh\:mm\:ss", CultureInfo.InvariantCulture);
-
 		// getTRec and setTRec carry Val as key=value pairs.
 		static Dictionary<string, string> Pairs(Request r) => r.Args.Select(a => a.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
 
@@ -104,14 +97,13 @@ namespace Stubs
 		[Command("getTRec", Site.Atlas)]
 		Reply GetTimeRecording(Request r)
 		{
-			_ = r.User;
 			var p = Pairs(r);
 			int employee = int.Parse(p["e"]);
 			DateTime from = ParseDate(p["drs"]).Date, to = ParseDate(p["dre"]);
 			return Reply.List(Data.AtlasDays.Where(d => d.Employee == employee && d.Day >= from && d.Day <= to).OrderBy(d => d.Day), d => new object[]
 			{
-				d.Id, d.Employee, d.Day.ToString(DateFormat), d.Confirmed, d.IsConfirmed, d.IsWorkday, d.IsHoliday,
-				string.Join(",", d.Checkpoints.OrderBy(c => c.Order).Select(c => $"{c.Order},{c.Point.UtcDateTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
+				d.Id, d.Employee, DbDate(d.Day), d.Confirmed, d.IsConfirmed, d.IsWorkday, d.IsHoliday,
+				string.Join(",", d.Checkpoints.OrderBy(c => c.Order).Select(c => $"{c.Order},{DbTime(c.Point.UtcDateTime)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
 				d.EmployeeNotes, d.ExecutiveNotes,
 			});
 		}
@@ -121,7 +113,6 @@ namespace Stubs
 		[Command("setTRec", Site.Atlas)]
 		Reply SetTimeRecording(Request r)
 		{
-			_ = r.User;
 			var p = Pairs(r);
 			var offset = TimeSpan.Parse(p["of"], CultureInfo.InvariantCulture);
 			var checkpoint = new AtlasCheckpoint
@@ -133,7 +124,7 @@ namespace Stubs
 			AtlasDay day;
 			if (p["op"] == "cre")
 			{
-				day = new AtlasDay { Id = Data.AtlasDays.Select(d => d.Id).DefaultIfEmpty().Max() + 1, Employee = int.Parse(p["em"]), Day = ParseDate(p["wd"]).Date };
+				day = new AtlasDay { Id = NextId(Data.AtlasDays, d => d.Id), Employee = int.Parse(p["em"]), Day = ParseDate(p["wd"]).Date };
 				Data.AtlasDays.Add(day);
 			}
 			else
@@ -168,7 +159,7 @@ namespace Stubs
 			var user = r.User;
 			return Reply.List(Data.AvailableDays.Where(d => r.Arg(0) == "1" ? OfficeOf(d.User) == user.Office : d.User == user.Number).OrderBy(d => d.Date), d => new object[]
 			{
-				d.User, d.Date.ToString(DateFormat), d.Start, d.End, d.ClaireImport, d.Deleted, "", d.Changed, d.ChangedBy,
+				d.User, DbDate(d.Date), d.Start, d.End, d.ClaireImport, d.Deleted, "", d.Changed, d.ChangedBy,
 			});
 		}
 
@@ -198,17 +189,11 @@ namespace Stubs
 		}
 
 		[Command("getEstWT")]
-		Reply GetEstimatedWorkTimeLegacy(Request r)
-		{
-			_ = r.User;
-			return Reply.List(AtlasTimes(int.Parse(r.Arg(2)), ParseDate(r.Arg(1))), t => new object[] { t });
-		}
+		Reply GetEstimatedWorkTimeLegacy(Request r) => Reply.List(AtlasTimes(int.Parse(r.Arg(2)), ParseDate(r.Arg(1))), t => new object[] { t });
 
-		// ("d", date, employee): the employee's Atlas times and extra-time requests of that day.
-		// Planned assignments are not part of this area's data.
 		// The Atlas times and time requests of one employee and day, as getEstWT2 (Assignments.cs) answers them.
 		JsonNode AtlasTimesJson(int employee, DateTime date)
-			=> JsonSerializer.SerializeToNode(AtlasTimes(employee, date).Select(t => t.ToString(DateTimeFormat, CultureInfo.InvariantCulture)));
+			=> JsonSerializer.SerializeToNode(AtlasTimes(employee, date).Select(t => DbTime(t)));
 
 		JsonNode TimeRequestsJson(int employee, DateTime date)
 			=> JsonSerializer.SerializeToNode(Data.TimeRequests.Where(q => q.User == employee && q.Start.Date == date).Select(q => new
@@ -216,7 +201,7 @@ namespace Stubs
 				reason = q.Reason,
 				// Start, each break's start and end, end: consecutive pairs are the worked parts.
 				checkpoints = new[] { q.Start }.Concat(q.Breaks.SelectMany(b => b.Select(t => date + t))).Append(q.End)
-					.Select(t => new { date = t.ToString(DateTimeFormat, CultureInfo.InvariantCulture) }),
+					.Select(t => new { date = DbTime(t) }),
 			}));
 
 		// Val: user, assignments, customers, created, start, end, category, subcategory, two breaks'
@@ -224,10 +209,9 @@ namespace Stubs
 		[Command("setATReq")]
 		Reply SetTimeRequest(Request r)
 		{
-			_ = r.User;
 			var request = new TimeRequest
 			{
-				Id = Data.TimeRequests.Select(q => q.Id).DefaultIfEmpty().Max() + 1,
+				Id = NextId(Data.TimeRequests, q => q.Id),
 				User = int.Parse(r.Arg(0)),
 				Assignments = r.Arg(1),
 				Customers = r.Arg(2),
@@ -252,7 +236,7 @@ namespace Stubs
 			string BreakTime(TimeRequest q, int i, int end) => i < q.Breaks.Count ? Time(q.Breaks[i][end]) : "";
 			return Reply.List(Data.TimeRequests.Where(q => r.Arg(0) == "1" ? OfficeOf(q.User) == user.Office : q.User == user.Number), q => new object[]
 			{
-				q.Id, q.User, q.Created, "", q.Start.ToString(DateFormat), Time(q.Start.TimeOfDay), Time(q.End.TimeOfDay), q.Category, q.Subcategory,
+				q.Id, q.User, q.Created, "", DbDate(q.Start), Time(q.Start.TimeOfDay), Time(q.End.TimeOfDay), q.Category, q.Subcategory,
 				BreakTime(q, 0, 0), BreakTime(q, 0, 1), BreakTime(q, 1, 0), BreakTime(q, 1, 1),
 				q.Reason, q.Assignments, q.Customers, q.Status, q.Notes, "", q.Changed, q.ChangedBy,
 			});
@@ -276,7 +260,6 @@ namespace Stubs
 		[Command("getDeviceStates")]
 		Reply GetDeviceStates(Request r)
 		{
-			_ = r.User;
 			using var json = JsonDocument.Parse(r["Val"]);
 			var date = ParseDate(json.RootElement.GetProperty("date").GetString().Substring(0, 10));
 			int employee = json.RootElement.GetProperty("employee").GetInt32();
@@ -287,8 +270,8 @@ namespace Stubs
 				assignment = s.Assignment,
 				poi_id = s.PoiId,
 				poi_name = s.PoiName,
-				enterTime = s.EnterTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture),
-				exitTime = s.ExitTime?.ToString(DateTimeFormat, CultureInfo.InvariantCulture) ?? "",
+				enterTime = DbTime(s.EnterTime),
+				exitTime = DbTime(s.ExitTime),
 				isUnexpected = s.IsUnexpected,
 			}));
 		}
