@@ -64,9 +64,10 @@ namespace Stubs
 		[Command("ccQueryF")]
 		Reply QueryCloudFiles(Request r)
 		{
-			var query = ParseTags(r["Val"]);
+			var query = ParseTags(r.Arg(0));
 			var files = Data.CloudFiles.Where(f => !f.Deleted && query.All(q => Matches(f, q))).ToList();
-			return Reply.True(new object[] { files.Count }.Concat(files.SelectMany(f => new object[]
+			// The count is of all matches; the rows are the page from offset Arg(1), at most Arg(2).
+			return Reply.True(new object[] { files.Count }.Concat(files.Skip(int.Parse(r.Arg(1))).Take(int.Parse(r.Arg(2))).SelectMany(f => new object[]
 			{
 				f.Id, f.Name, false, f.Bytes.Length, f.Deleted, f.Notes, f.Version, f.MetaVersion, f.Creator, f.Created, f.LastUploader, f.LastUpload,
 				string.Concat(f.Tags.Select(t => "/" + t.Tag + (t.Value == null ? "" : ":" + t.Value))),

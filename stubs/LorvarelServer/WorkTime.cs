@@ -139,7 +139,11 @@ namespace Stubs
 				case "cre":
 				case "add":
 				case "fin":
+					// Points are kept in time order, so a point inserted later gets its place.
 					day.Checkpoints.Add(checkpoint);
+					day.Checkpoints = day.Checkpoints.OrderBy(c => c.Point).ToList();
+					for (int i = 0; i < day.Checkpoints.Count; i++)
+						day.Checkpoints[i].Order = i;
 					day.Confirmed = p["op"] == "fin";
 					break;
 				case "undo":

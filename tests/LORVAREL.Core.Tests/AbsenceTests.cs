@@ -47,7 +47,7 @@ namespace LORVAREL.Core.Tests
             Assert.Equal("Krank Grippe", server.Data.Absences.Single().Files.Single().Text);
 
             var absence = Assert.Single(await LORVARELConnection.GetAbsences(office));
-            Assert.Equal((model.Absence.ID, 2, 27, "Krank"), (absence.ID, absence.Office, absence.User, absence.Reason));
+            Assert.Equal((model.Absence.ID, 2, 27, "Krank", "Grippe"), (absence.ID, absence.Office, absence.User, absence.Reason, absence.Notes));
             Assert.Equal((DateTime.Today, DateTime.Today.AddHours(23).AddMinutes(59)), (absence.Start, absence.End));
 
             var lost = new AbsencePicture { AbsenceID = 99, Path = picture };

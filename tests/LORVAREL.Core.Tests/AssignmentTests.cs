@@ -105,6 +105,7 @@ namespace LORVAREL.Core.Tests
         {
             await test.Login();
             var template = new AssignmentCreationTemplate(0, "Heckenschnitt", "Standard", 1, false, Details(new[] { 12 }, 8));
+            template.Details.Extratasks = new List<Zusatzposten> { new Zusatzposten_Manuell(Day, "Laub entsorgen", Money.FromDecimal(12.5m), UStKategorie.Voll, 2) };
 
             int id = await LORVARELConnection.SetAssignmentTemplate(template);
             template.Name = "Heckenschnitt groß";
@@ -118,6 +119,8 @@ namespace LORVAREL.Core.Tests
             Assert.Equal((12, Tariff.Junior, Money.FromDecimal(27), "Leiter 12"), ((int)e.Employee.Mitarbeiternummer, e.Tariff, e.ArrivalFeeForCustomer, e.EmployeeNotes));
             Assert.Equal((1, 2.5m), (d.Inventory_modelID_quantity[0].Item1, d.Inventory_modelID_quantity[0].Item2));
             Assert.Equal(ManualInventoryMachinaObjectSourceCategory.LOCAL, Assert.Single(d.ManualMachinaList).ObjectSource);
+            var extra = Assert.IsType<Zusatzposten_Manuell>(Assert.Single(d.Extratasks));
+            Assert.Equal(("Laub entsorgen", Money.FromDecimal(12.5m), 2m), (extra.Bezeichnung, extra.Preis, extra.Anzahl));
 
             await LORVARELConnection.DeleteAssignmentTemplate(id);
             Assert.Empty(await LORVARELConnection.GetAssignmentTemplates(Articles, n => null, k => null));

@@ -46,6 +46,8 @@ namespace LORVAREL.Core.Tests
             Assert.False(utils.CheckIfQueryMatchesFile(file, "/auftrag:901"));
             Assert.Equal("/-flag/kunde:5001", utils.TagListToQueryString(utils.ParseTagString("/kunde:5001/-flag", ClaireUtils.TagParseFormats.DEFAULT_QUERY)));
             Assert.Equal(0, (await Claire.QueryFile("/kunde:5002", 0, 50)).Item1);
+            var (total, page) = await Claire.QueryFile("/kunde:5001", 1, 1);
+            Assert.Equal((1, 0), (total, page.Length));
             Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "upload.pdf")), await Claire.DownloadFile(id, false));
         }
 

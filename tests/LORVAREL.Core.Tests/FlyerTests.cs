@@ -93,6 +93,7 @@ namespace LORVAREL.Core.Tests
 
             await LORVARELConnection.UploadManualDistribution(dist);
             await LORVARELConnection.UploadManualSections(section, loose);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             await LORVARELConnection.UploadManualPoints(point);
             await LORVARELConnection.UploadBatteryStates(new[] { new BatteryState { Distribution = 301, Level = 80, Scale = 100, Timestamp = T0 } });
 

@@ -39,7 +39,7 @@ namespace LORVAREL.Core.Tests
             var stored = server.Data.Postings.Single(p => p.Id == 11).Attachments.Single();
 
             var progress = new List<WebClient.ProgressArgs>();
-            var file = await LORVARELConnection.GetBlogAttachmentFullFile(attachment.ID, progress.Add, attachment.Size);
+            var file = await LORVARELConnection.GetBlogAttachmentFullFile(attachment.ID, progress.Add);
             Assert.Equal((stored.Content, attachment.Size, attachment.Size), (Encoding.UTF8.GetString(file), file.LongLength, progress.Last().TotalBytes));
             Assert.Equal(stored.Thumbnail, Encoding.UTF8.GetString(await LORVARELConnection.GetBlogAttachmentThumbnail(attachment.ID)));
             Assert.Equal(server.Data.Avatars[12], Encoding.UTF8.GetString(await LORVARELConnection.GetBlogUserAvatarFile(12)));

@@ -215,7 +215,7 @@ namespace LORVAREL.Core.Connection
             var jobid      = split[i++];
             // The office number comes from the office passed in, not from the record, so every
             // absence returned is tagged with that one office.
-            return new AbsenceData() {ID = id, Office = office.Standortnummer, User = (int)userdata.Mitarbeiternummer, Reason = reason, Start = start, End = end};
+            return new AbsenceData() {ID = id, Office = office.Standortnummer, User = (int)userdata.Mitarbeiternummer, Reason = reason, Start = start, End = end, Notes = notes};
         });
         #endregion
 

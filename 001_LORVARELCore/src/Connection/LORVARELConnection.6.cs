@@ -229,7 +229,7 @@ namespace LORVAREL.Core.Connection
             // GetAssignmentTemplates.
             var extrastring = template.Details.Extratasks == null ? "" : string.Join('`', template.Details.Extratasks.SelectMany(x => new object[]
                                                                                                                                         {
-                                                                                                                                            x.Artikel?.ID,
+                                                                                                                                            x is Zusatzposten_Manuell ? null : x.Artikel?.ID,
                                                                                                                                             (x.Bezeichnung != x.Artikel?.Rechnungsbezeichnung ? x.Bezeichnung : "<null>").Replace("`", ""),
                                                                                                                                             x.Preis == x.Artikel!.EinzelpreisFromDate(x.Preisbestimmungszeit) ? null : (Money?) x.Preis,
                                                                                                                                             x.Artikel?.Mehrwertsteuerkategorie == x.Mehrwertsteuerkategorie ? null : ParserUStKategorie.FromUStKategorie_Name(x.Mehrwertsteuerkategorie),

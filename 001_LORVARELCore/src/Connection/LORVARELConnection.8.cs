@@ -261,7 +261,7 @@ namespace LORVAREL.Core.Connection
       public static Task<Tuple<int, FileDefinition[]>> QueryFile(string queryString, int offset, int maxPerPage)
       {
         // calls a stored procedure that returns two results: total count, and actual result set
-        var parameters = WebClient.CreateSessionDict("ccQueryF", queryString);
+        var parameters = WebClient.CreateSessionDict("ccQueryF", queryString, offset, maxPerPage);
 
         // The server returns two result sets. The first is a single column holding the total
         // count. The second holds file rows of 13 columns each. They come back as the tuple

@@ -190,9 +190,8 @@ namespace LORVAREL.Core.Connection
             if (points != null && points.Length > 0)
             {
                 Dictionary<string, string> parameters = CreateSessionDict("setManualPoint");
-                // Four pipe-separated fields per point. The custom formats keep at most 6 decimals
-                // and follow the current culture's decimal separator.
-                parameters["Val"] = string.Join("|", points.Select(x => string.Format("{0}|{1}|{2:##.######}|{3:###.######}", x.ManualDistributionServerID.Value, x.Section, x.Lat, x.Lon)).ToArray());
+                // Four pipe-separated fields per point. The custom formats keep at most 6 decimals.
+                parameters["Val"] = string.Join("|", points.Select(x => string.Format(CultureInfo.InvariantCulture, "{0}|{1}|{2:##.######}|{3:###.######}", x.ManualDistributionServerID.Value, x.Section, x.Lat, x.Lon)).ToArray());
                 await LoadJson(parameters);
 
                 //if it makes it here without errors, the data is save and it can be marked as synchronized.

@@ -464,7 +464,7 @@ namespace LORVAREL.Core.Connection
 
 				// When the response has no usable Content-Length, sizeFallback is used as the
 				// total for progress.
-				if (!response.Headers.TryGetValues("Content-Length", out var values) || !long.TryParse(values.FirstOrDefault(), out byteCount))
+				if (!response.Content.Headers.TryGetValues("Content-Length", out var values) || !long.TryParse(values.FirstOrDefault(), out byteCount))
 				{
 					byteCount = sizeFallback;
 				}

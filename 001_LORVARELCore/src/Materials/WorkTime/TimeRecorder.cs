@@ -417,10 +417,6 @@ namespace LORVAREL.Core.Materials.WorkTime
             if (obs != null)
                 __internal_StopOrPauseCurrentRecordingFromObstacle(obs, breakStopTime);
 
-            // breakStopTime is reset after use, so OnAutomaticCheckOut always receives a default
-            // DateTimeOffset.
-            breakStopTime = new DateTimeOffset();
-
             // This always returns true once no exception was thrown, so one successful attempt
             // ends the retry loop.
             return requireNotification;

@@ -400,7 +400,7 @@ namespace LORVAREL.Core.Materials.WorkTime
 
 			var indexCopy = 0;
 			var indexPoint = 0;
-			var isCheckin = true;
+			var isCheckin = false;
 
 			while (indexCopy < copy.Count && indexPoint < points.Count)
 			{

@@ -267,10 +267,6 @@ namespace LORVAREL.Core.Materials.WorkTime
 					}
 				}
 			}
-			else
-			{
-				timer = this.LastStamp;
-			}
 
 			var result = TimeSpan.Zero;
 
