@@ -12,7 +12,8 @@ namespace Stubs
 	public partial class LorvarelServer
 	{
 		// 14 fields: the owning office, then the 13 of the Artikel constructor. The rows of all
-		// offices are sent; LORVARELConnection.GetArticles keeps those of the office asked for.
+		// offices are sent; LORVARELConnection.GetArticles keeps those of the office asked for and
+		// those with an empty owner, articles of every office (the work articles 2, 28 and 57).
 		[Command("getArtikel")]
 		Reply GetArticles(Request r)
 		{

@@ -268,10 +268,11 @@ namespace Stubs
 			var a = r.Args;
 			if (a[0] == "del")
 				return Data.AssignmentTemplates.RemoveAll(t => t.Id.ToString() == a[1]) > 0 ? "true" : "false|Vorlage nicht gefunden";
-			// '`' lists become JSON arrays of rows; "" and "<null>" become null, numbers stay numbers
-			// where the loader reads them as numbers.
+			// '`' lists become JSON arrays of rows; "<null>" and an empty number (null as the library
+			// sends it) become null, an empty text stays empty, numbers stay numbers where the loader
+			// reads them as numbers.
 			JsonArray Rows(string list, int width, params int[] numeric) => new JsonArray(Split(list, '`').Where(_ => list != "").Chunk(width)
-				.Select(row => (JsonNode)new JsonArray(row.Select((v, i) => v == "" || v == "<null>" ? null
+				.Select(row => (JsonNode)new JsonArray(row.Select((v, i) => v == "<null>" || v == "" && numeric.Contains(i) ? null
 					: numeric.Contains(i) ? JsonValue.Create(Number(v)) : (JsonNode)JsonValue.Create(v)).ToArray())).ToArray());
 			var template = a[0] == "ins" ? new AssignmentTemplate { Id = NextId(Data.AssignmentTemplates, t => t.Id) }
 				: Data.AssignmentTemplates.FirstOrDefault(t => t.Id.ToString() == a[1]);

@@ -66,8 +66,8 @@ namespace Stubs
 	public sealed partial class Article
 	{
 		public int Id { get; set; }
-		/// <summary>The owning office.</summary>
-		public int Office { get; set; }
+		/// <summary>The owning office; null for an article of every office (sent as a non-numeric owner).</summary>
+		public int? Office { get; set; }
 		public string Number { get; set; }
 		public string Name { get; set; }
 		public string InvoiceName { get; set; }

@@ -97,6 +97,7 @@ namespace Stubs
 		}
 
 		// 12 fields; without "all" only the user's own, without "inactive" only active distributions.
+		// The note goes in the 10th, the field LORVARELConnection.GetDistributions hands to Distribution as notes.
 		[Command("getEDist2")]
 		Reply GetDistributions(Request r)
 		{
@@ -104,7 +105,7 @@ namespace Stubs
 			return Reply.List(Data.Distributions.Where(d => (r.Arg(1) == "1" || d.Employee == user.Number) && (r.Arg(0) == "1" || d.Active)), d =>
 			{
 				var employee = Data.Employees.FirstOrDefault(e => e.Number == d.Employee);
-				return new object[] { d.Id, d.Area, d.Employee, employee?.Forename, employee?.Surname, DbTime(d.Created), DbTime(d.CheckIn, NoTime), DbTime(d.CheckOut, NoTime), d.Note, d.FileNumber, d.Flyers, d.Active };
+				return new object[] { d.Id, d.Area, d.Employee, employee?.Forename, employee?.Surname, DbTime(d.Created), DbTime(d.CheckIn, NoTime), DbTime(d.CheckOut, NoTime), d.FileNumber, d.Note, d.Flyers, d.Active };
 			});
 		}
 

@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): offices, their extended data, contract
+// Part of the stand-in server (see LorvarelServer.cs): offices, their extended data and header images, contract
 // areas and mails to the office management (job J2).
 namespace Stubs
 {
@@ -31,6 +31,8 @@ namespace Stubs
 		public int DueDays { get; set; }
 		/// <summary>The contract area as a polygon of [lat, lon] points.</summary>
 		public List<decimal[]> Area { get; set; } = new List<decimal[]>();
+		/// <summary>The office's header image, a PNG of 256 bytes at least, as WebClient.LoadFile reads shorter replies as text.</summary>
+		public byte[] HeaderImage { get; set; }
 	}
 
 	public sealed class OfficeMail
@@ -76,6 +78,10 @@ namespace Stubs
 			var offices = Data.Offices.Where(o => o.Area.Count > 0 && (r.Arg(0) != "1" || o.Number == user.Office) && (r.Arg(1) != "1" || !o.Inactive));
 			return Reply.List(offices, o => new object[] { o.Number, string.Join(",", o.Area.SelectMany(p => p).Select(x => Reply.Field(x))) });
 		}
+
+		// The header image of the user's office as a file reply.
+		[Command("getNarcissistDream")]
+		Reply GetOfficeHeaderImage(Request r) => Reply.File(Data.Offices.First(o => o.Number == r.User.Office).HeaderImage, "image/png");
 
 		[Command("setOffMail")]
 		Reply SendOfficeMail(Request r)

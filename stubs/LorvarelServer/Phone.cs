@@ -1,8 +1,9 @@
 // Part of the stand-in server (see LorvarelServer.cs): call log, calls and SMS (job J16).
 // sipCall stands in for placing a call through Sipgate: it logs the call as an outgoing one of the
-// caller's office; setCallogE edits priority, follow-up and notes of a logged call; getCallogE gives
-// the office's log in the 15 fields LORVARELConnection.GetCallLog reads (the SipgateCall constructor's
-// order, with the time of the last edit before the note links). setSndS keeps each SMS part as sent.
+// caller's office, to the target in its international form; setCallogE edits priority, follow-up
+// and notes of a logged call; getCallogE gives the office's log in the 15 fields
+// LORVARELConnection.GetCallLog reads (the SipgateCall constructor's order, with the time of the
+// last edit before the note links). setSndS keeps each SMS part as sent.
 namespace Stubs
 {
 	public sealed partial class Data
@@ -86,11 +87,19 @@ namespace Stubs
 			var now = DateTime.Now;
 			var call = new LoggedCall
 			{
-				Id = NextId(Data.Calls, c => c.Id), Office = user.Office, From = r.Arg(4) ?? "", To = r.Arg(1),
+				Id = NextId(Data.Calls, c => c.Id), Office = user.Office, From = r.Arg(4) ?? "", To = InternationalNumber(r.Arg(1)),
 				User = user.User, Direction = "OUT", Time = now, LastEdit = now, Device = r.Arg(3),
 			};
 			Data.Calls.Add(call);
 			return Reply.True(call.Id);
+		}
+
+		// A number as the server keeps those of its calls: digits only, international without "+" or
+		// "00", the "0" of a German one replaced by 49 ("040 8899001" gives "49408899001").
+		static string InternationalNumber(string number)
+		{
+			var digits = new string(number.Where(char.IsDigit).ToArray());
+			return digits.StartsWith("00") ? digits[2..] : digits.StartsWith('0') ? "49" + digits[1..] : digits;
 		}
 
 		// Val1: the text, Val2: send time|numbers (comma-separated)

@@ -31,17 +31,17 @@ namespace LORVAREL.Core.Tests
         static IMitarbeiterEinfach Employee(Mitarbeiternummer n) => new MitarbeiterEinfach(n, false, "", "");
         static IKundeEinfach Customer(Kundennummer k) => new KundeEinfach(k, "", "", "", "", "", "");
 
-        static AssignmentCreationDetails Details(int[] employees, int startHour, IReadOnlyCollection<int> machines = null, bool force = false) => new AssignmentCreationDetails(
+        static AssignmentCreationDetails Details(int[] employees, int startHour, IReadOnlyCollection<int> machines = null, bool force = false, Tariff tariff = Tariff.Junior) => new AssignmentCreationDetails(
             SubBusinessLine.LORVAREL,
-            employees.Select(n => new AssignmentCreationEmplyoeeDetails(new MitarbeiterEinfach(Mitarbeiternummer.FromNumber(n), false, "M", "N" + n), false, Tariff.Junior,
+            employees.Select(n => new AssignmentCreationEmplyoeeDetails(new MitarbeiterEinfach(Mitarbeiternummer.FromNumber(n), false, "M", "N" + n), false, tariff,
                 Money.FromDecimal(15 + n), Money.FromDecimal(5), Money.Zero, "Leiter " + n)).ToList(),
             new Customer(null) { Kundennummer = Kundennummer.Parse("10001"), Name = new NameTuple("Helga", "Paulsen", AnredeEnum.Frau, "") },
             "Hecke schneiden", Day, TimeSpan.FromHours(startHour), Day, TimeSpan.FromHours(startHour + 3), null, null,
             new List<Tuple<int, decimal>> { Tuple.Create(1, 2.5m) }, machines, new List<ManualInventoryMachinaObject> { new("Häcksler", "Nachbar", ManualInventoryMachinaObjectSourceCategory.LOCAL, "leihen") },
             "Tor hinten", "Chefnotiz", "Hecke\vRasen", force);
 
-        Task<IAuftrag[]> Create(int[] employees, int startHour, IReadOnlyCollection<int> machines = null, bool force = false)
-            => LORVARELConnection.CreateAssignment(UserRank.Geschäftsleitung, Details(employees, startHour, machines, force), Employee, Customer);
+        Task<IAuftrag[]> Create(int[] employees, int startHour, IReadOnlyCollection<int> machines = null, bool force = false, Tariff tariff = Tariff.Junior)
+            => LORVARELConnection.CreateAssignment(UserRank.Geschäftsleitung, Details(employees, startHour, machines, force, tariff), Employee, Customer);
 
         async Task<IAuftragDetailed> Detailed(int id) => (await LORVARELConnection.GetAssignments(Articles, UserRank.Geschäftsleitung)).Single(x => x.Auftragsnummer == id);
 
@@ -105,6 +105,7 @@ namespace LORVAREL.Core.Tests
         {
             await test.Login();
             var template = new AssignmentCreationTemplate(0, "Heckenschnitt", "Standard", 1, false, Details(new[] { 12 }, 8));
+            template.Details.EmployeeData[0].EmployeeNotes = "";
 
             int id = await LORVARELConnection.SetAssignmentTemplate(template);
             template.Name = "Heckenschnitt groß";
@@ -115,9 +116,11 @@ namespace LORVAREL.Core.Tests
             var d = read.Details;
             Assert.Equal(("Hecke schneiden", TimeSpan.FromHours(8), "Tor hinten", "Chefnotiz", "Hecke\vRasen"), (d.Description, d.StarttimeOfDay, d.EmployeeNotes, d.EmployerNotes, d.Checklist));
             var e = Assert.Single(d.EmployeeData);
-            Assert.Equal((12, Tariff.Junior, Money.FromDecimal(27), "Leiter 12"), ((int)e.Employee.Mitarbeiternummer, e.Tariff, e.ArrivalFeeForCustomer, e.EmployeeNotes));
+            Assert.Equal((12, Tariff.Junior, Money.FromDecimal(27), ""), ((int)e.Employee.Mitarbeiternummer, e.Tariff, e.ArrivalFeeForCustomer, e.EmployeeNotes));
             Assert.Equal((1, 2.5m), (d.Inventory_modelID_quantity[0].Item1, d.Inventory_modelID_quantity[0].Item2));
             Assert.Equal(ManualInventoryMachinaObjectSourceCategory.LOCAL, Assert.Single(d.ManualMachinaList).ObjectSource);
+            // A loaded template is saved again as it is.
+            Assert.Equal(id, await LORVARELConnection.SetAssignmentTemplate(read));
 
             await LORVARELConnection.DeleteAssignmentTemplate(id);
             Assert.Empty(await LORVARELConnection.GetAssignmentTemplates(Articles, n => null, k => null));
@@ -201,10 +204,10 @@ namespace LORVAREL.Core.Tests
             }
         }
 
-        async Task<(AssignmentModel, AssignmentDB)> Model(int[] employees)
+        async Task<(AssignmentModel, AssignmentDB)> Model(int[] employees, Tariff tariff = Tariff.Junior)
         {
             await test.Login();
-            var created = await Create(employees, 8);
+            var created = await Create(employees, 8, tariff: tariff);
             var office = (await LORVARELConnection.GetOffices())[0];
             var db = DispatchProxy.Create<IAssignmentDB, AssignmentDB>();
             var model = new AssignmentModel(db, office, await Detailed(created[0].Auftragsnummer));
@@ -218,7 +221,8 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task SettlementIsValidatedAndStored()
         {
-            var (model, db) = await Model(new[] { 12 });
+            var (model, db) = await Model(new[] { 12 }, Tariff.Senior);
+            var articles = await LORVARELConnection.GetArticles(1);
 
             Assert.Equal((0, AssignmentValidationError.BreakNotLongEnough6), model.Validate());
             Assert.Equal(TimeSpan.FromHours(11), model.GetConvenientBreakTime());
@@ -231,17 +235,18 @@ namespace LORVAREL.Core.Tests
             Assert.False(model.CheckShortageFee());
 
             var complete = model.ToCompleteWork();
-            await model.SettleWork(complete, model.ToEmployeeDetails(false), Articles, false);
+            await model.SettleWork(complete, model.ToEmployeeDetails(false), articles, false);
 
             var stored = test.Server.Data.Assignments.Single(x => x.Id == model.AssignmentID);
             Assert.Equal((5, "30"), (stored.Status, stored.Settlement["Val2"].Split('|')[1]));
+            Assert.StartsWith("28: ", stored.Settlement["Val2"]);
             Assert.Contains("Hecke geschnitten", stored.Settlement["Val5"]);
             Assert.Equal("SOMMER24", stored.Settlement["Val4"]);
             Assert.Contains("11:00", stored.Settlement["Val8"]);
             Assert.True(complete.SynchronizedAssignment);
             Assert.Equal(new object[] { "Save " + complete, "DeleteOfflineAssignment " + model.AssignmentID }, db.Calls);
             // Sent twice, the server's "already sent" counts as done.
-            await LORVARELConnection.SettleWork(complete, model.ToEmployeeDetails(false), Articles, false);
+            await LORVARELConnection.SettleWork(complete, model.ToEmployeeDetails(false), articles, false);
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(new[] { (1, "Bremen Mitte", true, true, 4), (2, "Bremen Rest", false, false, 3) }, areas.Select(a => (a.ID, a.Name, a.IsActive, a.IsFallback, a.Polygon.Count)));
 
             var own = Assert.Single(await LORVARELConnection.GetDistributions(areas, false, false));
-            Assert.Equal((301, "Jonas Krüger", 1), (own.ID, own.Employee.Name, own.Area.ID));
+            Assert.Equal((301, "Jonas Krüger", 1, "Nur Briefkästen ohne Aufkleber"), (own.ID, own.Employee.Name, own.Area.ID, own.Notes));
             Assert.Equal(new[] { 301, 302 }, (await LORVARELConnection.GetDistributions(areas, true, true)).Select(d => d.ID));
 
             var route = Assert.Single(await LORVARELConnection.GetDistributionRoutes(1));

@@ -46,6 +46,7 @@ namespace LORVAREL.Core.Tests
             var own = Assert.Single(await LORVARELConnection.GetExtendedOffice(true));
             Assert.Equal((2, "DE89370400440532013000", "COBADEFFXXX", true, 30, "Amtsgericht Bremen"), (own.Standortnummer, own.Kontodaten.IBAN, own.Kontodaten.BIC, own.Kleinunternehmer, own.DefaultDueDays, own.Amtsgericht));
             Assert.Equal(2, (await LORVARELConnection.GetExtendedOffice(false)).Length);
+            Assert.Equal(test.Server.Data.Offices[1].HeaderImage, await LORVARELConnection.GetOfficeHeaderImage());
 
             var areas = await LORVARELConnection.GetContractArea(false, false);
             Assert.Equal(new[] { new GPSTuple(53.15, 8.70), new GPSTuple(53.15, 8.95), new GPSTuple(53.00, 8.95) }, areas[2]);
@@ -166,13 +167,13 @@ namespace LORVAREL.Core.Tests
             await test.Login("aberg", "Tulpe-42");
             var articles = await LORVARELConnection.GetArticles(1);
 
-            Assert.Equal(new[] { 2, 101, 102 }, articles.aArtikel.Select(x => x.ID).OrderBy(x => x));
+            Assert.Equal(new[] { 2, 28, 57, 101, 102 }, articles.aArtikel.Select(x => x.ID).OrderBy(x => x));
             Assert.Null(articles.FromArtikelID(201));
+            Assert.Equal(new[] { 2, 28, 57, 201 }, (await LORVARELConnection.GetArticles(2)).aArtikel.Select(x => x.ID).OrderBy(x => x));
             var hedge = articles.FromArtikelID(101);
             Assert.Equal((M(42m), M(45m), Money.Zero), (hedge.EinzelpreisFromDate(new DateTime(2024, 2, 29, 23, 0, 0)), hedge.EinzelpreisFromDate(new DateTime(2024, 3, 1)), hedge.EinzelpreisFromDate(new DateTime(2022, 12, 31))));
-            Assert.Equal((2, 101, 2), (articles.DefaultArtikel(Tariff.Junior).ID, articles.DefaultArtikel(Tariff.Profi).ID, articles.StandardArtikelFürStundenPreis(Tariff.Junior).ID));
+            Assert.Equal((2, 57, 57), (articles.DefaultArtikel(Tariff.Junior).ID, articles.DefaultArtikel(Tariff.Profi).ID, articles.StandardArtikelFürStundenPreis(Tariff.Profi).ID));
             Assert.Throws<ArgumentException>(() => articles.StandardArtikelFürStundenPreis(Tariff.All));
-            Assert.Throws<InvalidOperationException>(() => articles.StandardArtikelFürStundenPreis(Tariff.Profi));
         }
 
         static Artikel Hedge() => new Artikel(101, "A-100", "Heckenschnitt", "Heckenschnitt je Stunde",

@@ -24,7 +24,7 @@ namespace LORVAREL.Core.Tests
             await LORVARELConnection.InitSipgateCall("0421 556677", "040 1234560", 3);
             var (lastUpdate, calls) = await LORVARELConnection.GetCallLog(UserRank.Repräsentant);
             var call = Assert.Single(calls);
-            Assert.Equal((1, "040 1234560", "0421 556677", "aberg", CallDirection.OUT, HangupCause.none, 0, ""),
+            Assert.Equal((1, "040 1234560", "49421556677", "aberg", CallDirection.OUT, HangupCause.none, 0, ""),
                 (call.Office, call.CallFromNumber, call.CallToNumber, call.User, call.Direction, call.HangupCause, call.Priority, call.Notes));
 
             (call.Priority, call.FollowUp, call.Notes) = (2, new DateTime(2024, 6, 3, 9, 30, 0), "Rückruf wegen Angebot");
@@ -40,7 +40,7 @@ namespace LORVAREL.Core.Tests
             var customer = new LORVAREL.Core.Materials.Customer.Customer(null) { Phonenumbers = new() { TelefonNotizCollection.TelefonNotizEntry.Parse("040 8899001:Festnetz") } };
             var model = new CallLogModel();
             model.SupplyCustomerList(new List<IKunde> { customer });
-            await LORVARELConnection.InitSipgateCall("49408899001");
+            await LORVARELConnection.InitSipgateCall("040 8899001");
             await model.LoadCalls(UserRank.Repräsentant);
             var call = Assert.Single(model.Calls.Values);
             Assert.Same(customer, call.Customer);
