@@ -28,6 +28,6 @@ namespace Ticket.WPF.Util
             };
         }
 
-        public static void DeleteCredentials(User user) => File.Delete(GetPath(user));
+        public static void DeleteCredentials(User user) { if (AreCredentialsStored(user)) File.Delete(GetPath(user)); }
     }
 }
