@@ -80,6 +80,13 @@ public class GeneralViewModel : DependencyObject
         Users.Clear();
         foreach (var user in await ServerConnection.GetUsers())
         {
+            try
+            {
+                user.Image = await ServerConnection.GetProfilePicture(user.ID);
+            }
+            catch (FileTooShortException)
+            {
+            }
             // Users without an uploaded picture get the default one so every entry in Users has an
             // image.
             if (user.Image == null)
