@@ -78,6 +78,11 @@ namespace Ticket.WPF.Controls
             }
         }
 
+        private async void ChangeProfilePicture_Click(object sender, RoutedEventArgs e)
+        {
+            await model.ChangeProfilePicture();
+        }
+
         private void ChangePW_Click(object sender, RoutedEventArgs e)
         {
             // DialogOpen stays true while ShowDialog blocks this handler and is cleared once the

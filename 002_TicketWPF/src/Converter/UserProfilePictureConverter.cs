@@ -13,7 +13,7 @@ using Ticket.WPF.Data;
 namespace Ticket.WPF.Converter
 {
     /// <summary>
-    /// Konvertiert einen Benutzer oder Benutzernamen in das zugehörige Profilbild.
+    /// Konvertiert einen Benutzer, Benutzernamen oder seine Bilddaten in das zugehörige Profilbild.
     /// </summary>
     class UserProfilePictureConverter : IValueConverter
     {
@@ -35,11 +35,12 @@ namespace Ticket.WPF.Converter
                 string name => App.General.Users.FirstOrDefault(x => x.Name == name),
                 _ => null
             };
+            byte[] picture = value as byte[] ?? user?.Image;
 
-            if (user != null)
+            if (user != null || picture != null)
             {
                 // Bild nachladen
-                if (user.Image == null)
+                if (picture == null)
                 {
                     // Loading runs in the background and this call returns nothing; setting
                     // user.Image is expected to trigger a new conversion.
@@ -63,9 +64,9 @@ namespace Ticket.WPF.Converter
                     });
                 }
                 // Bild vorhanden
-                else if (user.Image.Length > 0)
+                else if (picture.Length > 0)
                 {
-                    using MemoryStream stream = new MemoryStream(user.Image);
+                    using MemoryStream stream = new MemoryStream(picture);
 
                     BitmapImage image = new BitmapImage();
                     image.BeginInit();

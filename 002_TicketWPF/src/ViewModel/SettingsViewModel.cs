@@ -141,6 +141,7 @@ namespace Ticket.WPF.ViewModel
             if (SelectedUser != null)
             {
                 await ChangeProfilePicture(SelectedUser);
+                Image = SelectedUser.Image;
             }
         }
 
