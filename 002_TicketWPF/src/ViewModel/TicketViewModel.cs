@@ -140,6 +140,7 @@ namespace Ticket.WPF.ViewModel
             Identity = pool.IdentityList.FirstOrDefault(x => x.ID == root.Identity);
             Tags = new ObservableCollection<TicketTag>(root.Tags);
             UpdateAvailableTags();
+            UpdateUserList();
 
             ListCollectionView items = new ListCollectionView(Tickets) { Filter = x => x is TicketItem item && item.Visibility != TicketVisibility.Invisible };
             items.SortDescriptions.Add(new SortDescription(nameof(TicketItem.Created), ListSortDirection.Descending));
