@@ -200,6 +200,11 @@ namespace Ticket.WPF.ViewModel
                 }
                 else if (existing == SelectedTicket)
                 {
+                    existing.Root.Title = root.Title;
+                    existing.Root.Status = root.Status;
+                    existing.Root.FlagColor = root.FlagColor;
+                    existing.Root.LastActivity = root.LastActivity;
+                    existing.Root.User = existing.User = root.User;
                     await existing.Initialize();
                 }
                 else

@@ -171,7 +171,8 @@ namespace Ticket.WPF.ViewModel
 
         /// <summary>
         /// Loads the items (attachments under their mail), drafts and templates; the newest mail
-        /// is shown and answered.
+        /// is shown and answered. A later call reloads them and keeps the shown mail, target and
+        /// signature being written.
         /// </summary>
         public async Task Initialize()
         {
@@ -179,6 +180,7 @@ namespace Ticket.WPF.ViewModel
             Drafts = new ObservableCollection<ResponseDraft>(await ServerConnection.GetDrafts(Pool.Pool.ID, Root.Number));
             Templates = new ObservableCollection<ResponseTemplate>(await ServerConnection.GetTemplates(Pool.Pool.ID));
 
+            int? shown = SelectedMail?.ID;
             Tickets.Clear();
             foreach (TicketItem item in items.Where(x => x.Parent == 0))
             {
@@ -186,9 +188,12 @@ namespace Ticket.WPF.ViewModel
                 Tickets.Add(item);
             }
 
-            SelectedMail = Mails.FirstOrDefault();
-            Target = SelectedMail?.Target ?? Identity?.Mail.FirstOrDefault()?.Mail ?? string.Empty;
-            Signature = Pool.Signature;
+            SelectedMail = IsInitialized ? Mails.FirstOrDefault(x => x.ID == shown) : Mails.FirstOrDefault();
+            if (!IsInitialized)
+            {
+                Target = SelectedMail?.Target ?? Identity?.Mail.FirstOrDefault()?.Mail ?? string.Empty;
+                Signature = Pool.Signature;
+            }
             await UpdateUserList();
             IsInitialized = true;
         }
