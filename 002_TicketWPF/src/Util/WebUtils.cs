@@ -8,11 +8,10 @@ namespace Ticket.WPF.Util
         public enum InstallType
         {
             NotInstalled,
-            PerMachine,
-            PerUser,
+            Installed,
         }
 
-        public record InstallInfo(InstallType InstallType, string? Version);
+        public record InstallInfo(InstallType InstallType);
 
         /// <summary>
         /// Client id of the WebView2 Evergreen runtime in EdgeUpdate's registry keys.
@@ -26,16 +25,10 @@ namespace Ticket.WPF.Util
         /// </summary>
         public static InstallInfo GetInstallInfo()
         {
-            string? machine = ReadVersion(Registry.LocalMachine, @"SOFTWARE\WOW6432Node\" + WebViewClientKey)
-                ?? ReadVersion(Registry.LocalMachine, @"SOFTWARE\" + WebViewClientKey);
-            if (machine is not null)
-                return new InstallInfo(InstallType.PerMachine, machine);
-
-            string? user = ReadVersion(Registry.CurrentUser, @"Software\" + WebViewClientKey);
-            if (user is not null)
-                return new InstallInfo(InstallType.PerUser, user);
-
-            return new InstallInfo(InstallType.NotInstalled, null);
+            string? version = ReadVersion(Registry.LocalMachine, @"SOFTWARE\WOW6432Node\" + WebViewClientKey)
+                ?? ReadVersion(Registry.LocalMachine, @"SOFTWARE\" + WebViewClientKey)
+                ?? ReadVersion(Registry.CurrentUser, @"Software\" + WebViewClientKey);
+            return new InstallInfo(version is null ? InstallType.NotInstalled : InstallType.Installed);
         }
 
         /// <summary>
