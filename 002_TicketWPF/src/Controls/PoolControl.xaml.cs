@@ -50,6 +50,7 @@ namespace Ticket.WPF.Controls
             if (sender is FrameworkElement element && element.DataContext is TicketViewModel selected)
             {
                 ticket = selected;
+                selected.UpdateAvailableTags();
             }
         }
 
@@ -116,7 +117,8 @@ namespace Ticket.WPF.Controls
         /// </summary>
         private async void StatusChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (sender is ComboBox box && box.DataContext is TicketViewModel selected && box.SelectedIndex < 6)
+            if (sender is ComboBox box && box.DataContext is TicketViewModel selected && box.SelectedIndex < 6
+                && (TicketStatus)box.SelectedIndex != selected.Root.Status)
             {
                 await selected.SetStatus((TicketStatus)box.SelectedIndex, true);
             }

@@ -527,7 +527,7 @@ namespace Ticket.WPF.Controls {
         
         private void TemplateStorno_Click(object sender, RoutedEventArgs e) {
             TemplatePopup.IsOpen = false;
-            string name = model.Identity.GetSimpleName();
+            string name = model.Identity?.GetSimpleName();
             model.Answer = $"<xhtml><p><run>Sehr geehrte(r) Frau/Herr {name},</run></p><p><run>hiermit bestätigen wir den Eingang Ihrer Stornierung. Schade, dass wir an dieser Stelle nicht zusammenfinden konnten. Dennoch bedanken wir uns für Ihr entgegengebrachtes Vertrauen und hoffen, Ihnen in Zukunft erneut unsere Unterstützung anbieten zu dürfen.</run></p><p><run>Gerne würden wir unseren Service stetig verbessern. Aus diesem Grund würden wir uns sehr darüber freuen, wenn Sie uns mitteilen könnten, was der Grund Ihrer Stornierung war. Inwiefern konnten wir Ihren Erwartungen nicht genügen? Gibt es generell etwas, dass wir verbessern können?</run></p><p><run>Datenschutzhinweis: Ihre Daten werden gemäß unseren Datenschutzbestimmungen gespeichert und nach Ablauf der festgelegten bzw. gesetzlichen Fristen gelöscht bzw. unkenntlich gemacht. Haben Sie weiteres Interesse zu erfahren, wie wir mit Ihren Daten umgehen? Dann schauen Sie sich doch einfach einmal auf unserer Datenschutzerklärung unter dem Link https://www.datenschutz.example/ vorbei.</run></p><p><run>Zauberhafte Grüße</run><br /><run>{model.General.User.Name}</run></p></xhtml>";
         }
         

@@ -818,6 +818,8 @@ namespace Ticket.WPF.ViewModel
                 id.Other = new ObservableCollection<Identity.IdentityOther>(others);
 
                 await SynchronizeIdentity(id);
+                if (!Pool.IdentityList.Contains(id))
+                    Pool.IdentityList.Add(id);
                 return id;
             }
             else

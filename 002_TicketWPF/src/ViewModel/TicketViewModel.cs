@@ -158,7 +158,7 @@ namespace Ticket.WPF.ViewModel
             Files = Tickets.SelectMany(x => x.ChildItems.Prepend(x)).OfType<FileItem>().ToList();
         }
 
-        private void UpdateAvailableTags()
+        public void UpdateAvailableTags()
         {
             AvailableTags = Pool.Tags.Where(x => !Tags.Any(t => t.ID == x.ID)).ToList();
         }
