@@ -10,6 +10,7 @@ using LORVAREL.Core.Materials.Office;
 using LORVAREL.Core.Model;
 using LORVAREL.Core.Util;
 using LORVAREL.Core.Values;
+using LORVAREL.Core.Values.Assignments;
 using LORVAREL.Core.Values.Employee;
 using LORVAREL.Core.Values.Office;
 using LORVAREL.Core.Values.Tax;
@@ -282,7 +283,10 @@ namespace LORVAREL.Core.Tests
                 var complete = model.ToCompleteWork();
                 complete.PathToBitmap = path;
                 await LORVARELConnection.UploadAssignmentBitmap(complete, null, null);
-                var tree = new TreeControlData { AssignmentID = id, DocumentID = "D1", TreeType = "Eiche" };
+                // A sheet reloaded from its stored data keeps assessments whose enum value is 0.
+                var sheet = new TreeControlModel(model.Office, Employee(Mitarbeiternummer.FromNumber(12)), id, 10001) { TreeType = "Eiche", Health = Tree.Health.Healthy };
+                var tree = new TreeControlModel(model.Office, Employee(Mitarbeiternummer.FromNumber(12)), id, 10001, sheet.ToData()).ToData();
+                Assert.Equal((Tree.Health.Healthy, -1), (tree.Health, tree.RootSafetyInt));
                 await LORVARELConnection.UploadTreeControlData(tree);
                 var flow = new FlowPressureData { AssignmentID = id, DocumentID = "D1", Description = "Hydrant" };
                 await LORVARELConnection.UploadFlowPressureData(flow);

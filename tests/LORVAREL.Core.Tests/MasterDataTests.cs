@@ -118,6 +118,10 @@ namespace LORVAREL.Core.Tests
             Assert.Equal("Weserhof GmbH", list["nobody", "GmbH$"].Nachname);
             Assert.Null(list["^elga"]);
             Assert.Null(((Kunde)list[1]).Standort);
+            // Without aliases customers sort by "surname, forename (number)".
+            var zoe = new KundeEinfach(Kundennummer.Parse("10001"), "Zoe", "Berg", "", "", "", "");
+            var anna = new KundeEinfach(Kundennummer.Parse("10002"), "Anna", "Berg", "", "", "", "");
+            Assert.True(new KundeEinfach.KundenAliasComparer().Compare(anna, zoe) < 0);
         }
 
         [Fact]

@@ -60,6 +60,7 @@ namespace LORVAREL.Core.Tests
             var item = Assert.Single(template.Items);
             Assert.Equal((101, "Heckenschnitt", 180m), (item.InternalItem.ID, item.QuoteName, (decimal)item.PriceSum));
             Assert.Equal(("Grünschnittentsorgung", 25m), (item.Children.Single().QuoteName, (decimal)item.Children.Single().PriceSum));
+            Assert.Equal(Paulsen.AnredeBrief + ",", Quote.Duplicate(template, Paulsen).TextSalutation);
         }
 
         [Fact]

@@ -55,6 +55,7 @@ namespace LORVAREL.Core.Tests
 
             Assert.Equal("+491711234567", mobile.AddInternationalDialingCodeAndClean());
             Assert.True(mobile.IsMobil);
+            Assert.True(Telefonnummer.GibTelefonnummer("+423 791 23 45").IsMobil);
             Assert.Equal("AT", CountryInfo.GetCountryInfoFromTelephoneNumberWithFallBack("0043 1 234", "DE").CountryCode);
             Assert.Equal("AT", CountryInfo.GetCountryInfoFromCode("österreich").CountryCode);
             Assert.False(Telefonnummer.FormatPrüfen("030 CALL-ME"));

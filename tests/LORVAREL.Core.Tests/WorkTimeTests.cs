@@ -73,8 +73,8 @@ namespace LORVAREL.Core.Tests
         public async Task RecorderKeepsADayAsTheServerHasIt() => await Task.Run(async () =>
         {
             await AtlasConnection.Login("jkrueger", "Hecke#7");
-            // Later today, so no time after the finish counts as break.
-            var start = DateTimeOffset.Now.AddHours(1).CutOffAfterSeconds();
+            // Early today: the time since the finish is no break.
+            var start = new DateTimeOffset(DateTime.Today.AddMinutes(1));
             using var recorder = new TimeRecorder(ArbZG, 127, null);
             var updated = new TaskCompletionSource();
             recorder.DataUpdated += (s, e) => updated.TrySetResult();
@@ -125,6 +125,13 @@ namespace LORVAREL.Core.Tests
             Assert.False((await other.Stop()).IsRecording);
             Assert.True(await slim.Refresh());
             Assert.False(await slim.IsRecording());
+
+            // After midnight the same recorder starts a new day instead of adding to yesterday's.
+            var day = server.Data.AtlasDays.Single();
+            day.Day = day.Day.AddDays(-1);
+            day.Checkpoints.ForEach(c => c.Point = c.Point.AddDays(-1));
+            Assert.True((await slim.Start()).IsRecording);
+            Assert.Equal(new[] { 2, 1 }, server.Data.AtlasDays.Select(d => d.Checkpoints.Count));
         }
 
         [Fact]
@@ -161,6 +168,8 @@ namespace LORVAREL.Core.Tests
             var running = new TimeRecording(new[] { Day, Day.AddHours(4), Day.AddHours(5) });
             obstacle = JArbSchG.IsBreakOrStopRequired(running, Day.AddHours(10.5), out var at);
             Assert.Equal((Obstacle.Stop, Day.AddHours(9)), (obstacle.CauseType, at));
+            // Ten hours of presence: the gap up to a restart counts toward it.
+            Assert.Equal(Obstacle.Stop, JArbSchG.IsAllowedToStartRecording(new TimeRecording(new[] { Day, Day.AddHours(4) }), Day.AddHours(10.5), null, out _).CauseType);
         }
 
         [Fact]

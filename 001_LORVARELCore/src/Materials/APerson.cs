@@ -6,7 +6,7 @@ namespace LORVAREL.Core.Materials
     /// Two persons are equal when Typ and Personeninformation match, even if they are different
     /// classes implementing IPerson.
     /// </summary>
-    public abstract class APerson : IPerson, IEquatable<IPerson>, IFormattable
+    public abstract class APerson : AFormattable, IPerson, IEquatable<IPerson>
     {
         private Personentyp _typ;
 
@@ -58,7 +58,7 @@ namespace LORVAREL.Core.Materials
         /// <param name="str">Der String, der ausgegeben wirdoder null, wenn keine Aktion ausgeführt wurde.</param>
         /// <param name="formatProvider">Der Format Provider, wie er übergeben wurde.</param>
         /// <returns>true, wenn der erste Teil des format gelesen wurde, oder falls false getter aufgerufen soll.</returns>
-        protected virtual bool ToStringFormat(ref string format, out string str, IFormatProvider formatProvider)
+        protected override bool ToStringFormat(ref string format, out string str, IFormatProvider formatProvider)
         {
             if (string.IsNullOrEmpty(format))
             {
@@ -86,21 +86,6 @@ namespace LORVAREL.Core.Materials
             format = format.Substring(1);
             str = sValue;
             return true;
-        }
-
-        /// <summary>
-        /// The format string interpreter of this class.
-        /// <br>Valid Formats:</br>
-        /// <br><b>{i} Personeninformation</b></br>
-        /// <br><b>{t} Personentyp</b></br>
-        /// </summary>
-        /// <param name="format">Die Format-String: Siehe Beschreibung der Methode.</param>
-        /// <param name="formatProvider">Der IFormatProvider.</param>
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            string sValue;
-            ToStringFormat(ref format, out sValue, formatProvider);
-            return sValue;
         }
 
     }

@@ -177,7 +177,7 @@ namespace LORVAREL.Core.Materials
             // rebuilt from that customer's letter salutation with a trailing comma.
             this.TextSalutation = clearPersonalInfo
                 ? ""
-                : (original.Customer.Kundennummer == this.Customer.Kundennummer
+                : (original.Customer?.Kundennummer == this.Customer.Kundennummer
                     ? original.TextSalutation
                     : this.Customer.AnredeBrief + ",");
             this.TextFirstLine = clearPersonalInfo ? "" : original.TextFirstLine;

@@ -149,28 +149,28 @@ namespace LORVAREL.Core.Model
             TreeNumber = data.TreeNumber;
             // Values of zero or below mean unset; ToData stores a missing Vitality as -1.
             Vitality = data.Vitality <= 0 ? null : (int?) data.Vitality;
-            // Each enum is read only when its stored number is positive, so the -1 written by
+            // Each enum is read only when its stored number is not negative, so the -1 written by
             // ToData for a missing value reloads as null.
-            if (data.MaturityPhaseInt > 0)
+            if (data.MaturityPhaseInt >= 0)
             {
                 MaturityPhase = data.MaturityPhase;
             }
-            if (data.SafetyExpectationInt > 0)
+            if (data.SafetyExpectationInt >= 0)
             {
                 SafetyExpectation = data.SafetyExpectation;
             }
             Crown = data.Crown;
-            if (data.CrownSafetyInt > 0)
+            if (data.CrownSafetyInt >= 0)
             {
                 CrownSafety = data.CrownSafety;
             }
             Trunk = data.Trunk;
-            if (data.TrunkSafetyInt > 0)
+            if (data.TrunkSafetyInt >= 0)
             {
                 TrunkSafety = data.TrunkSafety;
             }
             Root = data.Root;
-            if (data.RootSafetyInt > 0)
+            if (data.RootSafetyInt >= 0)
             {
                 RootSafety = data.RootSafety;
             }
@@ -178,7 +178,7 @@ namespace LORVAREL.Core.Model
             InspectionUrgency = data.InspectionUrgency;
             SafetyActions = data.SafetyActions;
             SafetyActionsUrgency = data.SafetyActionsUrgency;
-            if (data.HealthInt > 0)
+            if (data.HealthInt >= 0)
             {
                 Health = data.Health;
             }

@@ -513,6 +513,9 @@ namespace LORVAREL.Core.Materials.WorkTime
             return n.AddTicks(-(n.Ticks % TimeSpan.TicksPerSecond));
         }
 
+        // A finished day's last break ends at its last stamp; an open gap runs until now.
+        private DateTimeOffset GetBreakEnd() => _currentState.State == RecordingStateSQ.Finished && CurrentRecordingDay?.Recording?.LastStamp is DateTimeOffset last ? last : GetCurrentTime();
+
         private void __internal_StopOrPauseCurrentRecordingFromObstacle(TimeRecordingObstacle obs, DateTimeOffset curtime)
         {
             switch (obs.CauseType)
@@ -686,12 +689,12 @@ namespace LORVAREL.Core.Materials.WorkTime
         public bool IsResumePossible => _currentState.State == RecordingStateSQ.Paused;
         public bool IsPausePossible => _currentState.State == RecordingStateSQ.Running;
         public TimeSpan WorkTime => CurrentRecordingDay?.Recording?.GetRecordedTime(GetCurrentTime()) ?? TimeSpan.Zero;
-        public TimeSpan BreakTime => CurrentRecordingDay?.Recording?.GetBreakTime(GetCurrentTime()) ?? TimeSpan.Zero;
+        public TimeSpan BreakTime => CurrentRecordingDay?.Recording?.GetBreakTime(GetBreakEnd()) ?? TimeSpan.Zero;
         /// <summary>
         /// Breaks are counted with a 15-minute threshold, which GetBreakTime takes as its second
         /// argument.
         /// </summary>
-        public TimeSpan LegalBreakTime => CurrentRecordingDay?.Recording?.GetBreakTime(GetCurrentTime(), TimeSpan.FromMinutes(15)) ?? TimeSpan.Zero;
+        public TimeSpan LegalBreakTime => CurrentRecordingDay?.Recording?.GetBreakTime(GetBreakEnd(), TimeSpan.FromMinutes(15)) ?? TimeSpan.Zero;
 
         /// <summary>
         /// Undo requires a manual edit within the last _undoTime (1 minute), a state that allows

@@ -204,6 +204,7 @@ namespace LORVAREL.Core.Materials.WorkTime
 			if (today == null)
 			{
 				this.checkpoints = new List<DateTimeOffset>();
+				this.recordingID = null;
 				this.state = RecordingState.WaitingForStart;
 			}
 			else

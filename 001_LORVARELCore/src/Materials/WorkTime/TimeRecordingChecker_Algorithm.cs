@@ -195,7 +195,7 @@ namespace LORVAREL.Core.Materials.WorkTime
                     }
                 }
 
-                if (DataSet.MaximumShiftTime != null && totalRecordedTime + totalBreakTime >= DataSet.MaximumShiftTime)
+                if (DataSet.MaximumShiftTime != null && totalRecordedTime + totalBreakTime + currentNotRecordedTimeSpan >= DataSet.MaximumShiftTime)
                 {
                     // Shift limit reached means no restart today, so the start point becomes
                     // MaxValue and returns at once.

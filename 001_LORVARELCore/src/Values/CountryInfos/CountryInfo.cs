@@ -71,7 +71,7 @@ namespace LORVAREL.Core.Values.CountryInfos
             // Liechtenstein uses a delegate because its prefixes have different lengths ("7" and
             // "664"), which the hash-set matcher rejects.
             _countryInfo_de_LI = new CountryInfoSimple("Liechtenstein", "LI", 438, "423", 4, "0123456789".ToCharArray(), "de-LI",
-                 new CountryInfoSimple.IsMatchCheckerFromDelegate<string>(x => x.StartsWithInvariant("7") || x.StartsWithInvariant("664")));
+                 new CountryInfoSimple.IsMatchCheckerFromDelegate<string>(x => x.TrimStart('0').StartsWithInvariant("7") || x.TrimStart('0').StartsWithInvariant("664")));
 
             _countryInfo_nl_NL = new CountryInfoSimple("Niederlande", "NL", 528, "31", 4, "0123456789".ToCharArray(), "nl-NL",
                 new CountryInfoSimple.IsMatchCheckerStringStartsWith_HashSet(new[]
