@@ -54,6 +54,19 @@ public class GeneralViewModel : DependencyObject
 
     public ObservableCollection<User> Users { get; } = new ObservableCollection<User>();
 
+    private static async Task<byte[]?> GetProfilePictureOrNull(int userId)
+    {
+        try
+        {
+            return await ServerConnection.GetProfilePicture(userId);
+        }
+        catch (FileTooShortException)
+        {
+            // happens when no image has been uploaded yet -> ignore
+            return null;
+        }
+    }
+
     /// <summary>
     /// Order matters: User must be set before the picture, user list and stored credentials are
     /// loaded, since each step reads User or User.ID. A failed ticket sign-in throws before any
@@ -64,14 +77,7 @@ public class GeneralViewModel : DependencyObject
         User = await ServerConnection.Login(username, password);
 
         // Get image of own account
-        try
-        {
-            User.Image = await ServerConnection.GetProfilePicture(User.ID);
-        }
-        catch (FileTooShortException)
-        {
-            // happens when no image has been uploaded yet -> ignore
-        }
+        User.Image = await GetProfilePictureOrNull(User.ID);
 
         // Load for the client relevant data
         Organization = await ServerConnection.GetOrganization();
@@ -80,13 +86,7 @@ public class GeneralViewModel : DependencyObject
         Users.Clear();
         foreach (var user in await ServerConnection.GetUsers())
         {
-            try
-            {
-                user.Image = await ServerConnection.GetProfilePicture(user.ID);
-            }
-            catch (FileTooShortException)
-            {
-            }
+            user.Image = await GetProfilePictureOrNull(user.ID);
             // Users without an uploaded picture get the default one so every entry in Users has an
             // image.
             if (user.Image == null)
