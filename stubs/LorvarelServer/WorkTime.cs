@@ -103,7 +103,7 @@ namespace Stubs
 			return Reply.List(Data.AtlasDays.Where(d => d.Employee == employee && d.Day >= from && d.Day <= to).OrderBy(d => d.Day), d => new object[]
 			{
 				d.Id, d.Employee, DbDate(d.Day), d.Confirmed, d.IsConfirmed, d.IsWorkday, d.IsHoliday,
-				string.Join(",", d.Checkpoints.OrderBy(c => c.Order).Select(c => $"{c.Order},{DbTime(c.Point.UtcDateTime)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
+				string.Join(",", d.Checkpoints.Select(c => $"{c.Order},{DbTime(c.Point.UtcDateTime)},{Time(c.Point.Offset)},{(c.Auto ? 1 : 0)}")),
 				d.EmployeeNotes, d.ExecutiveNotes,
 			});
 		}
