@@ -42,12 +42,12 @@ namespace LORVAREL.Core.Alice.DrawElements
             }
             else
             {
-                // skip is the number of points times Quality, for example 10 points at 0.5 gives
-                // 5.
-                int skip = (int)(coord.Count * Quality);
+                // skip is the number of points times Quality, at least 1, for example 10 points at
+                // 0.5 gives 5.
+                int skip = Math.Max(1, (int)(coord.Count * Quality));
                 for (int i = 0; i < coord.Count - 1; i++)
                 {
-                    if (i == skip + 1)
+                    if (i > skip && (i - 1) % skip == 0)
                     {
                         canvas.DrawLine(x1: coord[i - 2].Item1, y1: coord[i - 2].Item2, /**/ x2: coord[i].Item1, y2: coord[i].Item2, paint: Paint);
                     }
