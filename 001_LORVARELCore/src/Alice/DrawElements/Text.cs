@@ -50,9 +50,9 @@ namespace LORVAREL.Core.Alice.DrawElements
             text.SetAttribute(name: "style", value: $"fill: {Font.Color.ToString("#")}; font: {(Font.TextSize * norm).ToString(provider: CultureInfo.InvariantCulture)}px;");
             text.SetAttribute(name: "x", value: (X * norm).ToString(provider: CultureInfo.InvariantCulture));
             text.SetAttribute(name: "y", value: (Y * norm).ToString(provider: CultureInfo.InvariantCulture));
-            // InnerXml parses the text as markup, so content containing '<' or '&' throws or
-            // inserts elements.
-            text.InnerXml = this.ToString();
+            // InnerText escapes the text, so content containing '<' or '&' is stored as plain
+            // text.
+            text.InnerText = this.ToString();
             parent.AppendChild(newChild: text);
         }
 
