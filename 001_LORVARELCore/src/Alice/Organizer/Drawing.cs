@@ -21,6 +21,11 @@ namespace LORVAREL.Core.Alice.Organizer
                 if (ActiveLayerIndex < 0)
                 {
                     ActiveLayerIndex = 0;
+                    if (layers.Count == 0)
+                    {
+                        ActiveLayerIndex = -1;
+                        return null;
+                    }
 
                 }else if(ActiveLayerIndex > layers.Count - 1)
                 {
