@@ -231,7 +231,7 @@ namespace LORVAREL.Core.Connection
                                                                                                                                         {
                                                                                                                                             x is Zusatzposten_Manuell ? null : x.Artikel?.ID,
                                                                                                                                             (x.Bezeichnung != x.Artikel?.Rechnungsbezeichnung ? x.Bezeichnung : "<null>").Replace("`", ""),
-                                                                                                                                            x.Preis == x.Artikel!.EinzelpreisFromDate(x.Preisbestimmungszeit) ? null : (Money?) x.Preis,
+                                                                                                                                            x.Preis == x.Artikel?.EinzelpreisFromDate(x.Preisbestimmungszeit) ? null : (Money?) x.Preis,
                                                                                                                                             x.Artikel?.Mehrwertsteuerkategorie == x.Mehrwertsteuerkategorie ? null : ParserUStKategorie.FromUStKategorie_Name(x.Mehrwertsteuerkategorie),
                                                                                                                                             x.Anzahl,
                                                                                                                                         }.Select(WebClient.ConvertObjectToDBString)));
