@@ -126,7 +126,7 @@ namespace Stubs
 			var after = int.TryParse(r.Arg(0), out var last) ? last : 0;
 			return Reply.List(Data.Notifications.Where(n => n.Id > after), n => new object[]
 			{
-				n.Id, n.Channel, n.Sender, n.TimeUtc, Time(n.TimeUtc.TimeOfDay), n.Title, n.Message, n.Priority,
+				n.Id, n.Channel, n.Sender, DbDate(n.TimeUtc), Time(n.TimeUtc.TimeOfDay), n.Title, n.Message, n.Priority,
 			});
 		}
 	}

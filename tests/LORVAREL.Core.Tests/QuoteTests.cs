@@ -73,6 +73,10 @@ namespace LORVAREL.Core.Tests
 
             var item = Assert.Single(Assert.Single(await LORVARELConnection.GetQuotes(Articles, k => Paulsen)).Items);
             Assert.Equal(("Hecke", "", 0), (item.QuoteName, item.Notes, item.Children.Count));
+            // Sent once more, the quote keeps its number and no error is raised.
+            var number = quote.QuoteNumber;
+            await LORVARELConnection.SetQuoteToServiceCentral(UserRank.Geschäftsleitung, quote);
+            Assert.Equal(number, quote.QuoteNumber);
         }
 
         [Fact]

@@ -31,13 +31,13 @@ namespace LORVAREL.Core.Connection
                 var text = split[i++];
                 var subject = Converter.NullClassCast<Mitarbeiternummer>(StringHelper.IsNotNullOrWhiteSpace, Mitarbeiternummer.Parse, split[i++]);
                 var dateUTC = (DateTimeOffset)Converter.MySQLDateToDateTimeUTC(split[i++]);
-                // The time is parsed but not passed to LogEntry, so only the UTC date is kept.
+                // The time of day is added to the UTC date before it is passed to LogEntry.
                 var timeUTC = Converter.MySQLTimeToTimeSpan(split[i++]);
                 var category = split[i++];
                 var extraID = split[i++];
                 var read = Int32.Parse(split[i++]);
 
-                return new LogEntry(id, text, subject, dateUTC, category, extraID, read);
+                return new LogEntry(id, text, subject, dateUTC + timeUTC, category, extraID, read);
             });
         }
 
@@ -142,15 +142,15 @@ namespace LORVAREL.Core.Connection
 
             var res = await WebClient.Load(param);
 
-            // Any quote that already has a number of 1 or more reaches the throw, even when the
-            // server answered.
+            // Only a quote without a number (0 or below) takes the returned number. A missing
+            // server answer throws.
             if (res != null && quote.QuoteNumber <= 0)
             {
                 var id = Int32.Parse(res);
 
                 quote.SetAssignedQuoteNumber(id);
             }
-            else
+            else if (res == null)
                 throw new ServerException(1001, "Server did not return quote number");
         }
 
