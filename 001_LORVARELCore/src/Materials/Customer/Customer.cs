@@ -578,9 +578,8 @@ namespace LORVAREL.Core.Materials.Customer
         /// <param name="kunde">Kunde.</param>
         public void KundendatenAktualisieren(IKunde kunde)
         {
-            // Only a subset of fields is taken over: ID, Kundennummer, Typ, Seniorrabatt,
-            // Profirabatt, the price adjustments, the Anrede strings, Saldo, office flags,
-            // Aufträge and Rechnungen keep their current values.
+            // Only a subset of fields is taken over: ID, Kundennummer, Typ, the Anrede strings,
+            // Saldo, office flags, Aufträge and Rechnungen keep their current values.
             Kreditorennummer = kunde.Kreditorennummer;
             Gelöscht = kunde.Gelöscht;
             // Name is replaced whole, so forename, surname, style and title all come from kunde.
@@ -601,6 +600,11 @@ namespace LORVAREL.Core.Materials.Customer
             DefaultAnfahrtskosten = kunde.DefaultAnfahrtskosten;
             DefaultAnfahrtserstattung_MA = kunde.DefaultAnfahrtserstattung_MA;
             Juniorrabatt = kunde.Juniorrabatt;
+            Seniorrabatt = kunde.Seniorrabatt;
+            Profirabatt = kunde.Profirabatt;
+            PriceAdjustments_Junior = kunde.PriceAdjustments_Junior;
+            PriceAdjustments_Senior = kunde.PriceAdjustments_Senior;
+            PriceAdjustments_Profi = kunde.PriceAdjustments_Profi;
             // The reminders are copied into a new list so later changes to kunde's list do not
             // show up here; a null list on kunde throws.
             Wiedervorlagen = new List<SimpleCustomerReminder>(kunde.Wiedervorlagen);
