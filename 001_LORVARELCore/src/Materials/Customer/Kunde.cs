@@ -80,12 +80,12 @@ namespace LORVAREL.Core.Materials.Customer
         /// <summary>
         /// Senior Spezial-Rabatt
         /// </summary>
-        public Rabattwert Seniorrabatt { get; }
+        public Rabattwert Seniorrabatt { get; private set; }
 
         /// <summary>
         /// Profi Spezial-Rabatt
         /// </summary>
-        public Rabattwert Profirabatt { get; }
+        public Rabattwert Profirabatt { get; private set; }
 
 
 
@@ -505,6 +505,8 @@ namespace LORVAREL.Core.Materials.Customer
             DefaultAnfahrtskosten = kunde.DefaultAnfahrtskosten;
             DefaultAnfahrtserstattung_MA = kunde.DefaultAnfahrtserstattung_MA;
             Juniorrabatt = kunde.Juniorrabatt;
+            Seniorrabatt = kunde.Seniorrabatt;
+            Profirabatt = kunde.Profirabatt;
             // Copied into a new list, so this record does not share the other customer's reminder
             // list.
             Wiedervorlagen = new List<SimpleCustomerReminder>(kunde.Wiedervorlagen);
