@@ -121,9 +121,9 @@ public class DateTimeInterval : ICloneable
 
     public static DateTimeInterval FromString(string intervalString, char seperator = ';')
     {
-        // The default interval is set to the current minute, so setting Start first fails if the
-        // parsed start is after that minute, even when the parsed end is later.
-        DateTimeInterval ret = new DateTimeInterval();
+        // The interval starts as the widest possible range, so setting Start first always succeeds
+        // and the parsed end is still checked against the parsed start.
+        DateTimeInterval ret = new DateTimeInterval(DateTime.MinValue, DateTime.MaxValue);
         string[] list = intervalString?.Split(seperator);
         if (list is { Length: 2 })
         {
