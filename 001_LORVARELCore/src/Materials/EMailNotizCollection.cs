@@ -26,9 +26,9 @@ public class EMailNotizCollection : IEnumerable<EMailNotizCollection.EMailNotizE
         public string Notiz
         {
             get => notiz;
-            // A null note becomes an empty string, but this setter does not remove separator
+            // A null note becomes an empty string, and this setter removes separator
             // characters the way the constructor does.
-            set => notiz = value ?? "";
+            set => notiz = (value ?? "").Replace(":", "").Replace(";", "");
         }
 
         public EMailNotizEntry(EMailAdresse email, string notiz)
