@@ -137,20 +137,19 @@ namespace LORVAREL.Core.Materials.Employee
         /// <returns></returns>
         public DateTime LohndatenGültigBis(DateTime a)
         {
-            // With Keys ascending and starts d1 < d2 < d3, an a between d1 and d2 returns d2, and
-            // a key equal to a is returned as well. MaxValue comes back when no key lies before a
-            // or none lies at or after it.
+            // With Keys ascending and starts d1 < d2 < d3, an a from d1 up to before d2 returns d2.
+            // MaxValue comes back when no key lies at or before a or none lies after it.
             bool isNextLohnklasse = false;
             foreach (var t in Keys)
             {
-                if (t < a)
+                if (t <= a)
                 {
                     isNextLohnklasse = true;
                     continue;
                 }
                 if (isNextLohnklasse)
                 {
-                    // dies ist der erste t nach t > a, der nicht selbst <a ist
+                    // dies ist der erste t nach t > a, der nicht selbst <=a ist
                     return t;
                 }
             }
