@@ -6,6 +6,7 @@ using SQLite;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -133,12 +134,12 @@ namespace LORVAREL.Core.Materials.Media
         public static RecordingStamp Parse(string stamp)
         {
             // Splits on the first underscore only: content[0] is the time of day and content[1]
-            // the milliseconds; DateTime.Parse and double.Parse use the current culture.
+            // the milliseconds; DateTime.Parse uses the current culture, double.Parse the invariant one.
             var content = stamp.Split('_');
             return new RecordingStamp()
             {
                 TimeOfDay = DateTime.Parse(content[0]),
-                TimeOfRecording = TimeSpan.FromMilliseconds(double.Parse(content[1]))
+                TimeOfRecording = TimeSpan.FromMilliseconds(double.Parse(content[1], CultureInfo.InvariantCulture))
             };
         }
 
@@ -146,6 +147,6 @@ namespace LORVAREL.Core.Materials.Media
         /// Sub-second precision of TimeOfDay is lost here, while the recording offset keeps full
         /// milliseconds, for example 2500 for 2.5 s.
         /// </summary>
-        public override string ToString() => $"{TimeOfDay:yyyy-MM-dd HH:mm:ss}_{TimeOfRecording.TotalMilliseconds}";
+        public override string ToString() => $"{TimeOfDay:yyyy-MM-dd HH:mm:ss}_{TimeOfRecording.TotalMilliseconds.ToString(CultureInfo.InvariantCulture)}";
     }
 }
