@@ -77,7 +77,7 @@ namespace LORVAREL.Core.Materials.Office
         /// <summary>
         /// Prüft, ob der Standort einen Leiter besitzt.
         /// </summary>
-        public bool HatLeiter => leiterName != "";
+        public bool HatLeiter => !string.IsNullOrEmpty(leiterName);
         /// <summary>
         /// Prüft, ob der Leiter dem Standort zugeordnet wurde.
         /// </summary>
@@ -373,7 +373,7 @@ namespace LORVAREL.Core.Materials.Office
         /// </summary>
         /// <param name="leiter">Der Name des Leiters</param>
         /// <returns>Der Standort, andernfalls <see langword="null"/></returns>
-        public Standort? StandortVonLeiter(string leiter) => standorte.FirstOrDefault(x => Regex.IsMatch(x.LeiterName, leiter));
+        public Standort? StandortVonLeiter(string leiter) => standorte.FirstOrDefault(x => x.LeiterName != null && Regex.IsMatch(x.LeiterName, leiter));
         /// <summary>
         /// Findet einen Standort anhand des Objektes des Leiters
         /// </summary>
