@@ -29,7 +29,7 @@ namespace LORVAREL.Core.Materials.Offline
         [Ignore]
         public DateTimeOffset DateTimeOffset
         {
-            get => new DateTimeOffset(Timestamp.ToLocalTime(), Offset);
+            get => new DateTimeOffset(Timestamp.ToLocalTime()).ToOffset(Offset);
             set
             {
                 // The UTC time is stored together with the offset, so both columns are needed to
