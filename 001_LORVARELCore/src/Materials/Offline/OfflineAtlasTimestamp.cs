@@ -29,7 +29,7 @@ namespace LORVAREL.Core.Materials.Offline
         [Ignore]
         public DateTimeOffset DateTimeOffset
         {
-            get => new DateTimeOffset(Timestamp.ToLocalTime(), Offset);
+            get => new DateTimeOffset(DateTime.SpecifyKind(Timestamp, DateTimeKind.Utc)).ToOffset(Offset);
             set
             {
                 // Example: 17:30 at +01:00 stores 16:30 UTC and an offset of 1 hour.
