@@ -27,7 +27,7 @@ namespace LORVAREL.Core.Materials.Offline
         [Ignore]
         public DateTimeOffset DateTimeOffset
         {
-            get => new DateTimeOffset(Timestamp.ToLocalTime(), Offset);
+            get => new DateTimeOffset(DateTime.SpecifyKind(Timestamp, DateTimeKind.Utc)).ToOffset(Offset);
             set
             {
                 // Both columns must be written together, or the getter combines mismatched values.
