@@ -219,7 +219,7 @@ namespace LORVAREL.Core.Materials
                 new List<QuoteTaskItem>(original.Items.Select(x => x.Clone())),
                 newStatus,
                 original.Appendings,
-                original.TermsOfAgreement.Clone(),
+                original.TermsOfAgreement?.Clone(),
                 new List<Tuple<DateTime, string>>(original.LaterChanges),
                 original.NotesEmployer,
                 original.NotesEmployee,
