@@ -150,6 +150,18 @@ namespace LORVAREL.Core.Tests
         }
 
         [Fact]
+        public async Task SlimRecorderStopsAForgottenDayWhenTheBreakWasDue()
+        {
+            await AtlasConnection.Login("jkrueger", "Hecke#7");
+            var now = DateTimeOffset.Now;
+            var start = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond)).AddHours(-7);
+            await AtlasConnection.SaveTimeRecording_LogCheckpoint(-1, 127, DateTime.Today, new Checkpoint(0, start, false), true, false, false);
+
+            Assert.False(await new TimeRecorderSlim(ArbZG, 127, AtlasConnectionViaStaticClass.Instance).IsRecording());
+            Assert.Equal(start.AddHours(6), server.Data.AtlasDays.Single().Checkpoints.Last().Point);
+        }
+
+        [Fact]
         public void LastRecordedRunEndsAtAGapOfTheMinimumBreak()
         {
             var day = new TimeRecording(new[] { Day, Day.AddHours(4), Day.AddHours(4).AddMinutes(10), Day.AddHours(6) });

@@ -222,10 +222,12 @@ namespace LORVAREL.Core.Materials.WorkTime
 
 					// The stop is only added after the latest checkpoint, so an automatic stop
 					// never lands before an existing point.
-					if (t > breakTime && t > this.checkpoints.OrderBy(x => x.UtcTicks).Last())
+					var lastPoint = this.checkpoints.OrderBy(x => x.UtcTicks).Last();
+					if (t > breakTime && t > lastPoint)
 					{
-						await this.atlasConnection.SaveTimeRecording_LogCheckpoint(this.recordingID.Value, this.employee, DateTime.Today, new Checkpoint(this.checkpoints.Count, t, true), false, false, true);
-						this.checkpoints.Add(t);
+						var stop = breakTime > lastPoint ? breakTime : lastPoint;
+						await this.atlasConnection.SaveTimeRecording_LogCheckpoint(this.recordingID.Value, this.employee, DateTime.Today, new Checkpoint(this.checkpoints.Count, stop, true), false, false, true);
+						this.checkpoints.Add(stop);
 					}
 				}
 
@@ -401,7 +403,7 @@ namespace LORVAREL.Core.Materials.WorkTime
 
 			var indexCopy = 0;
 			var indexPoint = 0;
-			var isCheckin = false;
+			var isCheckin = true;
 
 			while (indexCopy < copy.Count && indexPoint < points.Count)
 			{
@@ -416,11 +418,11 @@ namespace LORVAREL.Core.Materials.WorkTime
 				{
 					indexPoint++;
 
-					// isCheckin means the next point should be a check-out; an insertion of the
-					// same kind would put two of one kind in a row.
-					if (isCheckin == itemPoint.IsCheckin)
+					// isCheckin means the next point should be a check-in; an insertion of the
+					// other kind would put two of one kind in a row.
+					if (isCheckin != itemPoint.IsCheckin)
 					{
-						throw new InvalidOperationException("Insertion point results in multiple " + (isCheckin ? "check-ins" : "check-outs") + " in recording");
+						throw new InvalidOperationException("Insertion point results in multiple " + (itemPoint.IsCheckin ? "check-ins" : "check-outs") + " in recording");
 					}
 				}
 
