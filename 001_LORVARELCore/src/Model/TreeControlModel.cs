@@ -140,9 +140,15 @@ namespace LORVAREL.Core.Model
             ControlDate = data.ControlDate;
             EmployeeName = data.EmployeeName;
             TreeLocation = data.TreeLocation;
-            // The stored position is always turned back into a GPS value, so a report saved
-            // without a fix reloads with 0,0 instead of null.
-            GPS = new GPSTuple(data.Lat, data.Lon);
+            // ToData stores 0,0 when there is no fix, so that position reloads as null.
+            if (data.Lat == 0.0 && data.Lon == 0.0)
+            {
+                GPS = null;
+            }
+            else
+            {
+                GPS = new GPSTuple(data.Lat, data.Lon);
+            }
             Accuracy = data.Accuracy;
             TreeCharacteristic = data.TreeCharacteristic;
             TreeType = data.TreeType;
