@@ -635,12 +635,11 @@ namespace LORVAREL.Core.Util
 			Type[] floatTypes = new Type[] { typeof(float), typeof(double) };
 			Type[] stringTypes = new Type[] { typeof(char), typeof(string) };
 
-			// Simple types are returned as the stored value with no conversion. Parse stores
-			// numbers as decimal or double, so asking for int gets the boxed value as stored, and
-			// the cast in ParseJSONObject<T> can fail.
+			// Number types are converted from the stored decimal or double to the requested type.
+			// Other simple types are returned as the stored value with no conversion.
 			if (intTypes.Contains(t))
 			{
-				return json.Value;
+				return json.Value == null ? null : Convert.ChangeType(json.Value, t, CultureInfo.InvariantCulture);
 			}
 			if (boolTypes.Contains(t))
 			{
@@ -648,7 +647,7 @@ namespace LORVAREL.Core.Util
 			}
 			if (floatTypes.Contains(t))
 			{
-				return json.Value;
+				return json.Value == null ? null : Convert.ChangeType(json.Value, t, CultureInfo.InvariantCulture);
 			}
 			if (stringTypes.Contains(t))
 			{
@@ -660,7 +659,7 @@ namespace LORVAREL.Core.Util
 				 * Because we make use of generic types, to avoid static typing hell,
 				 * we use IList in the below edit, instead of the LSP.
 				 */
-				IList new_list = (IList)Activator.CreateInstance(t);
+				IList new_list = (IList)Activator.CreateInstance(t.IsArray ? typeof(List<>).MakeGenericType(t.GetElementType()) : t);
 				// The element type comes from the array element type or the List<T> argument, and
 				// each element is converted recursively with it.
 				Type resultType = t.IsArray ? t.GetElementType() : (t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : typeof(object));
@@ -668,6 +667,12 @@ namespace LORVAREL.Core.Util
 				foreach (var obj in jsonlist)
 				{
 					new_list.Add(ParseJSONObject(obj, resultType));
+				}
+				if (t.IsArray)
+				{
+					var arr = System.Array.CreateInstance(resultType, new_list.Count);
+					new_list.CopyTo(arr, 0);
+					return arr;
 				}
 				return (object)new_list;
 			}
@@ -718,6 +723,10 @@ namespace LORVAREL.Core.Util
 			// other value type makes the cast to Dictionary throw InvalidCastException.
 			var o = Activator.CreateInstance(t2);
 			var map = (Dictionary<string, JSONObject>)json.Value;
+			if (map == null)
+			{
+				return null;
+			}
 			foreach (var kvp in dict)
 			{
 				// Keys missing from the map leave the field at whatever the constructor set. Map
