@@ -250,9 +250,10 @@ namespace LORVAREL.Core.Util
                             case "0":
                             case "no":
                             case "off":
+                            case "false":
                                 return false;
                             default:
-                                // Any other non-blank text counts as true, so "false" or "nein"
+                                // Any other non-blank text counts as true, so "nein"
                                 // returns true; only blank text gives false.
                                 return !String.IsNullOrWhiteSpace(Value.ToString());
                         }
