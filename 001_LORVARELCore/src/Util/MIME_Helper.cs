@@ -191,7 +191,7 @@ namespace LORVAREL.Core.Util{
         private static readonly byte[] ZIP_OOXML = {0x50, 0x4B, 0x03, 0x04, 0x14, 0x00, 0x06};
         private static readonly byte[] ZIP = {0x50, 0x4B, 0x03, 0x04};
 
-        public static readonly Dictionary<string,string> map_ext_mimetype = new Dictionary<string, string>(){
+        public static readonly Dictionary<string,string> map_ext_mimetype = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase){
             {"jpg","image/jpeg"},
             {"jpeg","image/jpeg"},
             {"png","image/png"},
@@ -210,7 +210,7 @@ namespace LORVAREL.Core.Util{
         /// Every key here must also exist in map_ext_mimetype, because the MIME lookup runs first
         /// and returns null otherwise.
         /// </summary>
-        private static readonly Dictionary<string,byte[]> map_ext_header = new Dictionary<string, byte[]>(){
+        private static readonly Dictionary<string,byte[]> map_ext_header = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase){
             {"jpg",JPG},
             {"jpeg",JPG},
             {"png",PNG},
@@ -229,7 +229,7 @@ namespace LORVAREL.Core.Util{
         /// Formats whose header cannot be matched as a fixed byte prefix use a predicate that reads
         /// from the start of the stream.
         /// </summary>
-        private static readonly Dictionary<string,Func<Stream,bool>> map_ext_header_specialCheck = new Dictionary<string, Func<Stream, bool>>{
+        private static readonly Dictionary<string,Func<Stream,bool>> map_ext_header_specialCheck = new Dictionary<string, Func<Stream, bool>>(StringComparer.OrdinalIgnoreCase){
             {"mp3",s => {
                 byte[] buffer = new byte[2];
                 if(s.Read(buffer,0,buffer.Length) == buffer.Length){
