@@ -138,8 +138,7 @@ namespace LORVAREL.Core.Util
         }
 
         /// <summary>
-        /// Deletes the files, then the subfolders; DirectoryInfo.Delete without recursion throws
-        /// for a subfolder that still has content.
+        /// Deletes the files, then the subfolders with their content.
         /// </summary>
         public static void ClearTemp()
         {
@@ -152,7 +151,7 @@ namespace LORVAREL.Core.Util
 
             foreach (var dir in tempDir.GetDirectories())
             {
-                dir.Delete();
+                dir.Delete(true);
             }
         }
 
