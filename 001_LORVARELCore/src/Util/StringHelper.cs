@@ -58,9 +58,11 @@ namespace LORVAREL.Core.Util
         /// <returns></returns>
         public static IllegalCharacterScope IsIllegalCharacter(string input, int index)
         {
-            // A caller must not pass the index of a high surrogate at the end of the string, since
-            // the next char is read unchecked.
+            // A high surrogate at the end of the string has no following char and is treated as
+            // legal.
             char chr = input[index];
+            if (Char.IsHighSurrogate(chr) && index + 1 >= input.Length)
+                return IllegalCharacterScope.None;
 
             //Surrugate chars must be handled double
             if (0xD800 <= chr && chr <= 0xDBFF)
@@ -237,7 +239,7 @@ namespace LORVAREL.Core.Util
                 // Finds the ';' closing the format section that starts with ':' at startIndex.
                 int endIndex = IndexVonKlammernpaar(':',';','\\',format,startIndex);
 
-                ret = obj.ToString(format.Substring(startIndex+1,endIndex-2),formatProvider);
+                ret = obj.ToString(format.Substring(startIndex+1,endIndex-startIndex-1),formatProvider);
 
                 // Consumes the parsed section so the caller continues with the remainder of
                 // format.
