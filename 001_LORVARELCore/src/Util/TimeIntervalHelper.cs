@@ -130,8 +130,8 @@ namespace LORVAREL.Core.Util
                         newTimestamps.RemoveAt(newTimestamps.Count-1);
                     }
                 } else {
-                    newTimestamps.Add(stamp);
-                    last = stamp;
+                    if (stamp > last) last = stamp;
+                    newTimestamps.Add(last);
                 }
                 index++;
             }
