@@ -86,7 +86,8 @@ namespace LORVAREL.Core.Values.Address
             {
                 // Removes a leading country code such as "41", so the country lookups see only the
                 // national part.
-                vorwahl = vorwahl.StartsWith(ci.InternationalDialingCode, StringComparison.Ordinal) ? vorwahl.Substring(ci.InternationalDialingCode.Length) : vorwahl;
+                vorwahl = vorwahl.StartsWith("00" + ci.InternationalDialingCode, StringComparison.Ordinal) ? vorwahl.Substring(2 + ci.InternationalDialingCode.Length)
+                    : vorwahl.StartsWith(ci.InternationalDialingCode, StringComparison.Ordinal) ? vorwahl.Substring(ci.InternationalDialingCode.Length) : vorwahl;
             }
             switch (countryCode)
             {
@@ -240,8 +241,8 @@ namespace LORVAREL.Core.Values.Address
         {
             if (_postalCodeMap.ContainsKey(postalCode))
             {
-                // For each place with this postal code, the German canton name is returned.
-                return _postalCodeMap[postalCode].Select(x => x.Canton_de);
+                // For each place with this postal code, the place name is returned.
+                return _postalCodeMap[postalCode].Select(x => x.Place);
             }
             return Enumerable.Empty<string>();
         }
