@@ -543,8 +543,8 @@ Zypern	CY	CYP	196	357";
                 string tel_prefix = pp[4];
                 if (int.TryParse(numeric_country_code, out var tmpCountrycode))
                 {
-                    // Every fallback entry gets the culture "de_DE" whatever the country.
-                    ret.Add(new CountryInfoSimpleFallback(country_de, country_code, tmpCountrycode, tel_prefix, "de_DE"));
+                    // Every fallback entry gets the culture "de-DE" whatever the country.
+                    ret.Add(new CountryInfoSimpleFallback(country_de, country_code, tmpCountrycode, tel_prefix, "de-DE"));
                 }
             }
 
