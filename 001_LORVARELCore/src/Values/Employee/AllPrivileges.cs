@@ -53,7 +53,7 @@ namespace LORVAREL.Core.Values.Employee {
 		}
 
 		public bool Equals(AllPrivileges other)
-			=> other != null && EqualityComparer<BitArray>.Default.Equals(BitArray, other.BitArray);
+			=> other != null && SequenceEquals(other);
 
 		/// <summary>
 		/// Has the same information as another Privilege object, in the sequence they were saved.
