@@ -60,7 +60,7 @@ namespace LORVAREL.Core.Values.Office
                 {
                     i--;
                 }
-                return i + 1 >= _kürzel.Length ? "" : _kürzel.Substring(0, i + 1);
+                return _kürzel.Substring(0, i + 1);
             }
         }
 
