@@ -17,7 +17,7 @@ namespace LORVAREL.Core.Values
 
         public static TrileanK3 operator &(TrileanK3 a, TrileanK3 b) => new TrileanK3(Math.Min(a.val, b.val));
         public static TrileanK3 operator |(TrileanK3 a, TrileanK3 b) => new TrileanK3(Math.Max(a.val, b.val));
-        public static TrileanK3 operator !(TrileanK3 a) => new TrileanK3((byte)(a.val ^ 2));
+        public static TrileanK3 operator !(TrileanK3 a) => new TrileanK3((byte)(trueval - a.val));
 
         public static bool operator ==(TrileanK3 a, TrileanK3 b) => a.val == b.val;
         public static bool operator !=(TrileanK3 a, TrileanK3 b) => a.val != b.val;
