@@ -1,5 +1,6 @@
 using LORVAREL.Core.Util;
 using System;
+using System.Globalization;
 
 namespace LORVAREL.Core.Values
 {
@@ -31,7 +32,7 @@ namespace LORVAREL.Core.Values
 
         public string AusgeführtVon => von ?? "";
         public DateTime AusgeführtAm => wann;
-        public bool Ausgeführt => von != null;
+        public bool Ausgeführt => !ReferenceEquals(this, nichtAusgeführt);
 
         /// <summary>
         /// Erstellt ein neues Objekt, das eine Ausführung einer Aufgabe beschreibt
@@ -72,7 +73,7 @@ namespace LORVAREL.Core.Values
             {
                 person = zeitperson.Substring(index_space+1).Trim();
             }
-            return new ZeitPersonPair(person, Converter.UnixTimeStampToDateTime(Double.Parse(zeit)));
+            return new ZeitPersonPair(person, Converter.UnixTimeStampToDateTime(Double.Parse(zeit, CultureInfo.InvariantCulture)));
         }
 
         public override string ToString()
