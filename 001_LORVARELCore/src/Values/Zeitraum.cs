@@ -103,7 +103,7 @@ namespace LORVAREL.Core.Values
 		{
 			// The end carries milliseconds (23:59:59.999), unlike FromFullDay, which ends at
 			// 23:59:59.000. Example: 2024-02 ends on 29.02 at 23:59:59.999.
-			var calendar = CultureInfo.CurrentCulture.Calendar;
+			var calendar = CultureInfo.InvariantCulture.Calendar;
 			return new Zeitraum(new DateTime(year, month, 1, 0, 0, 0, 0),
 				new DateTime(year, month, calendar.GetDaysInMonth(year, month), 23, 59, 59, 999));
 		}
