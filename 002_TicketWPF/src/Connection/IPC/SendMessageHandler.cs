@@ -265,7 +265,7 @@ namespace Ticket.WPF.Connection.IPC
                     break;
                 case "html":
                     ContentType = ContentTypeEnum.HTML;
-                    Content = content;
+                    Content = content + optSignature;
                     break;
                 case "xhtml":
                     ContentType = ContentTypeEnum.XHTML;
