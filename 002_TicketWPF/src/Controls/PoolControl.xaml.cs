@@ -95,8 +95,9 @@ namespace Ticket.WPF.Controls
         {
             if (sender is FrameworkElement element && element.DataContext is User user && ticket != null)
             {
-                await ticket.SetUser(user);
-                ticket.ShowUserPopup = false;
+                TicketViewModel target = ticket;
+                await target.SetUser(user);
+                target.ShowUserPopup = false;
                 ticket = null;
             }
         }
