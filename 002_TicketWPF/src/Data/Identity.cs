@@ -49,8 +49,8 @@ public class Identity : DependencyObject, IJsonObject
     public ObservableCollection<IdentityOther> Other { get; set; } = new();
 
     /// <summary>
-    /// The default is evaluated once when the type is initialised, so every Identity that never
-    /// sets Created shares that same timestamp rather than its own creation time.
+    /// The default is evaluated once when the type is initialised, so the constructor sets Created
+    /// to give every Identity its own creation time.
     /// </summary>
     public static readonly DependencyProperty CreatedProperty =
         DependencyProperty.Register("Created", typeof(DateTime), typeof(Identity), new PropertyMetadata(DateTime.Now));
@@ -70,6 +70,11 @@ public class Identity : DependencyObject, IJsonObject
         DependencyProperty.Register("Firstname", typeof(string), typeof(Identity), new PropertyMetadata(string.Empty));
     public static readonly DependencyProperty LastnameProperty =
         DependencyProperty.Register("Lastname", typeof(string), typeof(Identity), new PropertyMetadata(string.Empty));
+
+    public Identity()
+    {
+        Created = DateTime.Now;
+    }
 
     /// <summary>
     /// Values outside the enum fall through to the same result as None, so an unknown number read
