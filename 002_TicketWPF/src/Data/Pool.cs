@@ -77,8 +77,7 @@ namespace Ticket.WPF.Data
 		/// <summary>
 		/// Builds a pool from a server record. ID, Name, LastTicket, IsIssueTracker, Login, Alias
 		/// and both signatures are read with the indexer, so those keys are expected to be present;
-		/// the other keys may be absent. PublicName is not read here and keeps its empty-string
-		/// default.
+		/// the other keys may be absent. PublicName falls back to an empty string when missing.
 		/// </summary>
 		public static Pool FromJson(JSONObject json, System.Func<int, Organization> orgSelector)
 		{
@@ -90,6 +89,7 @@ namespace Ticket.WPF.Data
 				ID = json["ID"].Int,
 				Name = json["Name"].String,
 				Code = json.TryGetValue("Code", out var code) ? code.String : null,
+				PublicName = json.TryGetValue("PublicName", out var publicName) ? publicName.String : string.Empty,
 
 				LastTicket = json["LastTicket"].Int,
 				IsIssueTracker = json["IsIssueTracker"].Bool,
@@ -116,7 +116,7 @@ namespace Ticket.WPF.Data
 		}
 
 		/// <summary>
-		/// Writes the editable settings, keyed by the same names FromJson reads, plus PublicName.
+		/// Writes the editable settings, keyed by the same names FromJson reads.
 		/// </summary>
 		public JSONObject ToJson()
 		{
