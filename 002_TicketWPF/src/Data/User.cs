@@ -319,7 +319,7 @@ namespace Ticket.WPF.Data
             // Contains("") is true.
             if (Firstname.Contains(query, StringComparison.OrdinalIgnoreCase)) return true;
             else if (Lastname.Contains(query, StringComparison.OrdinalIgnoreCase)) return true;
-            else if (Mail.Contains(query, StringComparison.OrdinalIgnoreCase)) return true;
+            else if (Mail != null && Mail.Contains(query, StringComparison.OrdinalIgnoreCase)) return true;
             else if (Username.Contains(query, StringComparison.OrdinalIgnoreCase)) return true;
             else return false;
         }
