@@ -459,11 +459,11 @@ namespace Ticket.WPF.ViewModel
             set { SetValue(IsEditingHTMLProperty, value); }
         }
         /// <summary>
-        /// This property is registered with MainViewModel as owner, not MessageViewModel.
+        /// This property is registered with MessageViewModel as owner.
         /// </summary>
         public static readonly DependencyProperty ShowHTMLProperty =
             DependencyProperty.Register("ShowHTML",
-                                        typeof(bool), typeof(MainViewModel),
+                                        typeof(bool), typeof(MessageViewModel),
                                         new PropertyMetadata(true));
         public bool ShowHTML
         {
@@ -536,7 +536,7 @@ namespace Ticket.WPF.ViewModel
             var html = Handler.ContentType switch
             {
                 SendMessageHandler.ContentTypeEnum.File => throw new NotSupportedException("Implement file contents!"),
-                SendMessageHandler.ContentTypeEnum.Text => $"<div style=\"white-space: pre-wrap;\">" + Handler.Content + "</div>",
+                SendMessageHandler.ContentTypeEnum.Text => $"<div style=\"white-space: pre-wrap;\">" + System.Net.WebUtility.HtmlEncode(Handler.Content) + "</div>",
                 _ => GetHtmlBody(Handler.Content)
             };
             // The body is placed into the editor template at its "??content??" marker.
