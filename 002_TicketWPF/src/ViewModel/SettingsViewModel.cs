@@ -32,8 +32,8 @@ namespace Ticket.WPF.ViewModel
         {
             if (d is SettingsViewModel settings)
             {
-                // Returned reloads are not tracked, so a slow reload for an earlier user can
-                // finish after a later one and overwrite its fields.
+                // Returned reloads are not tracked here; a slow reload for an earlier user drops
+                // its result once a later user is selected.
                 await settings.UpdateEditPage();
             }
         }
@@ -122,8 +122,12 @@ namespace Ticket.WPF.ViewModel
                     Image = SelectedUser.Image;
                     // Names and image are already set before this await, so if it throws they show
                     // while Permissions stays null.
-                    var permissions = await ServerConnection.GetUserPermissions(SelectedUser.ID);
-                    Permissions = new ObservableCollection<Permission>(permissions);
+                    var user = SelectedUser;
+                    var permissions = await ServerConnection.GetUserPermissions(user.ID);
+                    if (SelectedUser == user)
+                    {
+                        Permissions = new ObservableCollection<Permission>(permissions);
+                    }
                 }
             }
             catch (ServerException exception)
