@@ -1,5 +1,5 @@
-// Part of the stand-in server (see LorvarelServer.cs): absences (job J12), vacation requests (J13)
-// and expense reimbursements (J14) with the pictures and PDFs uploaded for them.
+// Part of the stand-in server (see LorvarelServer.cs): absences, vacation requests
+// and expense reimbursements with the pictures and PDFs uploaded for them.
 namespace Stubs
 {
 	public sealed partial class Data

@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): the article catalogue (job J5).
+// Part of the stand-in server (see LorvarelServer.cs): the article catalogue.
 namespace Stubs
 {
 	public sealed partial class Article

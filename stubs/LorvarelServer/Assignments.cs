@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): assignments (jobs J6-J8). auftragErteilen
+// Part of the stand-in server (see LorvarelServer.cs): assignments. auftragErteilen
 // stores one assignment per employee (those created together form a team) and answers
 // "kollision|<xml>" when, without force, an employee or machine already has an assignment in the
 // period; the lists answer from what is stored, in the record layouts ParseAssignment and

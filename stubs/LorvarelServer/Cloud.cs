@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): the "Claire" file cloud (job J20). Tag
+// Part of the stand-in server (see LorvarelServer.cs): the "Claire" file cloud. Tag
 // definitions come from the data file; files are stored as ccCreateF/ccUplF upload them. Tag paths
 // arrive with tag names ("/auftrag:5/kunde:42") and go out with tag IDs ("/6:5/8:42"), as
 // FileDefinition.Tags holds them; a query "/kunde:42/-flag" keeps the files that carry every

@@ -1,5 +1,5 @@
 // Part of the stand-in server (see LorvarelServer.cs): customers (getKunden, setKunden), stored
-// travel times and direct debit mandates (job J3). Fields are kept as the library sends them
+// travel times and direct debit mandates. Fields are kept as the library sends them
 // and answered in the order of the Kunde constructor that LORVARELConnection.GetCustomerData
 // hands them to.
 using System.Text.Json.Nodes;

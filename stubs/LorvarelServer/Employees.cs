@@ -1,5 +1,5 @@
 // Part of the stand-in server (see LorvarelServer.cs): employee records for getArbInfo and, for
-// the signed-in user, getEigInfo (job J4).
+// the signed-in user, getEigInfo.
 namespace Stubs
 {
 	public sealed partial class Employee

@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): flyer distribution (job J18). Areas, routes,
+// Part of the stand-in server (see LorvarelServer.cs): flyer distribution. Areas, routes,
 // distributions and the blacklist come from the data file (the library has no command that writes
 // them); pseudonyms, waypoints, flyer points, manual distributions and battery states are stored
 // as the upload commands send them, and the friend queries answer from what other pseudonyms

@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): tools and inventory (job J19). The library
+// Part of the stand-in server (see LorvarelServer.cs): tools and inventory. The library
 // only reads them, so everything comes from the data file.
 namespace Stubs
 {

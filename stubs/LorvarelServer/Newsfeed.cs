@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): newsfeed and notification log (job J17).
+// Part of the stand-in server (see LorvarelServer.cs): newsfeed and notification log.
 // Channels, postings with their attachment files, avatars and notification log entries are written
 // on the real server by other means (its web back office), so here they come from the data file;
 // nfSetPRead marks a posting read for the logged-in employee, which nfGetPosts then reports.

@@ -1,5 +1,5 @@
 // Part of the stand-in server (see LorvarelServer.cs): offices, their extended data and header images, contract
-// areas and mails to the office management (job J2).
+// areas and mails to the office management.
 namespace Stubs
 {
 	public sealed partial class Data

@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): call log, calls and SMS (job J16).
+// Part of the stand-in server (see LorvarelServer.cs): call log, calls and SMS.
 // sipCall stands in for placing a call through Sipgate: it logs the call as an outgoing one of the
 // caller's office, to the target in its international form; setCallogE edits priority, follow-up
 // and notes of a logged call; getCallogE gives the office's log in the 15 fields

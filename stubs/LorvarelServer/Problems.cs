@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): problem reports to the main server (job J22):
+// Part of the stand-in server (see LorvarelServer.cs): problem reports to the main server:
 // errCreTicket opens a ticket, errAddTicLoc adds a position to it, errUploadFile keeps an uploaded
 // file. They need a session, not a login: an app reports problems before anyone has signed in.
 namespace Stubs

@@ -1,4 +1,4 @@
-// Part of the stand-in server (see LorvarelServer.cs): quotes (job J15).
+// Part of the stand-in server (see LorvarelServer.cs): quotes.
 // setQ stores a quote as a row and its items as rows of their own, the way the library sends them
 // (LORVARELConnection.SetQuote / SerializeQuoteItem: 13 fields an item; "Sins" from
 // SetQuoteToServiceCentral: 10 fields, no notes, link or parent). getQ gives them back in the layout

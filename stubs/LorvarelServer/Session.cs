@@ -1,5 +1,5 @@
 // Part of the stand-in server (see LorvarelServer.cs): sessions and sign-in of the main server and
-// of Atlas (job J1). The login signature (key, signtime, sign) is not verified: the sign-in
+// of Atlas. The login signature (key, signtime, sign) is not verified: the sign-in
 // service that checks it is not rebuilt here.
 using System.Security.Cryptography;
 

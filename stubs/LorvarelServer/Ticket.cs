@@ -1,5 +1,5 @@
 // Part of the stand-in server (see LorvarelServer.cs): the ticket server's error reports
-// (TicketConnection.ReportError, job J22).
+// (TicketConnection.ReportError).
 using System.Text.Json.Nodes;
 
 namespace Stubs

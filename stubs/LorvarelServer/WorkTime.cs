@@ -1,5 +1,5 @@
-// Part of the stand-in server (see LorvarelServer.cs): time recording on Atlas (job J9) and work-time
-// planning on the main server (job J11): available days, estimated work time, extra-time requests,
+// Part of the stand-in server (see LorvarelServer.cs): time recording on Atlas and work-time
+// planning on the main server: available days, estimated work time, extra-time requests,
 // device states. The Atlas "now" flag (stamp with the server's clock) is not applied: a checkpoint
 // is stored with the time the client sends.
 using System.Globalization;

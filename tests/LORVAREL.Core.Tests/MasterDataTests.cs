@@ -16,7 +16,7 @@ using static LORVAREL.Core.Materials.Office.Posten;
 
 namespace LORVAREL.Core.Tests
 {
-    // Offices, customers, employees and articles (issue 7) through the stand-in.
+    // Offices, customers, employees and articles through the stand-in.
     [Collection("Server")]
     public class MasterDataTests : IDisposable
     {
