@@ -1,3 +1,0 @@
-namespace LORVAREL.Core.Materials.Inventory
-{
-}
