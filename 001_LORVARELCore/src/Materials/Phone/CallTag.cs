@@ -287,9 +287,8 @@ namespace LORVAREL.Core.Materials.Phone
 
                 /* CONTENT SETTING DES TAGS */
                 List<string> content_of_freetext = null;
-                // The flag starts as true and is cleared only when a "FREITEXT" option is present.
-                // Note that the inverted sense is passed on to TagKey as is.
-                bool freetext_allowed = true;
+                // A key is exclusive (its choices only) unless a "FREITEXT" option is present.
+                bool exclusive = true;
                 // Choices are collected only for String keys. The choice text of None, Int and
                 // Decimal keys, for example "12345" or "FREITEXT-ZAHL", is dropped.
                 if (tp == TagType.String)
@@ -304,7 +303,7 @@ namespace LORVAREL.Core.Materials.Phone
                             // The comparison is an exact match after trimming. Variants such as
                             // "FREITEXT-ZAHL" or the misspelt "FREUTEXT" are therefore kept as
                             // ordinary choices.
-                            if (warn.Trim() == "FREITEXT") freetext_allowed = false; // nur diese Option wird als Freitext ausgewertet
+                            if (warn.Trim() == "FREITEXT") exclusive = false; // nur diese Option wird als Freitext ausgewertet
                             else content_of_freetext.Add(warn.Trim()); //  best. Begriff der nur wird als Entscheidung in der DDL übernommen)
                         }
                         // When "FREITEXT" was the only entry, no choice list is passed, rather
@@ -324,7 +323,7 @@ namespace LORVAREL.Core.Materials.Phone
                 // the order of the pairs in the queue.
                 var foreclr = clr.Item1;
                 var backclr = clr.Item2;
-                list.Add(new TagKey(keyname, keycode, keygroup, tp, 0, 0, content_of_freetext, true, true, false, freetext_allowed, description, foreclr, backclr, _dfexp));
+                list.Add(new TagKey(keyname, keycode, keygroup, tp, 0, 0, content_of_freetext, true, true, false, exclusive, description, foreclr, backclr, _dfexp));
             }
 
             return list;
