@@ -139,8 +139,8 @@ namespace Ticket.WPF
 		{
 			try
 			{
-				Directory.Delete(Path.Combine(RootPath, "temp"), true);
-				Directory.Delete(Path.Combine(Path.GetTempPath(), "dorbevel_ticket", "webcache"), true);
+				Directory.Delete(TempFile.Folder, true);
+				Directory.Delete(WebUtils.WebCacheFolder, true);
 			}
 			catch (Exception)
 			{

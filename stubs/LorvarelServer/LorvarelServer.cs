@@ -149,7 +149,7 @@ namespace Stubs
 				r.Session = session;
 
 			if (!state.Commands.TryGetValue(r.Cmd ?? "", out var command))
-				return r.Site == Site.Ticket ? Reply.JsonError(404, "Unknown path " + r.Cmd) : (Reply)("false|Unbekannter Befehl: " + r.Cmd);
+				return r.Site == Site.Ticket ? Reply.JsonError(404, "Unknown path " + r.Cmd) : "false|Unbekannter Befehl: " + r.Cmd;
 			try
 			{
 				if (command.Access != Access.Open && r.Session == null || command.Access == Access.Login && r.Session.User == null)
@@ -158,12 +158,12 @@ namespace Stubs
 			}
 			catch (RefusedException)
 			{
-				return r.Site == Site.Ticket ? Reply.JsonError(403, "Zugang verweigert!") : (Reply)Reply.Denied;
+				return r.Site == Site.Ticket ? Reply.JsonError(403, "Zugang verweigert!") : Reply.Denied;
 			}
 			catch (Exception ex)
 			{
 				Console.Error.WriteLine($"{r.Site} {r.Cmd}: {ex}");
-				return r.Site == Site.Ticket ? Reply.JsonError(500, ex.Message) : (Reply)("false|" + ex.Message.Replace("|", ""));
+				return r.Site == Site.Ticket ? Reply.JsonError(500, ex.Message) : "false|" + ex.Message.Replace("|", "");
 			}
 		}
 

@@ -58,14 +58,12 @@ namespace Ticket.WPF.Controls
 
         private async void DeleteUser_Click(object sender, RoutedEventArgs e)
         {
-            User user;
             // The user comes from the clicked element's DataContext, not from SelectedUser, and
             // other senders are ignored.
-            if (sender is FrameworkElement frame && frame.DataContext is User)
+            if (sender is FrameworkElement frame && frame.DataContext is User user)
             {
                 try
                 {
-                    user = frame.DataContext as User;
                     await ServerConnection.DeleteUser(user.ID);
                     // Removed locally only after the server call succeeds, so a ServerException
                     // leaves the list unchanged.

@@ -114,7 +114,7 @@ public class GeneralViewModel : DependencyObject
                     // key and signature stay empty and the server decides on them.
                     var (time, _) = LORVARELConnection.GetLoginMessage(LORVARELCredentials.Username, LORVARELCredentials.Password);
                     var info = await LORVARELConnection.Login(LORVARELCredentials.Username, LORVARELCredentials.Password, string.Empty, time, string.Empty);
-                    LORVARELUser = new LORVAREL.Core.Materials.Employee.User((IMitarbeiterEinfach) info.User, info.Rank);
+                    LORVARELUser = new LORVAREL.Core.Materials.Employee.User(info.User, info.Rank);
                 }
             }
             catch (Exception e)

@@ -269,7 +269,7 @@ namespace Ticket.WPF.Connection.IPC
                     break;
                 case "xhtml":
                     ContentType = ContentTypeEnum.XHTML;
-                    Content = CustomRichtextConverter.ToHtml(content, 12, optSignature);
+                    Content = CustomRichtextConverter.ToHtml(content, TicketViewModel.AnswerFontSize, optSignature);
                     break;
                 default:
                     throw new InvalidOperationException($"Content type {type} not implemented");
@@ -332,8 +332,8 @@ namespace Ticket.WPF.Connection.IPC
             try
             {
                 MessageViewModel viewModel = new MessageViewModel(App.General, App.MainViewModel, this);
-                MessageWindow callback = new MessageWindow(viewModel);
-                callback.Show();
+                MessageWindow window = new MessageWindow(viewModel);
+                window.Show();
             }
             catch (Exception ex)
             {
@@ -432,8 +432,7 @@ namespace Ticket.WPF.Connection.IPC
                     continue;
                 }
             }
-            List<IdentityMatch> ids = identityMatches.OrderBy(x => x.MatchQuality).ToList();
-            return ids;
+            return identityMatches.OrderBy(x => x.MatchQuality).ToList();
         }
     }
 }
