@@ -1,5 +1,5 @@
 // Part of the stand-in server (see LorvarelServer.cs): the data it holds in memory, read at
-// start from LorvarelServerData.json. Jobs add fields and lists here as their commands need them.
+// start from LorvarelServerData.json. The area files add fields and lists here as their commands need them.
 using System.Text.Json;
 using System.Text.Json.Nodes;
 

@@ -15,10 +15,10 @@ namespace LORVAREL.Core.Tests
         [Fact]
         public async Task LoginRankPassesOrStopsTheGates()
         {
-            var office = Mitarbeiter.RangVonString("Sekretär ");
-            Assert.Equal(UserRank.Repräsentant, office);
-            await Assert.ThrowsAsync<PrivilegeException>(() => LORVARELConnection.GetEmployeeData(office));
-            Assert.False(office >= User.RANK_MANAGER);
+            var officeRank = Mitarbeiter.RangVonString("Sekretär ");
+            Assert.Equal(UserRank.Repräsentant, officeRank);
+            await Assert.ThrowsAsync<PrivilegeException>(() => LORVARELConnection.GetEmployeeData(officeRank));
+            Assert.False(officeRank >= User.RANK_MANAGER);
 
             var gardener = Mitarbeiter.RangVonString("Mitarbeiter");
             Assert.Equal("Gartenpfleger", gardener.ToString());

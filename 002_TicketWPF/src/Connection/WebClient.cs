@@ -185,11 +185,11 @@ namespace Ticket.WPF.Connection
             return JSONObject.Null;
         }
 
-        private static string Decode(byte[] ret)
+        private static string Decode(byte[] data)
         {
-            if (ret.Length > 10 && ret[0] == 0x1F && ret[1] == 0x8B)
+            if (data.Length > 10 && data[0] == 0x1F && data[1] == 0x8B)
             {
-                using (GZipStream stream = new GZipStream(new MemoryStream(ret), CompressionMode.Decompress))
+                using (GZipStream stream = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
                 {
                     using (StreamReader reader = new StreamReader(stream, Encoding.UTF8))
                     {
@@ -199,7 +199,7 @@ namespace Ticket.WPF.Connection
             }
             else
             {
-                return Encoding.UTF8.GetString(ret);
+                return Encoding.UTF8.GetString(data);
             }
         }
     }

@@ -64,12 +64,12 @@ namespace Ticket.WPF.Controls
             // Text changes made by the editor itself have myChange set, so the document is not
             // rebuilt from its own output; rebuilding would replace the document while typing and
             // lose the caret and selection.
-            if (d is CustomRichtextBox richtTextBox)
+            if (d is CustomRichtextBox richTextBox)
             {
-                if (!richtTextBox.myChange)
+                if (!richTextBox.myChange)
                 {
                     // Übergebenen Text in die RichtTextbox laden
-                    richtTextBox.RTB.Document = CustomRichtextConverter.LoadFromText(richtTextBox.Text);
+                    richTextBox.RTB.Document = CustomRichtextConverter.LoadFromText(richTextBox.Text);
                 }
             }
         }

@@ -112,7 +112,7 @@ namespace Ticket.WPF.Controls
 			{
 				try
 				{
-					await ServerConnection.UpdateIdentity( GetPool(), Identity );
+					await ServerConnection.UpdateIdentity( GetPoolId(), Identity );
 				}
 				catch ( Exception ex )
 				{
@@ -172,7 +172,7 @@ namespace Ticket.WPF.Controls
 				target = id;
 				try
 				{
-					await ServerConnection.MergeIdentities( GetPool(), source.ID, target.ID );
+					await ServerConnection.MergeIdentities( GetPoolId(), source.ID, target.ID );
 					target.Merge( source );
 
 					IdentitiesMergedArgs args = new IdentitiesMergedArgs( source, target );
@@ -228,13 +228,13 @@ namespace Ticket.WPF.Controls
 
 			try
 			{
-				await ServerConnection.CreateIdentity( GetPool(), id );
+				await ServerConnection.CreateIdentity( GetPoolId(), id );
 				// This loops over the new identity's list and removes from the current identity's
 				// list, so the collection being enumerated is not modified.
 				foreach ( var m in id.Mail )
 				{
 					m.Identity = id.ID;
-					await ServerConnection.UpdateIdentityMail( GetPool(), id.ID, m );
+					await ServerConnection.UpdateIdentityMail( GetPoolId(), id.ID, m );
 					Identity.Mail.Remove( m );
 				}
 				IdentityCreated?.Invoke( this, new IdentityCreatedArgs( id ) );
@@ -298,14 +298,13 @@ namespace Ticket.WPF.Controls
 		{
 			if ( sender is FrameworkElement frame && frame.DataContext is Identity id && Identity != null )
 			{
-				object o = entry;
-				if ( o is Identity.IdentityMail mail )
+				if ( entry is Identity.IdentityMail mail )
 				{
 					try
 					{
 						// The target ID is set before the call, so the update carries it.
 						mail.Identity = id.ID;
-						await ServerConnection.UpdateIdentityMail( GetPool(), Identity.ID, mail );
+						await ServerConnection.UpdateIdentityMail( GetPoolId(), Identity.ID, mail );
 						id.Mail.Add( mail );
 						Identity.Mail.Remove( mail );
 					}
@@ -355,7 +354,7 @@ namespace Ticket.WPF.Controls
 		/// A ticket context takes precedence over a pool context. Any other DataContext throws
 		/// InvalidOperationException, which the callers catch and log.
 		/// </summary>
-		private int GetPool()
+		private int GetPoolId()
 		{
 			if ( DataContext is ViewModel.TicketViewModel ticket )
 			{

@@ -35,7 +35,7 @@ namespace Ticket.WPF.Controls
 				model.ShowPool( pool );
 			}
 		}
-		private void Comments_Click( object sender, RoutedEventArgs e )
+		private void ActivityLog_Click( object sender, RoutedEventArgs e )
 		{
 			model.OpenActivityLog();
 		}

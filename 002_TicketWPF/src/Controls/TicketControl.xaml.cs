@@ -55,7 +55,7 @@ namespace Ticket.WPF.Controls {
             }
         }
         
-        private async void Border_PreviewMouseDown(object sender, MouseButtonEventArgs e) {
+        private async void AssignToMe_PreviewMouseDown(object sender, MouseButtonEventArgs e) {
             if (sender is FrameworkElement frame && frame.DataContext is Data.User user) {
                 await model.SetUser(user);
             }

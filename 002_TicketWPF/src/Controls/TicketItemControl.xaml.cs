@@ -87,29 +87,29 @@ public partial class TicketItemControl : UserControl
             {
                 // Edits go into a scratch copy so the live callback changes only once, in the
                 // Update call at the end, and only if the dialog was confirmed.
-                CallbackItem oldCallback = new();
-                oldCallback.Update(callback, false);
+                CallbackItem edited = new();
+                edited.Update(callback, false);
 
                 // Text that does not parse as a date, including empty text, clears the deadline
                 // instead of keeping the old one.
                 if (DateTime.TryParse(dialog.When, out DateTime result))
                 {
-                    oldCallback.Deadline = result;
+                    edited.Deadline = result;
                 }
                 else
                 {
-                    oldCallback.Deadline = null;
+                    edited.Deadline = null;
                 }
 
                 // Whitespace-only contact text is turned into null, so it is stored as no contact.
                 if (dialog.Contact is not null && string.IsNullOrWhiteSpace(dialog.Contact)) dialog.Contact = null;
-                oldCallback.Title = dialog.Topic;
-                oldCallback.Priority = dialog.Priority;
-                oldCallback.Status = dialog.Status;
-                oldCallback.Contact = dialog.Contact;
-                oldCallback.Notes = dialog.Notes;
+                edited.Title = dialog.Topic;
+                edited.Priority = dialog.Priority;
+                edited.Status = dialog.Status;
+                edited.Contact = dialog.Contact;
+                edited.Notes = dialog.Notes;
 
-                callback.Update(oldCallback, true);
+                callback.Update(edited, true);
             }
 
             App.DialogOpen = false;

@@ -111,13 +111,12 @@ public class Identity : DependencyObject, IJsonObject
     /// </summary>
     public string? GetSimpleName()
     {
-        // These flags are true when the part is missing, so the tests below read inverted.
-        bool firstname = string.IsNullOrWhiteSpace(Firstname);
-        bool lastname = string.IsNullOrWhiteSpace(Lastname);
+        bool noFirstname = string.IsNullOrWhiteSpace(Firstname);
+        bool noLastname = string.IsNullOrWhiteSpace(Lastname);
 
-        if (!firstname && !lastname) return Firstname + " " + Lastname;
-        if (!firstname && lastname) return Firstname;
-        if (firstname && !lastname) return Lastname;
+        if (!noFirstname && !noLastname) return Firstname + " " + Lastname;
+        if (!noFirstname && noLastname) return Firstname;
+        if (noFirstname && !noLastname) return Lastname;
         if (Mail.Count > 0) return Mail[0].Mail;
 
         return null;
@@ -128,14 +127,14 @@ public class Identity : DependencyObject, IJsonObject
     /// </summary>
     public string GetInitials()
     {
-        bool firstname = string.IsNullOrWhiteSpace(Firstname);
-        bool lastname = string.IsNullOrWhiteSpace(Lastname);
+        bool noFirstname = string.IsNullOrWhiteSpace(Firstname);
+        bool noLastname = string.IsNullOrWhiteSpace(Lastname);
 
         // Takes one letter from each name, e.g. "Anna" and "Berg" give "AB"; with only one name
         // part, up to two characters of it are used instead.
-        if (!firstname && !lastname) return $"{Firstname?[0]}{Lastname[0]}";
-        if (firstname && !lastname) return Lastname.TakeString(2);
-        if (!firstname && lastname) return Firstname.TakeString(2);
+        if (!noFirstname && !noLastname) return $"{Firstname?[0]}{Lastname[0]}";
+        if (noFirstname && !noLastname) return Lastname.TakeString(2);
+        if (!noFirstname && noLastname) return Firstname.TakeString(2);
         if (Mail.Count > 0) return Mail[0].Mail.TakeString(2);
 
         return "-";

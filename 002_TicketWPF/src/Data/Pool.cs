@@ -107,11 +107,11 @@ namespace Ticket.WPF.Data
 				DefaultSignaturePlain = json["DefaultSignaturePlain"].String,
 				DefaultSignatureHTML = json["DefaultSignatureHTML"].String,
 
-				Organization = (json.TryGetValue("Organization", out var com) && !com.IsNull) ? orgSelector(com.Int) : null,
+				Organization = (json.TryGetValue("Organization", out var organization) && !organization.IsNull) ? orgSelector(organization.Int) : null,
 
 				TotalTickets = json.TryGetValue("TotalTickets", out var t) ? t.Int : 0,
 				OpenTickets = json.TryGetValue("OpenTickets", out var o) ? o.Int : 0,
-				AssignedTickets = json.TryGetValue("AssignedTickets", out var ass) ? ass.Int : 0
+				AssignedTickets = json.TryGetValue("AssignedTickets", out var assigned) ? assigned.Int : 0
 			};
 		}
 

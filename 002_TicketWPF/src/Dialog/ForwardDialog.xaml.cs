@@ -82,16 +82,16 @@ public partial class ForwardDialog {
     }
 
     bool ValidateMail(string mail) {
-        var ret = string.IsNullOrWhiteSpace(mail) || MailAddress.TryCreate(mail, out var ma);
-        if(!ret && mail?.Contains(',') == true) {
-            string[] mas = mail.Split(',');
-            foreach(string m in mas) {
-                if (!MailAddress.TryCreate(m, out ma)) { return false; ; }
+        var valid = string.IsNullOrWhiteSpace(mail) || MailAddress.TryCreate(mail, out _);
+        if(!valid && mail?.Contains(',') == true) {
+            string[] addresses = mail.Split(',');
+            foreach(string m in addresses) {
+                if (!MailAddress.TryCreate(m, out _)) { return false; ; }
             }
-            ret = true;
+            valid = true;
         }
 
-        return ret;
+        return valid;
     }
 
     /// <summary>
