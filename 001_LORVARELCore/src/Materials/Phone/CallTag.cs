@@ -202,7 +202,7 @@ namespace LORVAREL.Core.Materials.Phone
                 "#MitarbeiterFörderung\tinternal_employee_promotion\t\tInternes\t\t\t\t\tAG / AN Förderung durch Kostenträger\t\r\n" +
                 "#Angebotsanfrage\tquote_request\t\tKunde\t\t\t\t\tKunde wünscht Angebot über Leistung LORVAREL\t\r\n";
 
-            // There are sixteen colour pairs (foreground, background), and each new key group
+            // There are sixteen colour pairs (background, foreground), and each new key group
             // takes the next one in order of first appearance. A seventeenth distinct group would
             // make Dequeue throw, so adding a group to the table needs a colour pair added here
             // too.
@@ -319,11 +319,11 @@ namespace LORVAREL.Core.Materials.Phone
                     clr = _clrs.Dequeue();
                     _kg_clrs.Add(keygroup, clr);
                 }
-                // Item1 is used as the foreground colour and Item2 as the background, following
+                // Item1 is used as the background colour and Item2 as the foreground, following
                 // the order of the pairs in the queue.
-                var foreclr = clr.Item1;
-                var backclr = clr.Item2;
-                list.Add(new TagKey(keyname, keycode, keygroup, tp, 0, 0, content_of_freetext, true, true, false, exclusive, description, foreclr, backclr, _dfexp));
+                var backclr = clr.Item1;
+                var foreclr = clr.Item2;
+                list.Add(new TagKey(keyname, keycode, keygroup, tp, 0, 0, content_of_freetext, true, true, false, exclusive, description, backclr, foreclr, _dfexp));
             }
 
             return list;
