@@ -8,15 +8,15 @@ namespace LORVAREL.Core.Exceptions
     public class AccessDeniedException: ServerException
     {
         public AccessDeniedException()
-            : base(1040001)
+            : base(ExternalErrors.AccessDenied)
         { }
 
         public AccessDeniedException(string message)
-            : base(1040001, message)
+            : base(ExternalErrors.AccessDenied, message)
         { }
 
         public AccessDeniedException(string message, Exception inner)
-            : base(1040001, message, inner)
+            : base(ExternalErrors.AccessDenied, message, inner)
         { }
     }
 }

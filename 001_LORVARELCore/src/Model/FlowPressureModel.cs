@@ -149,7 +149,7 @@ namespace LORVAREL.Core.Model
 			AssignmentID = assignmentID;
 			// Document ID is "FP-", the assignment ID and three random characters from the given
 			// alphabet, e.g. "FP-4711-K3Z".
-			DocumentID = $"FP-{assignmentID}-{MiscHelper.GenerateShortRandom("ABCDEFGHKLMNPQRTUVWXYZ1234567890", 3)}";
+			DocumentID = $"FP-{assignmentID}-{MiscHelper.GenerateShortRandom(MiscHelper.AlphaNumChars, 3)}";
 
 			AssignmentID = assignmentID;
 			User = (int)employee.Mitarbeiternummer;

@@ -72,7 +72,7 @@ namespace LORVAREL.Core.Model
             Customer = customer;
             // Document IDs look like "TC-123-K7Q", where the last three characters are random;
             // Load adds a copy number such as "-2".
-            DocumentID = $"TC-{assignmentID}-{MiscHelper.GenerateShortRandom("ABCDEFGHKLMNPQRTUVWXYZ1234567890", 3)}";
+            DocumentID = $"TC-{assignmentID}-{MiscHelper.GenerateShortRandom(MiscHelper.AlphaNumChars, 3)}";
             EmployeeName = employee.Name;
             EmployerPhone = office.Telefon1;
             EmployerDetails = StringHelper.JoinIf("\n", StringHelper.IsNotNullOrWhiteSpace,

@@ -48,7 +48,7 @@ namespace LORVAREL.Core.Model
         {
             // Gives a form like "VAC-<office short name>-<employee number>-K7Q"; each Clear picks
             // a new random suffix, so every new request gets its own ID.
-            DocumentID = string.Join("-", "VAC", office.Standortkürzel, Employee.Mitarbeiternummer.ToInt(), MiscHelper.GenerateShortRandom("ABCDEFGHKLMNPQRTUVWXYZ1234567890", 3));
+            DocumentID = string.Join("-", "VAC", office.Standortkürzel, Employee.Mitarbeiternummer.ToInt(), MiscHelper.GenerateShortRandom(MiscHelper.AlphaNumChars, 3));
             EmployerPhone = office.Telefon1;
             EmployerDetails = StringHelper.JoinIf("\n", StringHelper.IsNotNullOrWhiteSpace, office.Standortname, office.Adresse.Straße, office.Adresse.Zusatz, office.Adresse.PLZOrt);
             Name = Employee.Name;

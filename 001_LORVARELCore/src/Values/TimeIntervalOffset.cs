@@ -70,7 +70,7 @@ namespace LORVAREL.Core.Values
         {
             // Disjoint inputs give the default value, which equals Never.
             if (!Intersects(z1, z2))
-                return new TimeIntervalOffset();
+                return Never;
 
             // When the intervals intersect, the middle two sorted endpoints are the later start
             // and the earlier end. For example [1,5] and [3,8] sort to 1,3,5,8, giving [3,5].

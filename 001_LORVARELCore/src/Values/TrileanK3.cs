@@ -26,14 +26,14 @@ namespace LORVAREL.Core.Values
         /// Intermediate is neither true nor false, so if (x) enters only on True, and &amp;&amp;
         /// short-circuits only on False.
         /// </summary>
-        public static bool operator true(TrileanK3 a) => a.val == 2;
+        public static bool operator true(TrileanK3 a) => a.val == trueval;
         public static bool operator false(TrileanK3 a) => a.val == 0;
 
         /// <summary>
         /// min(2, 2 − a + b) in int arithmetic. False implies anything yields true. Intermediate
         /// implies false gives 2 − 1 + 0 = 1, and intermediate implies intermediate gives true.
         /// </summary>
-        public static TrileanK3 Implication(TrileanK3 a, TrileanK3 b) => new TrileanK3((byte)Math.Min(2, 2 - a.val + b.val));
+        public static TrileanK3 Implication(TrileanK3 a, TrileanK3 b) => new TrileanK3((byte)Math.Min(trueval, trueval - a.val + b.val));
 
         private TrileanK3(byte v)
         {

@@ -29,7 +29,7 @@ namespace LORVAREL.Core.Materials.Cloud {
 				case TagValueType.BOOL:
 					// Booleans must be exactly "0" or "1", the same as ClaireValues.False and
 					// ClaireValues.True.
-					return value == "0" || value == "1";
+					return value == ClaireValues.False || value == ClaireValues.True;
 				case TagValueType.INT:
 					return int.TryParse(value, out var n);
 				case TagValueType.STR:

@@ -222,7 +222,7 @@ namespace LORVAREL.Core.Materials.Employee
             // Punktekonto
             this.punktekonto = new Punktekonto();
             // interaktives
-            this.jobbezeichnung = "Gartenzauberer";
+            this.jobbezeichnung = DefaultJobbezeichnung;
             this._wohnadresseFreigeben = false;
             this._telefon2 = "";
             this._mobil_sms = "";

@@ -221,7 +221,7 @@ namespace LORVAREL.Core.Materials.Office
                 }
                 PostenPreisAdjustment[] cur = this.AllAdjustments;
                 PostenPreisAdjustment[] comp = other.AllAdjustments;
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < AdjustmentTypeCount; i++)
                 {
                     // Same reference, including both null, counts as equal. A null entry on only
                     // one side counts as unequal.

@@ -61,7 +61,7 @@ namespace LORVAREL.Core.Materials.Office
         /// <summary>
         /// The travel article is identified only by ID 1, not by number or name.
         /// </summary>
-        public bool IstAnfahrt() => ID == 1;
+        public bool IstAnfahrt() => ID == Artikel.CALLOUT_FEE_ARTICLE_ID;
 
         public IntervallListe<DateTime, Money> SinglePriceList { get => _einzelpreis; set => _einzelpreis = value; }
 

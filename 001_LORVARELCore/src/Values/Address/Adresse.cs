@@ -19,7 +19,7 @@ namespace LORVAREL.Core.Values.Address
         /// The constructor that takes only a postal code overwrites this default with the postal
         /// code's country code.
         /// </summary>
-        private readonly string _land = "D";
+        private readonly string _land = DEFAULT_LAND_CODE;
         /// <summary>
         /// Stays empty unless the constructor with an extra line is used. Alles, AllWithCountry and
         /// AllesLines test for the empty string to decide whether to print it.
