@@ -67,23 +67,22 @@ namespace LORVAREL.Core.Exceptions {
 			}.ToJson());
 			json.Add("traces", Traces.Select(x => (JSONObject)x).ToJsonArray());
 			//USER and LOCATION
-			var result = json;
 			if (user != null) {
-				result["user"] = new JSONMap {
+				json["user"] = new JSONMap {
 					{"id", user.Mitarbeiternummer.ToInt()},
 					{"name", user.Name}
 				}.ToJson();
 			}
 
 			if (office != null) {
-				result["location"] = new JSONMap {
+				json["location"] = new JSONMap {
 					{"name", $"{office.Standortname} ({office.Standortkürzel})"},
 					{"id", office.Standortnummer},
 					{"type", "office"}
 				}.ToJson();
 			}
 
-			return result.ToJson();
+			return json.ToJson();
 		}
 
 		//Other properties

@@ -25,7 +25,7 @@ namespace LORVAREL.Core.Exceptions {
 			stackTrace.Append("Stacktrace: <br />").Append(ex.StackTrace);
 
 			return JSON.Map(
-				("time", (JSONObject) DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm")),
+				("time", DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm")),
 				("appVersion", version),
 				("title", title),
 				("type", ex.GetType().Name),

@@ -43,7 +43,7 @@ namespace LORVAREL.Core.Materials
 		{
             if (other == null) return false;
             return _typ == other.Typ
-                && ((IPerson)this).Personeninformation == other.Personeninformation;
+                && Personeninformation == other.Personeninformation;
         }
 
         public override string ToString()
@@ -71,7 +71,7 @@ namespace LORVAREL.Core.Materials
             switch (format[0])
             {
                 case 't': sValue = _typ.ToString(); break;
-                case 'i': sValue = ((IPerson)this).Personeninformation; break;
+                case 'i': sValue = Personeninformation; break;
                 // A backslash escapes the next character and consumes two characters. A lone
                 // backslash throws.
                 case '\\':

@@ -105,8 +105,7 @@ namespace LORVAREL.Core.Alice.Organizer
 			XmlDocument xmlDoc = new XmlDocument();
 			XmlDeclaration xmlDeclaration = xmlDoc.CreateXmlDeclaration("1.0", "UTF-8", "no");
 			XmlComment xmlComment = xmlDoc.CreateComment("Created with Alice ©Northwind Studio");
-			XmlElement root = xmlDoc.CreateElement("svg");
-			root = xmlDoc.CreateElement("svg", "http://www.w3.org/2000/svg");
+			XmlElement root = xmlDoc.CreateElement("svg", "http://www.w3.org/2000/svg");
             // Namespace declarations are added as xmlns-prefixed attributes.
             root.SetAttribute("dc", "xmlns", "http://purl.org/dc/elements/1.1/");
             root.SetAttribute("cc", "xmlns", "http://creativecommons.org/ns#");

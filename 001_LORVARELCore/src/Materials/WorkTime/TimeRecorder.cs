@@ -406,8 +406,6 @@ namespace LORVAREL.Core.Materials.WorkTime
 
         private bool Try(bool requireSync, DateTimeOffset curtime, ref TimeRecordingObstacle obs, ref DateTimeOffset breakStopTime)
         {
-            bool requireNotification = true;
-
             if (requireSync)
             {
                 SyncData_Load(false);
@@ -419,7 +417,7 @@ namespace LORVAREL.Core.Materials.WorkTime
 
             // This always returns true once no exception was thrown, so one successful attempt
             // ends the retry loop.
-            return requireNotification;
+            return true;
         }
 
         // Check and run  -> _rwlock must be repeted read locked
