@@ -285,7 +285,7 @@ namespace LORVAREL.Core.Util
 				// Lower-casing makes the constants case-insensitive, so "TRUE" and "Yes" are read
 				// as true.
 				var str = json.Substring(cur, pos - cur).ToLower();
-				Dictionary<string, object> andThenSoMust = new Dictionary<string, object>()
+				Dictionary<string, object> literals = new Dictionary<string, object>()
 				{
 					{ "true", true },
 					{ "on", true },
@@ -297,11 +297,11 @@ namespace LORVAREL.Core.Util
 				};
 				// Any other bare word throws ArgumentException, and so does a word that only
 				// starts like a constant.
-				if (andThenSoMust.ContainsKey(str))
+				if (literals.ContainsKey(str))
 				{
 					// cur only moves past the word once it has matched a known constant.
 					cur = pos;
-					value = andThenSoMust[str];
+					value = literals[str];
 					if (value == null)
 					{
 						curtype = JSONObject.JSONType.Null;

@@ -56,7 +56,7 @@ namespace LORVAREL.Core.Util
             {
 				throw new ArgumentOutOfRangeException(nameof(priority), "Priority is higher than available slots");
             }
-            lock (((ICollection)this).SyncRoot)
+            lock (SyncRoot)
             {
                 queueList[priority].Enqueue(t);
                 Count++;
@@ -65,13 +65,13 @@ namespace LORVAREL.Core.Util
 
         public bool TryDequeue(out T t)
         {
-            lock (((ICollection)this).SyncRoot)
+            lock (SyncRoot)
             {
                 // Scans from slot 0, so a lower-numbered slot is always emptied before a higher
                 // one is touched.
-                foreach (var variable in queueList)
+                foreach (var slot in queueList)
                 {
-                    if(variable.Count > 0 && variable.TryDequeue(out t))
+                    if(slot.Count > 0 && slot.TryDequeue(out t))
                     {
                         Count--;
                         return true;
@@ -84,11 +84,11 @@ namespace LORVAREL.Core.Util
 
         public bool TryPeek(out T t)
         {
-            lock (((ICollection)this).SyncRoot)
+            lock (SyncRoot)
             {
-                foreach (var variable in queueList)
+                foreach (var slot in queueList)
                 {
-                    if (variable.Count > 0 && variable.TryPeek(out t))
+                    if (slot.Count > 0 && slot.TryPeek(out t))
                     {
                         return true;
                     }

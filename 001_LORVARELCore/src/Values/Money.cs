@@ -100,11 +100,11 @@ namespace LORVAREL.Core.Values
         /// <summary>
         /// Teilt einen Geldbetrag durch eine Zahl.
         /// </summary>
-        public static Money operator /(Money wert, decimal divident)
+        public static Money operator /(Money wert, decimal divisor)
         {
             // Division by a zero factor throws DivideByZeroException, as does the Money-by-Money
             // division below.
-            return FromDecimal(wert.value / divident);
+            return FromDecimal(wert.value / divisor);
         }
 
         /// <summary>

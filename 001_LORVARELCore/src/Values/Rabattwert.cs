@@ -96,7 +96,7 @@ namespace LORVAREL.Core.Values
         /// <summary>
         /// The relative part is a decimal, so a zero divisor throws DivideByZeroException.
         /// </summary>
-        public static Rabattwert operator /(Rabattwert wert, decimal divident) => GibRabattwert(wert._absolutWert / divident, wert._relativWert / divident);
+        public static Rabattwert operator /(Rabattwert wert, decimal divisor) => GibRabattwert(wert._absolutWert / divisor, wert._relativWert / divisor);
 
         /// <summary>
         /// Both parts must match exactly. Decimal equality ignores trailing zeros, so 0.1 equals

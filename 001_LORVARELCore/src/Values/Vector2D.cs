@@ -39,7 +39,7 @@ namespace LORVAREL.Core.Values
         public static Vector2D operator *(double faktor, Vector2D a) => new Vector2D(a.X * faktor, a.Y * faktor);
         public static Vector2D operator *(Vector2D a, double faktor) => new Vector2D(a.X * faktor, a.Y * faktor);
 
-        public static Vector2D operator /(Vector2D a, double divident) => new Vector2D(a.X / divident, a.Y / divident);
+        public static Vector2D operator /(Vector2D a, double divisor) => new Vector2D(a.X / divisor, a.Y / divisor);
 
         public static bool operator ==(Vector2D a, Vector2D b) => a.Equals(b);
         public static bool operator !=(Vector2D a, Vector2D b) => !(a.Equals(b));

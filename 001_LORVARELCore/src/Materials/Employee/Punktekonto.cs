@@ -15,7 +15,7 @@ namespace LORVAREL.Core.Materials.Employee
         /// The calendar comes from the culture current when the account is created, so week numbers
         /// follow that calendar.
         /// </summary>
-        private global::System.Globalization.Calendar c = CultureInfo.CurrentCulture.Calendar;
+        private global::System.Globalization.Calendar calendar = CultureInfo.CurrentCulture.Calendar;
         private int[] punkte;
         /// <summary>
         /// Punkte in der Kalenderwoche des entsprechenden Datums
@@ -105,7 +105,7 @@ namespace LORVAREL.Core.Materials.Employee
         {
             // Days in early January that fall before the year's first four-day week get week 52 or
             // 53. Their points therefore go into the year's last slots.
-            return c.GetWeekOfYear(dt, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+            return calendar.GetWeekOfYear(dt, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
         }
         /// <summary>
         /// Bestimme die Gesamtzahl aller Punkt bis zum aktuellen Datum

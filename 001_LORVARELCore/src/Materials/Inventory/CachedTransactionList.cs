@@ -47,7 +47,7 @@ namespace LORVAREL.Core.Materials.Inventory
             lock (this)
             {
                 // The cache is anchored at midnight of today, not at the current moment.
-                var now = new DateTimeOffset(DateTime.Today);
+                var startOfToday = new DateTimeOffset(DateTime.Today);
 
                 var index = _transactions.AddSorted(transaction, _comparer);
 
@@ -55,9 +55,9 @@ namespace LORVAREL.Core.Materials.Inventory
                 // before today.
                 if (_currentCached_index < 0)
                 {
-                    if (transaction.Time <= now || _transactions.First().Time <= now)
+                    if (transaction.Time <= startOfToday || _transactions.First().Time <= startOfToday)
                     {
-                        _currentCached_quantity = QuantityUntil_fromInitial(now, out _currentCached_index);
+                        _currentCached_quantity = QuantityUntil_fromInitial(startOfToday, out _currentCached_index);
                     }
                 }
                 else
@@ -71,7 +71,7 @@ namespace LORVAREL.Core.Materials.Inventory
                     }
                     // Then walk from the adjusted cursor to today so the cache stays anchored
                     // there.
-                    _currentCached_quantity = QuantityUntil(now, out _currentCached_index);
+                    _currentCached_quantity = QuantityUntil(startOfToday, out _currentCached_index);
                 }
                 // The total for all times changes no matter where the new transaction falls.
                 _quantityCached_All += transaction.Quantity;
@@ -93,7 +93,7 @@ namespace LORVAREL.Core.Materials.Inventory
                 // The cursor is kept as an object, because its index goes stale once items are
                 // inserted in front of it.
                 var oldCachedIndexTransaction = _currentCached_index < 0 ? null : _transactions[_currentCached_index];
-                var now = new DateTimeOffset(DateTime.Today);
+                var startOfToday = new DateTimeOffset(DateTime.Today);
 
                 // When the new batch lies entirely after the existing list, appending keeps the
                 // order.
@@ -117,16 +117,16 @@ namespace LORVAREL.Core.Materials.Inventory
                      * If both collections ordered, mergesort is the fastest for big collections.
                      * (it's use the ordedering)
                      **/
-                    var removed = _transactions.MergeSorted(transactions, _comparer);
+                    var merged = _transactions.MergeSorted(transactions, _comparer);
                     _transactions.Clear();
-                    _transactions.AddRange(removed);
+                    _transactions.AddRange(merged);
                 }
 
                 if (_currentCached_index < 0)
                 {
-                    if (transactions.First().Time <= now || _transactions.First().Time <= now)
+                    if (transactions.First().Time <= startOfToday || _transactions.First().Time <= startOfToday)
                     {
-                        _currentCached_quantity = QuantityUntil_fromInitial(now, out _currentCached_index);
+                        _currentCached_quantity = QuantityUntil_fromInitial(startOfToday, out _currentCached_index);
                     }
                 }
                 else
@@ -135,19 +135,19 @@ namespace LORVAREL.Core.Materials.Inventory
                     // valid and only the walk to today is needed.
                     if (_comparer.Compare(oldCachedIndexTransaction, transactions.First()) < 0)
                     {
-                        _currentCached_quantity = QuantityUntil(now, out _currentCached_index);
+                        _currentCached_quantity = QuantityUntil(startOfToday, out _currentCached_index);
                     }
                     else if (_comparer.Compare(oldCachedIndexTransaction, transactions.Last()) > 0)
                     {
                         _currentCached_quantity += transactions.Sum(x => x.Quantity);
                         _currentCached_index += transactions.Count;
-                        _currentCached_quantity = QuantityUntil(now, out _currentCached_index);
+                        _currentCached_quantity = QuantityUntil(startOfToday, out _currentCached_index);
                     }
                     else
                     {
                         // A batch that interleaves with the cached position forces a full rescan
                         // from the initial quantity.
-                        _currentCached_quantity = QuantityUntil_fromInitial(now, out _currentCached_index);
+                        _currentCached_quantity = QuantityUntil_fromInitial(startOfToday, out _currentCached_index);
                     }
                 }
 
