@@ -92,9 +92,9 @@ namespace LORVAREL.Core.Connection {
 						checkpoints[checkpointTemp[ci].Order] = checkpointTemp[ci];
 					}
 
-					var ve = split[i++];
-					var ver = split[i++];
-					var recording = new TimeRecording(checkpoints.Select(x => x.Point), ve, ver);
+					var employeeNotes = split[i++];
+					var executiveNotes = split[i++];
+					var recording = new TimeRecording(checkpoints.Select(x => x.Point), employeeNotes, executiveNotes);
 					return new TimeRecordingDay(id, emp, day, checkpoints, recording, isFinished: confirmed, isSick: false,
 						isVacation: isHoliday, isDayPaid: isWorkday);
 				}, ServerAddress, userAgent: UserAgent);

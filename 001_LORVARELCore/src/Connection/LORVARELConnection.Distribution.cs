@@ -212,16 +212,16 @@ namespace LORVAREL.Core.Connection
             Tuple<int, InventoryTransactionItem>[] data = await LoadList(values, 10, (split, i) =>
             {
                 int assignment = int.Parse(split[i++]);
-                int id = int.Parse(split[i++]);
-                string nameShort = split[i++];
-                string item = split[i++];
+                int modelId = int.Parse(split[i++]);
+                string itemKind = split[i++];
+                string category = split[i++];
+                string nameInternal = split[i++];
+                string modelCode = split[i++];
+                string employerNotes = split[i++];
+                string employeeNote = split[i++];
                 string unit = split[i++];
-                string unitHuman = split[i++];
-                string note = split[i++];
-                string created = split[i++];
-                string pseud = split[i++];
                 decimal quantity = split[i++].ParseDecimal_DB();
-                return Tuple.Create<int, InventoryTransactionItem>(assignment, new InventoryTransactionItem(id, nameShort, item, unit, unitHuman, pseud, quantity, note, created));
+                return Tuple.Create<int, InventoryTransactionItem>(assignment, new InventoryTransactionItem(modelId, itemKind, category, nameInternal, modelCode, unit, quantity, employerNotes, employeeNote));
             });
             Dictionary<int, List<InventoryTransactionItem>> dict = new();
             foreach (Tuple<int, InventoryTransactionItem> item in data)
@@ -240,16 +240,16 @@ namespace LORVAREL.Core.Connection
             {
                 int assignment = int.Parse(split[i++]);
                 int id = int.Parse(split[i++]);
-                string gz = split[i++];
-                int catid = int.Parse(split[i++]);
-                string catname = split[i++];
-                string catdescr = split[i++];
+                string code = split[i++];
+                int kindID = int.Parse(split[i++]);
+                string kindName = split[i++];
+                string kindCode = split[i++];
                 ToolCategory cat = split[i++].ParseEnum<ToolCategory>();
-                string serial = split[i++];
-                ToolMaintenanceState status = split[i++].ParseEnum<ToolMaintenanceState>();
-                string producer = split[i++];
-                string note = split[i++];
-                return Tuple.Create<int, MachinaTool>(assignment, new MachinaTool(id, gz, new ToolKind(catid, catname, catdescr, cat), serial, status, producer, note, null));
+                string name = split[i++];
+                ToolMaintenanceState state = split[i++].ParseEnum<ToolMaintenanceState>();
+                string stateNotes = split[i++];
+                string notes = split[i++];
+                return Tuple.Create<int, MachinaTool>(assignment, new MachinaTool(id, code, new ToolKind(kindID, kindName, kindCode, cat), name, state, stateNotes, notes, null));
             });
             Dictionary<int, List<MachinaTool>> dict = new();
             foreach (Tuple<int, MachinaTool> item in data)

@@ -21,14 +21,14 @@ namespace LORVAREL.Core.Connection {
             var dict = WebClient.CreateSessionDict("getMacObj");
             var data = await WebClient.LoadList(dict, 13, (split, i) => {
                 var ID = int.Parse(split[i++]);
-                var Name = split[i++];
-                // Only the kind ID comes from the row; the name and description are left empty and
+                var code = split[i++];
+                // Only the kind ID comes from the row; the name and code are left empty and
                 // the category is always Machinery.
-                var Typ = new ToolKind(int.Parse(split[i++]), "", "", ToolCategory.Machinery);
-                var Seriennummer = split[i++];
-                var Wartungszustand = Converter.ParseEnum<ToolMaintenanceState>(split[i++]);
-                var Eigenschaft = split[i++];
-                var Anmerkung = split[i++];
+                var kind = new ToolKind(int.Parse(split[i++]), "", "", ToolCategory.Machinery);
+                var name = split[i++];
+                var state = Converter.ParseEnum<ToolMaintenanceState>(split[i++]);
+                var stateNotes = split[i++];
+                var notes = split[i++];
                 var Datum = Converter.MySQLDateToDateTime(split[i++]);
                 var AnschaffungsPreis = Money.Parse_DB(split[i++]);
                 var Versicherung = Money.Parse_DB(split[i++]);
@@ -38,8 +38,8 @@ namespace LORVAREL.Core.Connection {
                 i++;
                 // The article list is a comma-separated list of IDs; empty entries are dropped, so
                 // an empty field gives an empty array instead of an int.Parse failure.
-                var Artikel = split[i++].SplitExceptEmpty(',').SelectArray(x => (IArtikel)articles.FromArtikelID(int.Parse(x)));
-                return new MachinaTool(ID, Name, Typ, Seriennummer, Wartungszustand, Eigenschaft, Anmerkung, Artikel);
+                var associatedArticles = split[i++].SplitExceptEmpty(',').SelectArray(x => (IArtikel)articles.FromArtikelID(int.Parse(x)));
+                return new MachinaTool(ID, code, kind, name, state, stateNotes, notes, associatedArticles);
 
             });
             return data.ToList();
@@ -68,17 +68,17 @@ namespace LORVAREL.Core.Connection {
             var PARAM = WebClient.CreateSessionDict("getIMod");
             return WebClient.LoadList(PARAM, 9, (split, i) => {
                 var id = Convert.ToInt32(split[i++]);
-                var assetID = 0;
-                var bezeichnung = split[i++];
-                var ehe = split[i++];
-                var ey = split[i++];
-                var bez = split[i++];
-                var ss = split[i++];
-                var gtin = split[i++];
-                var descr = split[i++];
-                List<IInventoryItemSupply> e = new List<IInventoryItemSupply>();
+                var defaultAFA_MonthCount = 0;
+                var itemKind = split[i++];
+                var category = split[i++];
+                var nameInternal = split[i++];
+                var modelCode = split[i++];
+                var unit = split[i++];
+                var note = split[i++];
+                var employeeNote = split[i++];
+                List<IInventoryItemSupply> supplyRouts = new List<IInventoryItemSupply>();
 
-                return new InventoryModelBase(id, assetID, bezeichnung, ehe, ey, bez, ss, gtin, descr, e);
+                return new InventoryModelBase(id, defaultAFA_MonthCount, itemKind, category, nameInternal, modelCode, unit, note, employeeNote, supplyRouts);
             });
         }
 
@@ -117,13 +117,13 @@ namespace LORVAREL.Core.Connection {
                 // The parsed local time is converted to a DateTimeOffset using the local offset of
                 // the machine.
                 var time = (DateTimeOffset)Converter.MySQLDateToDateTime(split[i++]);
-                var inventoryID = Convert.ToInt32(split[i++]);
+                var model = Convert.ToInt32(split[i++]);
                 var amount = Converter.ParseDecimal_DB(split[i++]);
-                var death = Converter.ParseInt(split[i++]);
-                var estimatedMinutesPerPce = Convert.ToInt32(split[i++]);
-                var user = Converter.ParseInt(split[i++]);
-                var createdStock = Converter.ParseInt(split[i++]);
-                return new InventoryModelTransaction(id, time, inventoryID, amount, death, estimatedMinutesPerPce, user, createdStock, "", 0, false, null);
+                var assignment = Converter.ParseInt(split[i++]);
+                var employee = Convert.ToInt32(split[i++]);
+                var undoTA = Converter.ParseInt(split[i++]);
+                var refTA = Converter.ParseInt(split[i++]);
+                return new InventoryModelTransaction(id, time, model, amount, assignment, employee, undoTA, refTA, "", 0, false, null);
             });
         }
 
@@ -133,13 +133,13 @@ namespace LORVAREL.Core.Connection {
             var PARAM = WebClient.CreateSessionDict("getIICre", lastLoadedID);
             return WebClient.LoadList(PARAM, 7, (split, i) => {
                 var id = Convert.ToInt32(split[i++]);
-                var transactionID = Convert.ToInt32(split[i++]);
-                var supplyID = Convert.ToInt32(split[i++]);
-                var supportCost = Money.Parse_DB(split[i++]);
-                var supportTimeSeconds = Convert.ToInt32(split[i++]);
-                var unitCost = Money.Parse_DB(split[i++]);
+                var modelID = Convert.ToInt32(split[i++]);
+                var transaction = Convert.ToInt32(split[i++]);
+                var purchasePrice = Money.Parse_DB(split[i++]);
+                var afA_MonthCount = Convert.ToInt32(split[i++]);
+                var currentValue = Money.Parse_DB(split[i++]);
                 var time = Converter.MySQLDateToDateTime(split[i++]);
-                return new InventoryItem_CreationInfo(id, transactionID, supplyID, supportCost, supportTimeSeconds, unitCost, time);
+                return new InventoryItem_CreationInfo(id, modelID, transaction, purchasePrice, afA_MonthCount, currentValue, time);
             });
         }
 
@@ -188,17 +188,17 @@ namespace LORVAREL.Core.Connection {
             var parameters = WebClient.CreateSessionDict("getCustDistMapO", customers?.Length > 0 ? string.Join(",", customers) : "all");
             var result = await WebClient.LoadList(parameters, 6, (split, i) => {
                 var customerID = int.Parse(split[i++]);
-                var office2Gate = int.Parse(split[i++]);
-                var gate2Customer = int.Parse(split[i++]);
-                var customer2Gate = int.Parse(split[i++]);
-                var gate2Office = int.Parse(split[i++]);
+                var duration = int.Parse(split[i++]);
+                var distance = int.Parse(split[i++]);
+                var backDuration = int.Parse(split[i++]);
+                var backDistance = int.Parse(split[i++]);
                 // The timestamp is parsed but not used; reading it still checks that the sixth
                 // field is a valid date.
                 var timestamp = Converter.MySQLDateToDateTime(split[i++]);
 
-                // The four legs are office to gate, gate to customer, customer to gate and gate to
-                // office, passed in that order.
-                return Tuple.Create(customerID, new DistanceMatrixResult(office2Gate, gate2Customer, customer2Gate, gate2Office));
+                // The outbound duration and distance, then the return duration and distance, are
+                // passed in that order.
+                return Tuple.Create(customerID, new DistanceMatrixResult(duration, distance, backDuration, backDistance));
             });
 
             return result.ToList();
@@ -220,14 +220,14 @@ namespace LORVAREL.Core.Connection {
             var result = await WebClient.LoadList(parameters, 5, (split, i) => {
                 var customerA = int.Parse(split[i++]);
                 var customerB = int.Parse(split[i++]);
-                var distanceMinutes = int.Parse(split[i++]);
-                var travelFee = int.Parse(split[i++]);
+                var duration = int.Parse(split[i++]);
+                var distance = int.Parse(split[i++]);
                 var timestamp = Converter.MySQLDateToDateTime(split[i++]);
 
-                // Between customers there is a single time and fee, so the same pair fills both
-                // the outbound and return legs, for example 25 minutes and fee 10 giving (25, 10,
-                // 25, 10).
-                return Tuple.Create(customerA, customerB, new DistanceMatrixResult(distanceMinutes, travelFee, distanceMinutes, travelFee));
+                // Between customers there is a single duration and distance, so the same pair fills
+                // both the outbound and return legs, for example duration 25 and distance 10 giving
+                // (25, 10, 25, 10).
+                return Tuple.Create(customerA, customerB, new DistanceMatrixResult(duration, distance, duration, distance));
             });
 
             return result.ToList();
@@ -248,25 +248,25 @@ namespace LORVAREL.Core.Connection {
                 var ID = int.Parse(split[i++]);
                 var nachname = split[i++];
                 var vorname = split[i++];
-                var adressatAdd = split[i++];
+                var alias = split[i++];
                 var ak = AnredeEnumHelper.Parse(split[i++]);
                 var anrede = split[i++];
-                var adressatBetreff = split[i++];
+                var unternehmen = split[i++];
                 var kundennummer = Kundennummer.Parse(split[i++]);
-                var KundennummerAddinfo = split[i++];
-                var KundeGeschäftlich = split[i++] == "1";
+                var kreditorennummer = split[i++];
+                var gelöscht = split[i++] == "1";
                 // Each address block occupies seven fields, so the index is moved past them by
-                // hand because ParseAddressGPS reads at i without advancing it; the private block
-                // that follows starts exactly seven fields later.
-                var KundeGesch = ParseAddressGPS(split, i); i += 7;
-                var KundePrivat = split[i++] == "1";
-                var KundePriva = ParseAddressGPS(split, i); i += 7;
-                var KundenOhneWerbung = split[i++] == "1";
-                var KundeZusaetzlicherRabatt = Money.Parse_DB(split[i++]);
-                var MasterRabatt = Money.Parse_DB(split[i++]);
-                var MasterRabattwert = Rabattwert.GibRabattwert(Money.Parse_DB(split[i++]), Converter.ParseDecimal_DB(split[i++]));
-                var TischlerRabattwert = Rabattwert.GibRabattwert(Money.Parse_DB(split[i++]), Converter.ParseDecimal_DB(split[i++]));
-                var KundenRegisteriertSeitTagwert = Rabattwert.GibRabattwert(Money.Parse_DB(split[i++]), Converter.ParseDecimal_DB(split[i++]));
+                // hand because ParseAddressGPS reads at i without advancing it; the
+                // invoice-address block that follows starts exactly seven fields later.
+                var arbeitsadresse = ParseAddressGPS(split, i); i += 7;
+                var arbeitsadresse_isAutomatic = split[i++] == "1";
+                var rechnungsadresse = ParseAddressGPS(split, i); i += 7;
+                var rechnungsadresse_isAutomatic = split[i++] == "1";
+                var defaultanfahrt = Money.Parse_DB(split[i++]);
+                var defaulterstattung = Money.Parse_DB(split[i++]);
+                var juniorrabatt = Rabattwert.GibRabattwert(Money.Parse_DB(split[i++]), Converter.ParseDecimal_DB(split[i++]));
+                var seniorrabatt = Rabattwert.GibRabattwert(Money.Parse_DB(split[i++]), Converter.ParseDecimal_DB(split[i++]));
+                var profirabatt = Rabattwert.GibRabattwert(Money.Parse_DB(split[i++]), Converter.ParseDecimal_DB(split[i++]));
                 var standortnummer = Converter.ParseInt(split[i++]);
                 // A customer whose office number matches none of the given offices, or who has
                 // none, ends up with a null assigned office instead of an error.
@@ -280,34 +280,34 @@ namespace LORVAREL.Core.Connection {
                     eMailAddressen = EMailNotizCollection.Parse(split[i++]);
                 } catch (Exception ex) { }
 
-                var KundeGastkundennummer = split[i++];
+                var angeworben = split[i++];
                 var erstelldatum = Converter.UnixTimeStampToDateTime(double.Parse(split[i++]));
-                var b2loginname = split[i++];
-                var b2loginpw = split[i++];
-                var KundeGuthabenGeschäftlich = split[i++];
-                var KundeGuthabenPrivat = split[i++];
+                var notizen = split[i++];
+                var auftragsnotizen = split[i++];
+                var rechnungsnotizen = split[i++];
+                var diverseNotizen = split[i++];
                 var KundemanualreminderArr = SimpleCustomerReminder.FromDBString(split[i++]);
                 Values.Telefonnummer.TryGetNumber(split[i++], out var KundenTelefonnummerSMS);
-                var KundenTelefonnummerSMSdisable = split[i++] == "1";
-                var rc = split[i++];
-                var sb = split[i++];
-                var sv = split[i++];
+                var isDRATAVAN_customer = split[i++] == "1";
+                var notes = split[i++];
+                var mA_Notes = split[i++];
+                var invoice_Notes = split[i++];
                 // A missing value becomes 0 instead of null.
-                var to = Converter.ParseDecimalNull_DB(split[i++]).GetValueOrDefault();
-                var tr = Converter.ParseInt(split[i++]).GetValueOrDefault();
-                var up = split[i++];
-                var abs = Converter.ParseInt(split[i++]);
+                var area = Converter.ParseDecimalNull_DB(split[i++]).GetValueOrDefault();
+                var duration = Converter.ParseInt(split[i++]).GetValueOrDefault();
+                var specialTools = split[i++];
+                var tourID = Converter.ParseInt(split[i++]);
 
                 CustomerDRATAVANExtension.DRATAVAN_Package dratavan_pack;
                 // An empty first field means the customer has no package, yet the four package
                 // fields are still present in the row, so the else branch skips all four to keep
                 // the following columns aligned.
                 if (split[i].Trim() != "") {
-                    var pn = Converter.ParseEnum<CustomerDRATAVANExtension.DRATAVAN_PackageType>(split[i++]);
-                    var ppd = Money.Parse_DB(split[i++]);
-                    var pqd = Money.Parse_DB(split[i++]);
-                    var pmp = Money.Parse_DB(split[i++]);
-                    dratavan_pack = new CustomerDRATAVANExtension.DRATAVAN_Package(pn, ppd, pqd, pmp);
+                    var type = Converter.ParseEnum<CustomerDRATAVANExtension.DRATAVAN_PackageType>(split[i++]);
+                    var entryFee = Money.Parse_DB(split[i++]);
+                    var monthlyFee = Money.Parse_DB(split[i++]);
+                    var actionFee = Money.Parse_DB(split[i++]);
+                    dratavan_pack = new CustomerDRATAVANExtension.DRATAVAN_Package(type, entryFee, monthlyFee, actionFee);
                 } else {
                     dratavan_pack = null;
 
@@ -317,10 +317,10 @@ namespace LORVAREL.Core.Connection {
                     i += 4;
                 }
 
-                var wzwyt = Converter.ParseInt(split[i++]);
+                var representingOfficeNumber = Converter.ParseInt(split[i++]);
 
-                var k_dratavan = new CustomerDRATAVANExtension(rc, sb, sv, to, tr, up, abs, dratavan_pack);
-                var kunde = new Kunde(ID, new NameTuple(vorname, nachname, ak, title: anrede), adressatAdd, adressatBetreff, kundennummer, KundennummerAddinfo, KundeGeschäftlich, KundeGesch, KundePrivat, KundePriva, KundenOhneWerbung, KundeZusaetzlicherRabatt, MasterRabatt, MasterRabattwert, TischlerRabattwert, KundenRegisteriertSeitTagwert, KundeZugewiesenenStandort, Telefonnummern, eMailAddressen, KundeGastkundennummer, erstelldatum, b2loginname, b2loginpw, KundeGuthabenGeschäftlich, KundeGuthabenPrivat, KundemanualreminderArr, KundenTelefonnummerSMS, KundenTelefonnummerSMSdisable, k_dratavan, wzwyt) {
+                var k_dratavan = new CustomerDRATAVANExtension(notes, mA_Notes, invoice_Notes, area, duration, specialTools, tourID, dratavan_pack);
+                var kunde = new Kunde(ID, new NameTuple(vorname, nachname, ak, title: anrede), alias, unternehmen, kundennummer, kreditorennummer, gelöscht, arbeitsadresse, arbeitsadresse_isAutomatic, rechnungsadresse, rechnungsadresse_isAutomatic, defaultanfahrt, defaulterstattung, juniorrabatt, seniorrabatt, profirabatt, KundeZugewiesenenStandort, Telefonnummern, eMailAddressen, angeworben, erstelldatum, notizen, auftragsnotizen, rechnungsnotizen, diverseNotizen, KundemanualreminderArr, KundenTelefonnummerSMS, isDRATAVAN_customer, k_dratavan, representingOfficeNumber) {
                 };
                 // This field is read only to advance past it; the balance that follows is the next
                 // field, so removing this read would shift the balance by one column.

@@ -28,16 +28,16 @@ namespace LORVAREL.Core.Connection
             return WebClient.LoadList(param, 8, (split, i) =>
             {
                 var id = Int32.Parse(split[i++]);
-                var text = split[i++];
-                var subject = Converter.NullClassCast<Mitarbeiternummer>(StringHelper.IsNotNullOrWhiteSpace, Mitarbeiternummer.Parse, split[i++]);
+                var channel = split[i++];
+                var sender = Converter.NullClassCast<Mitarbeiternummer>(StringHelper.IsNotNullOrWhiteSpace, Mitarbeiternummer.Parse, split[i++]);
                 var dateUTC = (DateTimeOffset)Converter.MySQLDateToDateTimeUTC(split[i++]);
                 // The time of day is added to the UTC date before it is passed to LogEntry.
                 var timeUTC = Converter.MySQLTimeToTimeSpan(split[i++]);
-                var category = split[i++];
-                var extraID = split[i++];
-                var read = Int32.Parse(split[i++]);
+                var title = split[i++];
+                var message = split[i++];
+                var priorityLevel = Int32.Parse(split[i++]);
 
-                return new LogEntry(id, text, subject, dateUTC + timeUTC, category, extraID, read);
+                return new LogEntry(id, channel, sender, dateUTC + timeUTC, title, message, priorityLevel);
             });
         }
 
@@ -286,15 +286,15 @@ namespace LORVAREL.Core.Connection
         {
             var isText = split[i++].Trim() == "1";
             var isSplitter = split[i++].Trim() == "1";
-            var quoteName = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
+            var itemIndex = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
             var itemIDStr = split[i++];
-            var unit = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
+            var quoteName = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
             var quantity = split[i++].ParseDecimal_DB();
-            var unitRaw = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
+            var unit = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
             var singlePrice = Money.Parse_DB(split[i++]);
             var taxFactor = split[i++].ParseDecimal_DB();
-            var summarizedPrice = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
-            var calculateSumAutomatically = split[i++].Trim() == "1";
+            var notes = KodierungsHelper.DecodeSpecialLORVARELChars(split[i++]);
+            var linkToChildren = split[i++].Trim() == "1";
             var indentation = Int32.Parse(split[i++]);
             var quoteNumber = Int32.Parse(split[i++]);
 
@@ -312,7 +312,7 @@ namespace LORVAREL.Core.Connection
                 internalItem = Artikel.UnknownZusatzPosten;
 
 
-            return Tuple.Create(indentation, new QuoteTaskItem(isText, isSplitter, quoteName, internalItem, unit, quantity, unitRaw, singlePrice, taxFactor, summarizedPrice, calculateSumAutomatically));
+            return Tuple.Create(indentation, new QuoteTaskItem(isText, isSplitter, itemIndex, internalItem, quoteName, quantity, unit, singlePrice, taxFactor, notes, linkToChildren));
         }
 
 

@@ -63,7 +63,7 @@ namespace LORVAREL.Core.Connection
                                                         IMitarbeiterEinfach? employee = json[n][0].IsNull ? null : getEmployee((int) Mitarbeiternummer.FromNumber(json[n][0].Int));
                                                         // Always false on load, because
                                                         // SetAssignmentTemplate never writes this flag.
-                                                        bool custAuthorized = false;
+                                                        bool sendSMS = false;
                                                         Tariff tariff = Converter.ParseEnumFlags<Tariff>(json[n][1].String ?? "");
                                                         // A missing or badly formatted fee becomes
                                                         // Money.Zero instead of throwing. The travel bonus
@@ -75,7 +75,7 @@ namespace LORVAREL.Core.Connection
                                                         Money bonus = Money.Parse_DB(json[n][4].String);
                                                         string noteE = json[n][5].String;
 
-                                                        emplList.Add(new AssignmentCreationEmplyoeeDetails(employee, custAuthorized, tariff, arrival, traveling, bonus, noteE));
+                                                        emplList.Add(new AssignmentCreationEmplyoeeDetails(employee, sendSMS, tariff, arrival, traveling, bonus, noteE));
                                                     }
                                                 }
                                                 else
@@ -179,8 +179,8 @@ namespace LORVAREL.Core.Connection
                                                 }
                                                 manualInventory = list;
                                             }
-                                            var acleNotes = split[i++];
-                                            var acrNotes = split[i++];
+                                            var employeeNotes = split[i++];
+                                            var employerNotes = split[i++];
                                             var checklist = split[i++];
                                             // Only the exact text "1" sets force. Compare the auto
                                             // flag above, which treats anything but "0" as true.
@@ -199,8 +199,8 @@ namespace LORVAREL.Core.Connection
                                                                                         assignmentModels,
                                                                                         machinaIDs,
                                                                                         manualInventory,
-                                                                                        acleNotes,
-                                                                                        acrNotes,
+                                                                                        employeeNotes,
+                                                                                        employerNotes,
                                                                                         checklist,
                                                                                         force
                                                                                        );
@@ -321,41 +321,41 @@ namespace LORVAREL.Core.Connection
                                                   (split, i) =>
                                                   {
                                                       var id = int.Parse(split[i++]);
-                                                      var priority = int.Parse(split[i++]);
-                                                      var therapistnumber = split[i++];
-                                                      var taskname = split[i++];
-                                                      var callerid = split[i++];
+                                                      var office = int.Parse(split[i++]);
+                                                      var callFromNumber = split[i++];
+                                                      var callToNumber = split[i++];
+                                                      var user = split[i++];
                                                       // The direction is upper-cased before the enum
                                                       // parse, so the server's letter case does not
                                                       // matter.
                                                       var direction = Converter.ParseEnum<CallDirection>(split[i++].ToUpperInvariant());
-                                                      var created = Converter.MySQLDateToDateTime(split[i++]);
-                                                      var closed = Converter.MySQLDateToDateTimeNull(split[i++]);
-                                                      var followup = Converter.MySQLDateToDateTimeNull(split[i++]);
-                                                      var cause = Converter.ParseEnum<HangupCause>(split[i++]);
-                                                      var duration = int.Parse(split[i++]);
-                                                      var recordingEndTime = Converter.MySQLDateToDateTimeNull(split[i++]);
-                                                      var recording = split[i++];
+                                                      var callTime = Converter.MySQLDateToDateTime(split[i++]);
+                                                      var answerTime = Converter.MySQLDateToDateTimeNull(split[i++]);
+                                                      var hangupTime = Converter.MySQLDateToDateTimeNull(split[i++]);
+                                                      var hangupCause = Converter.ParseEnum<HangupCause>(split[i++]);
+                                                      var priority = int.Parse(split[i++]);
+                                                      var followUp = Converter.MySQLDateToDateTimeNull(split[i++]);
+                                                      var notes = split[i++];
                                                       var lastedit = Converter.MySQLDateToDateTime(split[i++]);
                                                       // The result of TryParse is ignored, so a malformed
-                                                      // extra field passes on whatever TryParse leaves in
+                                                      // note-links field passes on whatever TryParse leaves in
                                                       // its output.
-                                                      JSON.TryParse(split[i++], out JSONObject extra);
+                                                      JSON.TryParse(split[i++], out JSONObject noteLinks);
                                                       return new Tuple<DateTime, SipgateCall>(lastedit,
                                                                                               new SipgateCall(id,
-                                                                                                              priority,
-                                                                                                              therapistnumber,
-                                                                                                              taskname,
-                                                                                                              callerid,
+                                                                                                              office,
+                                                                                                              callFromNumber,
+                                                                                                              callToNumber,
+                                                                                                              user,
                                                                                                               direction,
-                                                                                                              created,
-                                                                                                              closed,
-                                                                                                              followup,
-                                                                                                              cause,
-                                                                                                              duration,
-                                                                                                              recordingEndTime,
-                                                                                                              recording,
-                                                                                                              extra));
+                                                                                                              callTime,
+                                                                                                              answerTime,
+                                                                                                              hangupTime,
+                                                                                                              hangupCause,
+                                                                                                              priority,
+                                                                                                              followUp,
+                                                                                                              notes,
+                                                                                                              noteLinks));
                                                   }, null, null, null, default, true, true);
 
             // The newest edit time is returned for use as lastcheck in the next call. An empty
@@ -456,15 +456,15 @@ namespace LORVAREL.Core.Connection
                                                       DateTime created = Converter.MySQLDateToDateTime(split[i++]);
                                                       DateTime checkin = Converter.MySQLDateToDateTime(split[i++]);
                                                       DateTime checkout = Converter.MySQLDateToDateTime(split[i++]);
+                                                      string fileNumber = split[i++];
                                                       string note = split[i++];
-                                                      string filenr = split[i++];
                                                       // The area is null when areas is null or contains no
                                                       // matching ID.
                                                       var area = areas?.Where(x => x.ID == areaID).FirstOrDefault();
                                                       // The employee is built from the name columns in the
                                                       // row, without looking anyone up.
                                                       var employee = new MitarbeiterEinfach(Mitarbeiternummer.FromNumber(mitarbeiternummer), false, first, last);
-                                                      return new Distribution(assID, employee, filenr, area);
+                                                      return new Distribution(assID, employee, note, area);
                                                   },
                                                   parseAsync: true, allowParallel: true);
 

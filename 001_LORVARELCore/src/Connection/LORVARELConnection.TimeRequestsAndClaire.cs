@@ -272,19 +272,19 @@ namespace LORVAREL.Core.Connection
           {
             Guid guid = Guid.Parse(split[i++]);
             string name = split[i++];
-            // canEdit is true only for "1", while isImg is true for any value other than "0".
-            bool canEdit = split[i++] == "1";
+            // hasThumbnail is true only for "1", while deleted is true for any value other than "0".
+            bool hasThumbnail = split[i++] == "1";
             long length = long.Parse(split[i++]);
-            bool isImg = split[i++] != "0";
-            string hash = split[i++];
-            int hashTime = int.Parse(split[i++]);
-            int current = int.Parse(split[i++]);
-            int version = int.Parse(split[i++]);
-            DateTime lastChange = Converter.MySQLDateToDateTime(split[i++]);
-            int lastUser = int.Parse(split[i++]);
-            DateTime created = Converter.MySQLDateToDateTime(split[i++]);
+            bool deleted = split[i++] != "0";
             string notes = split[i++];
-            return new FileDefinition(guid, name, canEdit, length, isImg, hash, hashTime, current, version, lastChange, lastUser, created, notes);
+            int fileVersion = int.Parse(split[i++]);
+            int metaVersion = int.Parse(split[i++]);
+            int creator = int.Parse(split[i++]);
+            DateTime creationTime = Converter.MySQLDateToDateTime(split[i++]);
+            int lastUser = int.Parse(split[i++]);
+            DateTime lastUploadTime = Converter.MySQLDateToDateTime(split[i++]);
+            string tags = split[i++];
+            return new FileDefinition(guid, name, hasThumbnail, length, deleted, notes, fileVersion, metaVersion, creator, creationTime, lastUser, lastUploadTime, tags);
           });
       }
 

@@ -217,30 +217,30 @@ namespace LORVAREL.Core.Connection {
 
         /// <summary>
         /// Reads the same leading fields in the same order as ParseAssignment, then adds items,
-        /// address, phone notes, contact and notes fields. Any change to the server's field order
-        /// must be made in both methods.
+        /// address, phone notes, team, notes and checklist fields. Any change to the server's
+        /// field order must be made in both methods.
         /// </summary>
         public static AuftragDetailed ParseAssignmentDetailed(string[] split, int i, ArtikelListe articles) {
             var id = int.Parse(split[i++]);
             Auftragstyp type = (Auftragstyp) Enum.Parse(typeof(Auftragstyp), split[i++]);
-            var created = Converter.MySQLDateToDateTime(split[i++]);
-            var docID = split[i++];
+            var workDate = Converter.MySQLDateToDateTime(split[i++]);
+            var description = split[i++];
             var customer = new KundeEinfach(Kundennummer.Parse(split[i++]),split[i++], split[i++], split[i++], split[i++], split[i++], split[i++]);
             var employee = new MitarbeiterEinfach(Mitarbeiternummer.Parse(split[i++]), false,split[i++], split[i++]);
-            var creationTime = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
+            var handedIn = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
             var status = (Auftragsstatus) int.Parse(split[i++]);
-            var statusChanged = Converter.ParseInt(split[i++]);
+            var owningTourID = Converter.ParseInt(split[i++]);
             var subBusinnessLine = Converter.ParseEnumFlags<SubBusinessLine>(split[i++]);
-            var dateFrom = Converter.MySQLDateToDateTime(split[i++]);
-            var dateTo = Converter.MySQLDateToDateTime(split[i++]);
-            var dateNote = split[i++];
-            var price = Money.Parse_DB(split[i++]);
-            var charged = Money.Parse_DB(split[i++]);
-            var paymentType = int.Parse(split[i++]);
+            var end = Converter.MySQLDateToDateTime(split[i++]);
+            var created = Converter.MySQLDateToDateTime(split[i++]);
+            var notes = split[i++];
+            var arrivalFee = Money.Parse_DB(split[i++]);
+            var travelBonus = Money.Parse_DB(split[i++]);
+            var workMinutes = int.Parse(split[i++]);
             var statusChangeIssueDate = Converter.MySQLDateToDateTimeNull(split[i++]);
-            var statusChangeResponseDate = Converter.MySQLDateToDateTimeNull(split[i++]);
-            // A comma-separated list of employee numbers; an empty field gives an empty array.
-            var secondaryEmployees = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
+            var sentAt = Converter.MySQLDateToDateTimeNull(split[i++]);
+            // A comma-separated list of machine IDs; an empty field gives an empty array.
+            var machineIDs = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
 
             var invObjsJson = split[i++];
 
@@ -254,7 +254,7 @@ namespace LORVAREL.Core.Connection {
             }
 
             var posten =
-                Zusatzposten.Parse_DB(split[i++], articles, created.Date);
+                Zusatzposten.Parse_DB(split[i++], articles, workDate.Date);
 
             // i is passed by value, so the 5 address fields read here have to be skipped by hand.
             var adresseAuftrag = WebClient.ParseAddress5(split, i);
@@ -266,36 +266,36 @@ namespace LORVAREL.Core.Connection {
             var telefon = telefonNotizen.FirstOrDefault(x => !x.Telefonnummer.IsMobil)?.Telefonnummer;
             var mobil = telefonNotizen.FirstOrDefault(x => x.Telefonnummer.IsMobil)?.Telefonnummer;
 
-            var email = split[i++];
-            var name1 = split[i++];
-            var name2 = split[i++];
-            var bemerkung = split[i++];
-            var fremdbemerkung = split[i++];
+            var teamString = split[i++];
+            var customerNotes = split[i++];
+            var employeeNotes = split[i++];
+            var employerNotes = split[i++];
+            var checklist = split[i++];
             var tariff = Converter.ParseEnumFlags<Tariff>(split[i++]);
 
-            return new AuftragDetailed(id, type, created, docID, customer, employee, creationTime, status, statusChanged, subBusinnessLine, dateFrom, dateTo, dateNote, price, charged, paymentType, statusChangeIssueDate, statusChangeResponseDate, posten, adresseAuftrag, telefon, mobil, email, name1, name2, bemerkung, fremdbemerkung, tariff, secondaryEmployees, invObj);
+            return new AuftragDetailed(id, type, workDate, description, customer, employee, handedIn, status, owningTourID, subBusinnessLine, end, created, notes, arrivalFee, travelBonus, workMinutes, statusChangeIssueDate, sentAt, posten, adresseAuftrag, telefon, mobil, teamString, customerNotes, employeeNotes, employerNotes, checklist, tariff, machineIDs, invObj);
         }
 
         public static Auftrag ParseAssignment(string[] split, int i) {
             var id = int.Parse(split[i++]);
             Auftragstyp type = (Auftragstyp) Enum.Parse(typeof(Auftragstyp), split[i++]);
-            var created = Converter.MySQLDateToDateTime(split[i++]);
-            var docID = split[i++];
+            var workDate = Converter.MySQLDateToDateTime(split[i++]);
+            var description = split[i++];
             var customer = new KundeEinfach(Kundennummer.Parse(split[i++]), split[i++], split[i++], split[i++], split[i++], split[i++], split[i++]);
             var employee = new MitarbeiterEinfach(Mitarbeiternummer.Parse(split[i++]), false,split[i++], split[i++]);
-            var creationTime = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
+            var handedIn = new ZeitPersonPair(split[i++], Converter.MySQLDateToDateTime(split[i++]));
             var status = (Auftragsstatus) int.Parse(split[i++]);
-            var statusChanged = Converter.ParseInt(split[i++]);
+            var owningTourID = Converter.ParseInt(split[i++]);
             var subBusinnessLine = Converter.ParseEnumFlags<SubBusinessLine>(split[i++]);
-            var dateFrom = Converter.MySQLDateToDateTime(split[i++]);
-            var dateTo = Converter.MySQLDateToDateTime(split[i++]);
-            var dateNote = split[i++];
-            var price = Money.Parse_DB(split[i++]);
-            var charged = Money.Parse_DB(split[i++]);
-            var paymentType = int.Parse(split[i++]);
+            var end = Converter.MySQLDateToDateTime(split[i++]);
+            var created = Converter.MySQLDateToDateTime(split[i++]);
+            var notes = split[i++];
+            var arrivalFee = Money.Parse_DB(split[i++]);
+            var travelBonus = Money.Parse_DB(split[i++]);
+            var workMinutes = int.Parse(split[i++]);
             var statusChangeIssueDate = Converter.MySQLDateToDateTimeNull(split[i++]);
-            var statusChangeResponseDate = Converter.MySQLDateToDateTimeNull(split[i++]);
-            var secondaryEmployees = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
+            var sentAt = Converter.MySQLDateToDateTimeNull(split[i++]);
+            var machineIDs = split[i++].SplitExceptEmpty(',').SelectArray(int.Parse);
 
             var invObjsJson = split[i++];
 
@@ -306,7 +306,7 @@ namespace LORVAREL.Core.Connection {
                 invObj = objs.Array.Select(x => new ManualInventoryMachinaObject(x["d"].String, x["ss"].String, Converter.ParseEnum<ManualInventoryMachinaObjectSourceCategory>(x["st"].String), x["n"].String)).ToArray();
             }
 
-            return new Auftrag(id, type, created, docID, customer, employee, creationTime, status, statusChanged, subBusinnessLine, dateFrom, dateTo, dateNote, price, charged, paymentType, statusChangeIssueDate, statusChangeResponseDate, secondaryEmployees, invObj);
+            return new Auftrag(id, type, workDate, description, customer, employee, handedIn, status, owningTourID, subBusinnessLine, end, created, notes, arrivalFee, travelBonus, workMinutes, statusChangeIssueDate, sentAt, machineIDs, invObj);
         }
         #endregion
         
@@ -324,19 +324,19 @@ namespace LORVAREL.Core.Connection {
                 // here.
                 var address = ParseAddress3WithGPS(split, i);
                 i += 5;
-                var telefon = split[i++];
-                var telefax = split[i++];
-                var weatherStation = split[i++];
-                var atlasLink = split[i++];
-                var mapLink = split[i++];
-                var google = split[i++];
-                var telefaxwerbung = split[i++];
-                var smsnummer = split[i++];
-                var info = split[i++];
-                var smsallowed = split[i++] == "1";
-                var showOnHomepage = split[i++] == "1";
+                var leiterName = split[i++];
+                var leiterName2 = split[i++];
+                var leiterName3 = split[i++];
+                var firma = split[i++];
+                var brand = split[i++];
+                var tel1 = split[i++];
+                var tel2 = split[i++];
+                var mobil = split[i++];
+                var email = split[i++];
+                var hidden = split[i++] == "1";
+                var inactive = split[i++] == "1";
 
-                return new Standort(officeNumber, name, shortname, country, address, telefon, telefax, weatherStation, atlasLink, mapLink, google, telefaxwerbung, smsnummer, info, smsallowed, showOnHomepage);
+                return new Standort(officeNumber, name, shortname, country, address, leiterName, leiterName2, leiterName3, firma, brand, tel1, tel2, mobil, email, hidden, inactive);
             });
         }
 
@@ -351,28 +351,28 @@ namespace LORVAREL.Core.Connection {
                 var country = CountryInfo.GetCountryInfoFromCode(split[i++]);
                 var address = ParseAddress3WithGPS(split, i);
                 i += 5;
-                var telefon = split[i++];
-                var telefax = split[i++];
-                var weatherStation = split[i++];
-                var atlasLink = split[i++];
-                var mapLink = split[i++];
-                var google = split[i++];
-                var telefaxwerbung = split[i++];
-                var smsnummer = split[i++];
-                var info = split[i++];
-                var smsallowed = split[i++] == "1";
-                var showOnHomepage = split[i++] == "1";
-                var reply = split[i++];
-                var hotlinename = split[i++];
-                var hotlinephone = split[i++];
-                var hotlinephone2 = split[i++];
+                var leiterName = split[i++];
+                var leiterName2 = split[i++];
+                var leiterName3 = split[i++];
+                var firma = split[i++];
+                var brand = split[i++];
+                var tel1 = split[i++];
+                var tel2 = split[i++];
+                var mobil = split[i++];
                 var email = split[i++];
-                var facebook = split[i++];
-                var bank = new Kontodaten(split[i++], split[i++], split[i++]);
-                var admin = split[i++] == "1";
-                var defaultTariff = int.Parse(split[i++]);
+                var hidden = split[i++] == "1";
+                var inactive = split[i++] == "1";
+                var betriebsnummer = split[i++];
+                var steuer = split[i++];
+                var steuernummer = split[i++];
+                var hrb = split[i++];
+                var amtsgericht = split[i++];
+                var vertreter = split[i++];
+                var kontodaten = new Kontodaten(split[i++], split[i++], split[i++]);
+                var kleinunternehmer = split[i++] == "1";
+                var dueDays = int.Parse(split[i++]);
                 
-                return new StandortErweitert(officeNumber, name, shortname, country, address, telefon, telefax, weatherStation, atlasLink, mapLink, google, telefaxwerbung, smsnummer, info, smsallowed, showOnHomepage, reply, hotlinename, hotlinephone, hotlinephone2, email, facebook, bank, admin, defaultTariff);
+                return new StandortErweitert(officeNumber, name, shortname, country, address, leiterName, leiterName2, leiterName3, firma, brand, tel1, tel2, mobil, email, hidden, inactive, betriebsnummer, steuer, steuernummer, hrb, amtsgericht, vertreter, kontodaten, kleinunternehmer, dueDays);
             });
         }
 
@@ -413,19 +413,19 @@ namespace LORVAREL.Core.Connection {
             var parameters = WebClient.CreateSessionDict("getMacObjS");
             // 10 fields per tool; the kind is built from the kind id, both names and the category.
             var data = await WebClient.LoadList(parameters, 10, (split, j) => {
-                var ariticleid = int.Parse(split[j++]);
-                var serialno = split[j++];
-                var kindid = int.Parse(split[j++]);
-                var kindsname = split[j++];
-                var kindssname = split[j++];
+                var id = int.Parse(split[j++]);
+                var code = split[j++];
+                var kindID = int.Parse(split[j++]);
+                var kindName = split[j++];
+                var kindCode = split[j++];
                 var category = Converter.ParseEnum<ToolCategory>(split[j++]);
-                var lastmaint = split[j++];
+                var name = split[j++];
                 var maintstate = Converter.ParseEnum<ToolMaintenanceState>(split[j++]);
-                var owner = split[j++];
-                var datasheet = split[j++];
+                var stateNotes = split[j++];
+                var notes = split[j++];
 
-                var kind = new ToolKind(kindid, kindsname, kindssname, category);
-                var tool = new MachinaTool(ariticleid, serialno, kind, lastmaint, maintstate, owner, datasheet, new IArtikel[0]);
+                var kind = new ToolKind(kindID, kindName, kindCode, category);
+                var tool = new MachinaTool(id, code, kind, name, maintstate, stateNotes, notes, new IArtikel[0]);
                 return tool;
             });
             return data.ToList();
