@@ -87,8 +87,8 @@ namespace LORVAREL.Core.Connection
             token.ThrowIfCancellationRequested();
 	        // Starts the request stream asynchronously but blocks right away in
 	        // EndGetRequestStream, so the call is still synchronous.
-	        var raserAsync = httpWebRequest.BeginGetRequestStream(x => { }, null);
-            using (var requestStream = httpWebRequest.EndGetRequestStream(raserAsync))
+	        var requestStreamResult = httpWebRequest.BeginGetRequestStream(x => { }, null);
+            using (var requestStream = httpWebRequest.EndGetRequestStream(requestStreamResult))
             {
                 //Write the values
                 foreach (var name in values.Keys)

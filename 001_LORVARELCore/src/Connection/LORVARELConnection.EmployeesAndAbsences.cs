@@ -209,8 +209,8 @@ namespace LORVAREL.Core.Connection
             var reason     = split[i++];
             // Unlike the employee timestamps, this field has no fallback for an empty string, so
             // an empty value makes double.Parse throw.
-            var creasondt  = Converter.UnixTimeStampToDateTime(double.Parse(split[i++]));
-            var crouserdat = split[i++];
+            var created    = Converter.UnixTimeStampToDateTime(double.Parse(split[i++]));
+            var creator    = split[i++];
             var notes      = split[i++];
             var jobid      = split[i++];
             // The office number comes from the office passed in, not from the record, so every

@@ -102,7 +102,7 @@ namespace LORVAREL.Core.Connection
                                                     int count = json.Count;
                                                     for (int n = 0; n < count; n++)
                                                     {
-                                                        Zusatzposten e_xtra;
+                                                        Zusatzposten extra;
                                                         // A null article ID marks a manual extra. It has no
                                                         // article, so a missing price falls back to zero and
                                                         // a missing tax category to full VAT.
@@ -115,7 +115,7 @@ namespace LORVAREL.Core.Connection
                                                             // Extras are stamped with the load time, not with a
                                                             // time stored in the template.
                                                             var dte = DateTime.Now;
-                                                            e_xtra = new Zusatzposten_Manuell(dte, alt, pr, cat, an);
+                                                            extra = new Zusatzposten_Manuell(dte, alt, pr, cat, an);
                                                         }
                                                         else
                                                         {
@@ -131,9 +131,9 @@ namespace LORVAREL.Core.Connection
                                                             UStKategorie cat = Converter.NullableCast<UStKategorie>(StringHelper.IsNotNullOrWhiteSpace, ParserUStKategorie.FromString, json[n][3].String) ?? art.Mehrwertsteuerkategorie;
                                                             decimal an = json[n][4].Decimal;
                                                             var dte = DateTime.Now;
-                                                            e_xtra = new Zusatzposten_Artikelvorlage(art, dte, alt, pr, cat, an);
+                                                            extra = new Zusatzposten_Artikelvorlage(art, dte, alt, pr, cat, an);
                                                         }
-                                                        extrasList.Add(e_xtra);
+                                                        extrasList.Add(extra);
                                                     }
                                                 }
                                                 else
@@ -161,16 +161,16 @@ namespace LORVAREL.Core.Connection
                                             List<ManualInventoryMachinaObject>? manualInventory = null;
                                             if (!string.IsNullOrWhiteSpace(split[i++]))
                                             {
-                                                JSONObject m_acl = JSON.Parse(split[i - 1]);
-                                                var list = new List<ManualInventoryMachinaObject>(m_acl.Count);
-                                                if (m_acl.Type == JSONObject.JSONType.Array)
+                                                JSONObject manualInventoryJson = JSON.Parse(split[i - 1]);
+                                                var list = new List<ManualInventoryMachinaObject>(manualInventoryJson.Count);
+                                                if (manualInventoryJson.Type == JSONObject.JSONType.Array)
                                                 {
-                                                    int count = m_acl.Count;
+                                                    int count = manualInventoryJson.Count;
                                                     for (int n = 0; n < count; n++)
                                                     {
                                                         // Keys "d", "ss", "st" and "n" must match the ones
                                                         // written by SetAssignmentTemplate.
-                                                        list.Add(new ManualInventoryMachinaObject(m_acl[n]["d"].String, m_acl[n]["ss"].String, Converter.ParseEnum<ManualInventoryMachinaObjectSourceCategory>(m_acl[n]["st"].String), m_acl[n]["n"].String));
+                                                        list.Add(new ManualInventoryMachinaObject(manualInventoryJson[n]["d"].String, manualInventoryJson[n]["ss"].String, Converter.ParseEnum<ManualInventoryMachinaObjectSourceCategory>(manualInventoryJson[n]["st"].String), manualInventoryJson[n]["n"].String));
                                                     }
                                                 }
                                                 else

@@ -331,14 +331,14 @@ namespace LORVAREL.Core.Connection
 			// content.
 			if (result.Length < 256)
 			{
-				string test = Decode(result);
+				string message = Decode(result);
 
-				if (string.IsNullOrWhiteSpace(test))
+				if (string.IsNullOrWhiteSpace(message))
 				{
 					throw new ServerException(1002, "Empty server response");
 				}
 
-				throw new FileTooShortException(result, test);
+				throw new FileTooShortException(result, message);
 			}
 
 			return result;
@@ -642,7 +642,7 @@ namespace LORVAREL.Core.Connection
 			}
 
 			int max = i + count;
-			int JNr;
+			int recordIndex;
 			T[] data = new T[count / ctorlen];
 
 				// Parallel parsing is used only above 1000 records; each worker writes its own
@@ -657,13 +657,13 @@ namespace LORVAREL.Core.Connection
 					});
 				} else
 				{
-					JNr = 0;
+					recordIndex = 0;
 					while (i < max)
 					{
 						T obj = parser(split, i);
 						i += ctorlen;
-						data[JNr] = obj;
-						++JNr;
+						data[recordIndex] = obj;
+						++recordIndex;
 					}
 				}
 
@@ -678,7 +678,7 @@ namespace LORVAREL.Core.Connection
 			string[] split,
 			int startAt)
 		{
-			Ta one;
+			Ta header;
 
 			// The header takes ctorlen_a fields after startAt, and the rest is divided into
 			// records of ctorlen_b.
@@ -686,24 +686,24 @@ namespace LORVAREL.Core.Connection
 
 			if (parser_a != null)
 			{
-				one = parser_a(split, startAt);
+				header = parser_a(split, startAt);
 			}
 			else
 			{
-				one = default;
+				header = default;
 			}
 
-			int max = startAt + ctorlen_a;
+			int position = startAt + ctorlen_a;
 
-			int JNr = 0;
-			while (max < split.Length)
+			int recordIndex = 0;
+			while (position < split.Length)
 			{
-				Tb obj = parser_b(split, max);
-				max += ctorlen_b;
-				data[JNr] = obj;
-				++JNr;
+				Tb obj = parser_b(split, position);
+				position += ctorlen_b;
+				data[recordIndex] = obj;
+				++recordIndex;
 			}
-			return Tuple.Create(one, data);
+			return Tuple.Create(header, data);
 		}
 	}
 }
