@@ -28,7 +28,7 @@ namespace LORVAREL.Core.Connection
 			// IsComplete is checked first because the Value accesses on the start and end date and
 			// time below throw if any of them is unset.
 			if (!details.IsComplete)
-				throw new ServerException(999, "AssignmentCreationDetails must be complete.");
+				throw new ServerException(InternalErrors.WrongInput, "AssignmentCreationDetails must be complete.");
 			if (rank < UserRank.Mitarbeiter)
 				throw new PrivilegeException();
 			if (!details.EmployeeData.Any())
@@ -110,9 +110,9 @@ namespace LORVAREL.Core.Connection
 			if (rank < UserRank.Mitarbeiter)
 				throw new PrivilegeException();
 			if (!details.EmployeeData.Any())
-				throw new ServerException(999, "At least one employee has to be chosen.");
+				throw new ServerException(InternalErrors.WrongInput, "At least one employee has to be chosen.");
 			if (!details.EmployeeData.All(AssignmentCreationEmplyoeeDetails.IsComplete))
-				throw new ServerException(999, "All AssignmentCreationEmplyoeeDetails must be complete.");
+				throw new ServerException(InternalErrors.WrongInput, "All AssignmentCreationEmplyoeeDetails must be complete.");
 
 			var slice = details.EmployeeData.ToArray();
 			string nummer = details.EmployeeData.StringJoin(",", x => x.Employee.Mitarbeiternummer.AlsString());
@@ -166,7 +166,7 @@ namespace LORVAREL.Core.Connection
 			// number list, for "kollision" it is XML describing the clash.
 			string[] split = result.Split('|');
 			if (split.Length < 1)
-				throw new ServerException(1003, result);
+				throw new ServerException(InternalErrors.ServerResponseIncomplete, result);
 
 			if (split[0].Trim() == "true")
 			{
@@ -178,7 +178,7 @@ namespace LORVAREL.Core.Connection
 			if (split[0].Trim() == "false")
 			{
 				// Data was transfered to server successfully, but something unknown went terribly wrong.
-				throw new ServerException(1001, result);
+				throw new ServerException(InternalErrors.UnknownError, result);
 			}
 			if (split[0].Trim() == "kollision")
 			{
@@ -189,7 +189,7 @@ namespace LORVAREL.Core.Connection
 			}
 			// Any status other than true, false or kollision is treated as a server error, with
 			// the raw reply kept for diagnosis.
-			throw new ServerException(1001, "Server return: " + result);
+			throw new ServerException(InternalErrors.UnknownError, "Server return: " + result);
 		}
 
 		public static async Task<List<IAuftrag>> GetAssignments(DateTime from, DateTime to)
@@ -341,7 +341,7 @@ namespace LORVAREL.Core.Connection
 					throw new CouponInvalidException(from, to, json["message"].String);
 
 				default:
-					throw new ServerException(1041021, json["message"].String);
+					throw new ServerException(ExternalErrors.InvalidCouponCode, json["message"].String);
 			}
 		}
 	}

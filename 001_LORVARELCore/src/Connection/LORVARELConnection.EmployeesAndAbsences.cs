@@ -241,10 +241,10 @@ namespace LORVAREL.Core.Connection
             // A usable reply has at least two fields, with the new ID at index 1. If the reply is
             // shorter, the first field is passed on as the error text when there is one.
             if (split.Length < 2) // server error, yo
-                throw new ServerException(1001, split.Length > 0 ? split[0] : "Unknown error, maybe collision with assignment?");
+                throw new ServerException(InternalErrors.UnknownError, split.Length > 0 ? split[0] : "Unknown error, maybe collision with assignment?");
             if (int.TryParse(split[1], out int id))
                 absence.ID = id;
-            else throw new ServerException(1002, "Server did not return correct absence id: " + split[1]);
+            else throw new ServerException(InternalErrors.BadServerResponse, "Server did not return correct absence id: " + split[1]);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace LORVAREL.Core.Connection
             // String.Split never returns an empty array, so this check only fails when the first
             // field is not "true".
             if (split.Length == 0 || split[0] != "true")
-                throw new ServerException(1008, "Uploading absence bitmap failed");
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, "Uploading absence bitmap failed");
             // The picture is marked as synchronized only after the server has confirmed the
             // upload. If the upload fails, the exception leaves the flag and time as they were.
             pic.IsSynchronized = true;
@@ -289,11 +289,11 @@ namespace LORVAREL.Core.Connection
             // split[0] is always containing either 'true' or 'false', is it an error, there'll be a second parameter with information about it (in detail this would be replaced with info_message too)
             var split     = result.Split('|', 2);
             if ( split.Length == 0 )
-                throw new ServerException(1002, "Empty server response to absence upload");
+                throw new ServerException(InternalErrors.BadServerResponse, "Empty server response to absence upload");
             // When the reply is "false" followed by a message, that message becomes the exception
             // text.
             if (split[0] != "true")
-                throw new ServerException(1008, split.Length == 2 ? split[1] : "Uploading absence bitmap failed without error message");
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, split.Length == 2 ? split[1] : "Uploading absence bitmap failed without error message");
             pic.IsSynchronized = true;
             pic.SyncTime       = DateTime.Now;
         }

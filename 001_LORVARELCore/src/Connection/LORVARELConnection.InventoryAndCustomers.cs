@@ -150,8 +150,8 @@ namespace LORVAREL.Core.Connection {
 
         public static async Task<List<DeviceStateEvent>> GetDeviceStateEvents(System.DateTime date, int employee) {
             var param = JSONObject.FromMap(new Dictionary<string, JSONObject> {
-                ["date"] = (JSONObject)date.Date.Date,
-                ["employee"] = (JSONObject)employee,
+                ["date"] = date.Date.Date,
+                ["employee"] = employee,
             });
 
             var PARAM = WebClient.CreateSessionDict("getDeviceStates", param.ToJson(false));

@@ -93,7 +93,7 @@ namespace LORVAREL.Core.Connection
                 quote.SetAssignedQuoteNumber(id);
             }
             else if (quote.QuoteNumber <= 0)
-                throw new ServerException(1001, "Server did not return quote number");
+                throw new ServerException(InternalErrors.UnknownError, "Server did not return quote number");
         }
 
 
@@ -151,7 +151,7 @@ namespace LORVAREL.Core.Connection
                 quote.SetAssignedQuoteNumber(id);
             }
             else if (res == null)
-                throw new ServerException(1001, "Server did not return quote number");
+                throw new ServerException(InternalErrors.UnknownError, "Server did not return quote number");
         }
 
         public static Task<Quote[]> GetQuotesGlobalTemplates(ArtikelListe articles)
@@ -346,7 +346,7 @@ namespace LORVAREL.Core.Connection
                 data.DataSyncTime = DateTime.Now;
             }
             else
-                throw new ServerException(1001, "Server did not return reimbursement id");
+                throw new ServerException(InternalErrors.UnknownError, "Server did not return reimbursement id");
         }
 
         public static async Task UploadReimbursementBitmap(ReimbursementData data, Action<Int32> progress)
@@ -366,7 +366,7 @@ namespace LORVAREL.Core.Connection
                 data.BitmapSyncTime = DateTime.Now;
             }
             else
-                throw new ServerException(1008, split.Length > 0 ? split[0] : "Could not upload reimbursement bitmap");
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, split.Length > 0 ? split[0] : "Could not upload reimbursement bitmap");
         }
 
         public static async Task UploadReimbursementPdf(ReimbursementData data, Action<Int32> progress)
@@ -383,7 +383,7 @@ namespace LORVAREL.Core.Connection
                 data.PdfSyncTime = DateTime.Now;
             }
             else
-                throw new ServerException(1008, split.Length > 0 ? split[0] : "Could not upload reimbursement pdf");
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, split.Length > 0 ? split[0] : "Could not upload reimbursement pdf");
         }
 
 
@@ -415,7 +415,7 @@ namespace LORVAREL.Core.Connection
                 data.DataSyncTime = DateTime.Now;
             }
             else
-                throw new ServerException(1001, json.ToString());
+                throw new ServerException(InternalErrors.UnknownError, json.ToString());
 
         }
 
@@ -436,7 +436,7 @@ namespace LORVAREL.Core.Connection
                 data.BitmapSyncTime = DateTime.Now;
             }
             else
-                throw new ServerException(1008, split.Length > 1 ? split[1] : result);
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, split.Length > 1 ? split[1] : result);
         }
 
 
@@ -594,7 +594,7 @@ namespace LORVAREL.Core.Connection
                     day.IsSynchronized = true;
             }
             else
-                throw new ServerException(1001, split.Length > 1 ? split[1] : "Failed to set WICW");
+                throw new ServerException(InternalErrors.UnknownError, split.Length > 1 ? split[1] : "Failed to set WICW");
         }
     }
 }

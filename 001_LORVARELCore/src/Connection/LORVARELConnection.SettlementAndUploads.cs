@@ -70,14 +70,14 @@ namespace LORVAREL.Core.Connection
                     // On a collision (1040423) the method returns without rethrowing and leaves
                     // ErrorMessage and the synchronized flags as they were. Only ErrorCode
                     // changes.
-                    if (ex.ErrorCode == 1040423)
+                    if (ex.ErrorCode == ExternalErrors.AssignmentCollision)
                         return; // keep uploaded state for collision
                 }
                 else
                 {
                     // Any non-server failure, such as a network or parsing error, is reported as
                     // the generic 1001.
-                    complete.ErrorCode = 1001;
+                    complete.ErrorCode = InternalErrors.UnknownError;
                 }
 
                 complete.ErrorMessage = e.Message;
@@ -93,8 +93,8 @@ namespace LORVAREL.Core.Connection
         {
             var values = WebClient.CreateSessionDict("abrechnungM",
                 complete.AssignmentID,
-                Converter.DateTimeToMySQLDateTime(details.Start).ToString(),
-                Converter.DateTimeToMySQLDateTime(details.End).ToString()
+                Converter.DateTimeToMySQLDateTime(details.Start),
+                Converter.DateTimeToMySQLDateTime(details.End)
             );
 
             // Article 2 is the default. Only tariffs 2 and 4 map to other articles. This mapping
@@ -152,14 +152,14 @@ namespace LORVAREL.Core.Connection
             // The keyword checks run before the "true" check, so a reply containing "kollision" or
             // "gutschein" fails even when it starts with true.
             if(result.ToLower().Contains("kollision"))
-                throw new ServerException(1040423, "Assignment settlement not possible, the assignment collides with another assignment.");
+                throw new ServerException(ExternalErrors.AssignmentCollision, "Assignment settlement not possible, the assignment collides with another assignment.");
             if(result.ToLower().Contains("gutschein"))
-                throw new ServerException(1041021, "Assignment settlement not possible because the coupon code is invalid.");
+                throw new ServerException(ExternalErrors.InvalidCouponCode, "Assignment settlement not possible because the coupon code is invalid.");
             // A reply counts as success if its first field is "true", or if its second field says
             // the job was already sent. Anything else raises 1001 with the server's text.
             if (split.Length > 0 &&
                 !(split[0] == "true"  || split.Length > 1 && string.Equals(split[1], "Der Auftrag wurde bereits gesendet!", StringComparison.InvariantCultureIgnoreCase)))
-                throw new ServerException(1001, split.Length > 1 ? split[1] : result);
+                throw new ServerException(InternalErrors.UnknownError, split.Length > 1 ? split[1] : result);
         }
 
         /// <summary>
@@ -178,8 +178,8 @@ namespace LORVAREL.Core.Connection
                 {
                     var values = WebClient.CreateSessionDict("abrechnungM",
                         det.AssignmentID,
-                        Converter.DateTimeToMySQLDateTime(det.Start).ToString(),
-                        Converter.DateTimeToMySQLDateTime(det.End).ToString()
+                        Converter.DateTimeToMySQLDateTime(det.Start),
+                        Converter.DateTimeToMySQLDateTime(det.End)
                     );
 
                     int articleID = 2;
@@ -242,12 +242,12 @@ namespace LORVAREL.Core.Connection
 
                     string[] split = result.Split('|');
                     if (result.ToLower().Contains("kollision"))
-                        throw new ServerException(1040423, "Assignment settlement not possible, the assignment collides with another assignment.");
+                        throw new ServerException(ExternalErrors.AssignmentCollision, "Assignment settlement not possible, the assignment collides with another assignment.");
                     if (result.ToLower().Contains("gutschein"))
-                        throw new ServerException(1041021, "Assignment settlement not possible because the coupon code is invalid.");
+                        throw new ServerException(ExternalErrors.InvalidCouponCode, "Assignment settlement not possible because the coupon code is invalid.");
                     if (split.Length > 0 &&
                         !(split[0] == "true" || split.Length > 1 && string.Equals(split[1], "Der Auftrag wurde bereits gesendet!", StringComparison.InvariantCultureIgnoreCase)))
-                        throw new ServerException(1001, split.Length > 1
+                        throw new ServerException(InternalErrors.UnknownError, split.Length > 1
                             ? split[1]
                             : "Unknown error encountered while settling multiple assignments.");
                     settledOne = true;
@@ -346,7 +346,7 @@ namespace LORVAREL.Core.Connection
             // exception is thrown; the error is stored on the data.
             if (split.Length <= 0 || split[0] == "false")
             {
-                data.ErrorCode = 1001;
+                data.ErrorCode = InternalErrors.UnknownError;
                 data.ErrorMessage = string.Join("\n", "Failed to upload tree control data", result);
             }
             else
@@ -372,7 +372,7 @@ namespace LORVAREL.Core.Connection
             string[] split = result.Split('|');
             if (split.Length <= 0 || split[0] == "false")
             {
-                data.ErrorCode = 1001;
+                data.ErrorCode = InternalErrors.UnknownError;
                 data.ErrorMessage = string.Join("\n", "Failed to upload flow pressure data", result);
             }
             else
@@ -417,9 +417,9 @@ namespace LORVAREL.Core.Connection
             // A successful reply must look like "true|<guid>". A missing second field raises 1008,
             // and an unparsable one raises 1001.
             if (split.Length <= 1 || split[0] == "false")
-                throw new ServerException(1008, string.Join("\n", "Server did not return Claire ID", result));
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, string.Join("\n", "Server did not return Claire ID", result));
             if (!Guid.TryParse(split[1], out var claireId))
-                throw new ServerException(1001, string.Join("\n", "Claire ID could not be parsed", result));
+                throw new ServerException(InternalErrors.UnknownError, string.Join("\n", "Claire ID could not be parsed", result));
             return claireId;
         }
 
@@ -431,7 +431,7 @@ namespace LORVAREL.Core.Connection
             var values = WebClient.CreateSessionDict("ccUplF4A", assignmentID, claireID);
             var result = await WebClient.SendFileLegacyAsync(values, file, progress);
             if (result?.StartsWith("true") != true)
-                throw new ServerException(1008, result ?? "Claire update binary failed without error message");
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, result ?? "Claire update binary failed without error message");
         }
 
         public static async Task CheckClaireUpload(int assignmentID, bool sendToExecutive, string fileNotes)
@@ -442,7 +442,7 @@ namespace LORVAREL.Core.Connection
             string result = await WebClient.Load(values);
             string[] split = result.Split('|');
             if (split.Length <= 0 || split[0] == "false")
-                throw new ServerException(1001, "Claire upload not possible. Result: " + result);
+                throw new ServerException(InternalErrors.UnknownError, "Claire upload not possible. Result: " + result);
         }
 
         public static async Task ClaireUpdateMetaInfo(int assignmentID, Guid fileGuid, string filename, string notes)
@@ -468,7 +468,7 @@ namespace LORVAREL.Core.Connection
             // Splitting into at most two parts keeps any '|' inside the server's message intact.
             string[] split = result.Split('|', 2);
             if (split[0] != "true")
-                throw new ServerException(1001, split.Length > 1 ? split[1] : result);
+                throw new ServerException(InternalErrors.UnknownError, split.Length > 1 ? split[1] : result);
         }
 
         public static async Task UploadBlankAssignmentBitmapAsync(BlankWork blank, Action<int> progressCallback)
@@ -485,7 +485,7 @@ namespace LORVAREL.Core.Connection
                 progressCallback);
 
             if (result?.StartsWith("true") != true)
-                throw new ServerException(1008, result ?? "Upload blank assignment bitmap failed without error message");
+                throw new ServerException(InternalErrors.FileUploadUnsuccessful, result ?? "Upload blank assignment bitmap failed without error message");
 
             blank.IsSynchronized = true;
             blank.SyncTime = DateTime.Now;

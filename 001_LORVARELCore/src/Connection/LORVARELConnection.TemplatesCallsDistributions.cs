@@ -292,7 +292,7 @@ namespace LORVAREL.Core.Connection
             if (split[0] == "true") return template.ID = int.Parse(split[1]);
 
             // Any other reply is raised with code 1001 and the raw server text.
-            throw new ServerException(1001, result);
+            throw new ServerException(InternalErrors.UnknownError, result);
 
         }
 
@@ -414,7 +414,7 @@ namespace LORVAREL.Core.Connection
         {
             var dict = WebClient.CreateSessionDict("getDirectDebitMandate");
             // The customer number is sent as JSON under the key "Customer".
-            dict["Val"] = JSON.Map(("Customer", (JSONObject) customer)).ToJson();
+            dict["Val"] = JSON.Map(("Customer", customer)).ToJson();
             JSONObject? json = await WebClient.LoadJson(dict, token: token);
             return json;
         }

@@ -190,7 +190,7 @@ namespace LORVAREL.Core.Connection
       var json = WebClient.ParseJson(result);
       // A null or JSON-null answer throws, so ServerID and Status stay unchanged.
       if (json == null || json.IsNull)
-        throw new ServerException(1003, "Server ID for worktime request missing");
+        throw new ServerException(InternalErrors.ServerResponseIncomplete, "Server ID for worktime request missing");
 
       // The server ID and the Pending status are set only after the server has returned an ID.
       data.ServerID = json.Int;
@@ -315,13 +315,13 @@ namespace LORVAREL.Core.Connection
         var split = result?.Split(new[] { '|' }, 2);
         // A null response, or one without '|', throws 1002.
         if (result == null || split.Length <= 1)
-          throw new ServerException(1002, "Server returned empty claire ID");
+          throw new ServerException(InternalErrors.BadServerResponse, "Server returned empty claire ID");
 
         // get Guid from line
         if (Guid.TryParse(split[1], out var guid))
           return guid;
 
-        throw new ServerException(1002, "Server did not return correct Guid: " + result);
+        throw new ServerException(InternalErrors.BadServerResponse, "Server did not return correct Guid: " + result);
       }
 
       public static async Task UploadFile(Guid fileGuid, FileInfo fileInfo)
@@ -331,11 +331,11 @@ namespace LORVAREL.Core.Connection
 
         string result = await WebClient.SendFilesLegacyAsync(values, files);
         if (result == null)
-          throw new ServerException(1002,
+          throw new ServerException(InternalErrors.BadServerResponse,
                                     $"Empty server response");
         // A response starting with "false" signals failure and throws 1008 with the full text.
         if (result.StartsWith("false"))
-          throw new ServerException(1008, result);
+          throw new ServerException(InternalErrors.FileUploadUnsuccessful, result);
       }
 
       public static async Task UpdateMetaInfo(Guid fileGuid, string newFileName, string newTags, string newNotes)

@@ -64,7 +64,7 @@ namespace LORVAREL.Core.Connection
             }
             catch (Exception e)
             {
-                throw new ServerException(1000, "Send failed", e);
+                throw new ServerException(InternalErrors.InternalServerConnectionError, "Send failed", e);
             }
         }
 
@@ -78,18 +78,18 @@ namespace LORVAREL.Core.Connection
             }
             catch (Exception ex)
             {
-                throw new ServerException(1002, "Ill formatted json response", ex);
+                throw new ServerException(InternalErrors.BadServerResponse, "Ill formatted json response", ex);
             }
             // A reply without a "success" key is rejected even when it holds a value or error.
             if (!json.HasDictKey("success"))
             {
-                throw new ServerException(1002, "No success indication");
+                throw new ServerException(InternalErrors.BadServerResponse, "No success indication");
             }
             if (json.HasDictKey("error") && json["error"] != null)
             {
                 // Missing code falls back to 1001 and missing message to a fixed text, so every
                 // error object becomes a ServerException.
-                var code = json["error"].HasDictKey("code") ? json["error"]["code"].Int : 1001;
+                var code = json["error"].HasDictKey("code") ? json["error"]["code"].Int : InternalErrors.UnknownError;
                 var message = json["error"].HasDictKey("message") ? json["error"]["message"].String : "No error message";
                 throw new ServerException(code, message);
             }

@@ -122,7 +122,7 @@ namespace LORVAREL.Core.Connection
 
 			if (string.IsNullOrWhiteSpace(result))
 			{
-				throw new ServerException(1003, "Missing session ID from connect");
+				throw new ServerException(InternalErrors.ServerResponseIncomplete, "Missing session ID from connect");
 			}
 
 			// Only the first line is read; it is split at '=' and the part after the first '=' is
@@ -130,12 +130,12 @@ namespace LORVAREL.Core.Connection
 			string[] newlineSplit = result.Split('\n');
 
 			if (newlineSplit.Length == 0)
-				throw new ServerException(1003, "Missing newline character from session ID");
+				throw new ServerException(InternalErrors.ServerResponseIncomplete, "Missing newline character from session ID");
 
 			string[] separatorSplit = newlineSplit[0].Split('=');
 
 			if (separatorSplit.Length < 2)
-				throw new ServerException(1003, "Missing session ID separator");
+				throw new ServerException(InternalErrors.ServerResponseIncomplete, "Missing session ID separator");
 
 			string sid = separatorSplit[1];
 
@@ -158,7 +158,7 @@ namespace LORVAREL.Core.Connection
 			// A reply starting with "false" is a server refusal rather than JSON.
 			if (result.StartsWith("false"))
 			{
-				throw new ServerException(1001, result);
+				throw new ServerException(InternalErrors.UnknownError, result);
 			}
 
 			try
@@ -181,7 +181,7 @@ namespace LORVAREL.Core.Connection
 			}
 			catch (Exception ex)
 			{
-				throw new ServerException(1002, "Ill formatted json response", ex);
+				throw new ServerException(InternalErrors.BadServerResponse, "Ill formatted json response", ex);
 			}
 		}
 
@@ -217,7 +217,7 @@ namespace LORVAREL.Core.Connection
 			{
 				// For a failed reply the second field holds the server's message; a reply without
 				// any separator is passed whole.
-				throw new ServerException(1002, split.Length > 1 ? split[1] : result);
+				throw new ServerException(InternalErrors.BadServerResponse, split.Length > 1 ? split[1] : result);
 			}
 		}
 
@@ -246,13 +246,13 @@ namespace LORVAREL.Core.Connection
 				// check alone would report a misleading record count.
 				if (strLength - 1 < headerLength)
 				{
-					throw new ServerException(1003, "Wanted head length is bigger than content.\nData:\n" + result);
+					throw new ServerException(InternalErrors.ServerResponseIncomplete, "Wanted head length is bigger than content.\nData:\n" + result);
 				}
 				throw new ArrayMismatchException(objectLength, strLength - 1 - headerLength, result.Substring(0, Math.Min(150, result.Length)));
 			}
 			else
 			{
-				throw new ServerException(1002, split.Length > 1 ? split[1] : result);
+				throw new ServerException(InternalErrors.BadServerResponse, split.Length > 1 ? split[1] : result);
 			}
 		}
 
@@ -296,7 +296,7 @@ namespace LORVAREL.Core.Connection
 			string result = await Load(parameters, url, api, userAgent, token);
 			if (!result.StartsWithInvariant("true"))
 			{
-				throw new ServerException(1001, string.Join("\n", "More data:", result ?? "empty result", url ?? "empty url", api?.ToString() ?? "empty api", userAgent ?? "empty user agent"));
+				throw new ServerException(InternalErrors.UnknownError, string.Join("\n", "More data:", result ?? "empty result", url ?? "empty url", api?.ToString() ?? "empty api", userAgent ?? "empty user agent"));
 			}
 			return result.Split('|');
 		}
@@ -319,7 +319,7 @@ namespace LORVAREL.Core.Connection
 
 			if (result == null)
 			{
-				throw new ServerException(1002, "Null server response");
+				throw new ServerException(InternalErrors.BadServerResponse, "Null server response");
 			}
 
 			long downCount = result.Length;
@@ -335,7 +335,7 @@ namespace LORVAREL.Core.Connection
 
 				if (string.IsNullOrWhiteSpace(message))
 				{
-					throw new ServerException(1002, "Empty server response");
+					throw new ServerException(InternalErrors.BadServerResponse, "Empty server response");
 				}
 
 				throw new FileTooShortException(result, message);
@@ -361,11 +361,11 @@ namespace LORVAREL.Core.Connection
 			}
 			catch (AggregateException agg)
 			{
-				throw new ServerException(1008, "Upload of " + file.Name + " was not successful", agg.InnerException);
+				throw new ServerException(InternalErrors.FileUploadUnsuccessful, "Upload of " + file.Name + " was not successful", agg.InnerException);
 			}
 			catch (Exception ex)
 			{
-				throw new ServerException(1008, "Upload of " + file.Name + " was not successful", ex);
+				throw new ServerException(InternalErrors.FileUploadUnsuccessful, "Upload of " + file.Name + " was not successful", ex);
 			}
 		}
 
@@ -574,17 +574,17 @@ namespace LORVAREL.Core.Connection
 			}
 			catch (Exception ex)
 			{
-				throw new ServerException(1002, "Ill formatted json response", ex);
+				throw new ServerException(InternalErrors.BadServerResponse, "Ill formatted json response", ex);
 			}
 
 			// Every JSON reply must carry "success"; an "error" entry that is not null becomes a
 			// ServerException, with code 1001 when no code is given.
 			if (!json.HasDictKey("success"))
-				throw new ServerException(1002, "No success indication");
+				throw new ServerException(InternalErrors.BadServerResponse, "No success indication");
 
 			if (json.HasDictKey("error") && json["error"] != null)
 			{
-				int errorCode = json["error"].HasDictKey("code") ? json["error"]["code"].Int : 1001;
+				int errorCode = json["error"].HasDictKey("code") ? json["error"]["code"].Int : InternalErrors.UnknownError;
 				string description = json["error"].HasDictKey("message") ? json["error"]["message"].String : "No error message";
 				throw new ServerException(errorCode, description);
 			}
@@ -618,7 +618,7 @@ namespace LORVAREL.Core.Connection
 			else
 			{
 				Adresse adr = Adresse.FromStreetPostalCodeLocationCountry(split[i++], split[i++], split[i++]);
-				GPSTuple? gps = string.IsNullOrWhiteSpace(split[i]) ? null : (GPSTuple?)ParseGPS(split, i);
+				GPSTuple? gps = string.IsNullOrWhiteSpace(split[i]) ? null : ParseGPS(split, i);
 				return new AdresseGPS(adr, gps);
 			}
 		}
