@@ -142,13 +142,13 @@ namespace LORVAREL.Core
 		{
 			// LastUpdate and ToolCacheUpdate are stored as "yyyy.MM.dd", so their time of day is
 			// lost on save; OfflineRouteRetrieval keeps minutes. DateTime.Parse on load must
-			// accept these formats under the current culture.
+			// accept these formats under the current culture. The password is kept in memory
+			// only and never written in plain text; a file that still holds one loses it here.
 			JSONObject j = new JSONMap
 			{
 				{ VersionKey,            VersionVar.ToString() },
 				{ LastUpdateKey,         LastUpdateVar.ToString("yyyy.MM.dd") },
 				{ UserNameKey,           UserNameVar },
-				{ PasswordKey,           PasswordVar },
 				{ ShowArrivalTooltipKey, ShowArrivalTooltipVar },
 				{ ToolCacheUpdateKey,    ToolCacheUpdateVar.ToString("yyyy.MM.dd") },
 				{ OfflineRouteRetrievalKey,    OfflineRouteRetrievalVar.ToString("yyyy-MM-dd HH:mm") },

@@ -108,7 +108,7 @@ namespace Stubs
 			});
 		}
 
-		// op cre makes the day, add and fin append a checkpoint (fin closes the day), undo takes the
+		// op cre makes the day, add and fin append a new checkpoint (fin closes the day), undo takes the
 		// checkpoint of the given order back and opens the day again. Replies true|<day id>.
 		[Command("setTRec", Site.Atlas)]
 		Reply SetTimeRecording(Request r)
@@ -139,8 +139,10 @@ namespace Stubs
 				case "cre":
 				case "add":
 				case "fin":
-					// Points are kept in time order, so a point inserted later gets its place.
-					day.Checkpoints.Add(checkpoint);
+					// Points are kept in time order, so a point inserted later gets its place. A
+					// point sent again (a finish after a pause) only closes the day.
+					if (!day.Checkpoints.Any(c => c.Order == checkpoint.Order && c.Point == checkpoint.Point))
+						day.Checkpoints.Add(checkpoint);
 					day.Checkpoints = day.Checkpoints.OrderBy(c => c.Point).ToList();
 					for (int i = 0; i < day.Checkpoints.Count; i++)
 						day.Checkpoints[i].Order = i;

@@ -77,9 +77,11 @@ namespace LORVAREL.Core.Tests
             var ex = await Assert.ThrowsAsync<ServerException>(() => LORVARELConnection.UploadVacationBitmap(data));
             Assert.Equal("Urlaubsantrag 5 nicht gefunden", ex.Message);
 
-            // A request of someone else is not taken into this employee's form.
+            // A request of someone else is not taken into this employee's form, nor saved over.
             data.User = 12;
-            Assert.Throws<ArgumentException>(() => model.Load(data));
+            var other = new VacationModel(office, employee);
+            Assert.Throws<ArgumentException>(() => other.Load(data));
+            Assert.NotSame(data, other.CreateTable());
         }
 
         [Fact]
@@ -106,6 +108,12 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(new[] { "27", "", "REI-1", "1", "", "", "", "", "" }, stored.Fields[..9]);
             Assert.Equal(new[] { "2024-03-04", "2", "", "12.5", "EUR", "Tanken" }, Assert.Single(stored.Expenses));
             Assert.Equal(new[] { false, true }, stored.Files.Select(f => f.IsPdf));
+
+            // A claim of someone else is not taken into this employee's form, nor saved over.
+            data.User = 12;
+            var other = new ReimbursementModel(office, user, "REI-2");
+            Assert.Throws<ArgumentException>(() => other.Load(data));
+            Assert.NotSame(data, other.GetData());
         }
     }
 }

@@ -287,8 +287,15 @@ namespace LORVAREL.Core.Tests
                 var sheet = new TreeControlModel(model.Office, Employee(Mitarbeiternummer.FromNumber(12)), id, 10001) { TreeType = "Eiche", Health = Tree.Health.Healthy };
                 var tree = new TreeControlModel(model.Office, Employee(Mitarbeiternummer.FromNumber(12)), id, 10001, sheet.ToData()).ToData();
                 Assert.Equal((Tree.Health.Healthy, -1), (tree.Health, tree.RootSafetyInt));
+                // A sheet of another assignment or office is refused and not saved over.
+                var otherSheet = new TreeControlModel(model.Office, Employee(Mitarbeiternummer.FromNumber(12)), id + 1, 10001);
+                Assert.Throws<ArgumentException>(() => otherSheet.Load(tree));
+                Assert.NotSame(tree, otherSheet.ToData());
                 await LORVARELConnection.UploadTreeControlData(tree);
                 var flow = new FlowPressureData { AssignmentID = id, DocumentID = "D1", Description = "Hydrant" };
+                var otherFlow = new FlowPressureModel(model.Office, Employee(Mitarbeiternummer.FromNumber(12)), id);
+                Assert.Throws<ArgumentException>(() => otherFlow.Load(flow));
+                Assert.NotSame(flow, otherFlow.ToData());
                 await LORVARELConnection.UploadFlowPressureData(flow);
                 var pic = new PicturesItem { AssignmentID = id, Path = path, Description = "vorher" };
                 await LORVARELConnection.UploadPicture(pic, true);

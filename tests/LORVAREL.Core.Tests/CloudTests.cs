@@ -44,6 +44,9 @@ namespace LORVAREL.Core.Tests
             Assert.Equal((1, id, "plan.pdf", 300L, "Lageplan", "/6:900/8:5001"), (count, file.FileGuid, file.Filename, file.FileSize, file.Notes, file.Tags));
             Assert.True(utils.CheckIfQueryMatchesFile(file, "/auftrag:900/-flag"));
             Assert.False(utils.CheckIfQueryMatchesFile(file, "/auftrag:901"));
+            // An empty query matches every file; a file without tags has no flag.
+            Assert.True(utils.CheckIfQueryMatchesFile(file, ""));
+            Assert.True(utils.CheckIfQueryMatchesFile(new FileDefinition(file) { Tags = "" }, "/-flag"));
             Assert.Equal("/-flag/kunde:5001", utils.TagListToQueryString(utils.ParseTagString("/kunde:5001/-flag", ClaireUtils.TagParseFormats.DEFAULT_QUERY)));
             Assert.Equal(0, (await Claire.QueryFile("/kunde:5002", 0, 50)).Item1);
             var (total, page) = await Claire.QueryFile("/kunde:5001", 1, 1);

@@ -68,6 +68,13 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(drawn, Drawn(loaded));
             Assert.Equal(File.ReadAllText(path), File.ReadAllText(again));
             Assert.Contains("graphic1", File.ReadAllText(again));
+
+            // Undoing a removal puts the layer back in its place, and the active layer with it.
+            var active = loaded.ActiveLayerIndex;
+            loaded.RemoveLayer("Layer 2");
+            loaded.Undo();
+            Assert.Equal(new[] { "Layer 1", "Layer 2", "Layer 3" }, loaded.GetLayerHeads().Select(l => l.Name));
+            Assert.Equal(active, loaded.ActiveLayerIndex);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace LORVAREL.Core.Tests
             var offices = new Standortliste(await LORVARELConnection.GetOffices());
 
             var bremen = offices.StandortVonKürzel("HB");
+            Assert.Null(offices.StandortVonKürzel("H"));
             Assert.Equal((2, "Obernstraße 12", "28195 Bremen", "Mira Sander", "0421 765430", true), (bremen.Standortnummer, bremen.Adresse.Straße, bremen.Adresse.PLZOrt, bremen.LeiterName, bremen.Telefon1, bremen.Inactive));
             Assert.Equal(("LORVAREL Nord GmbH", "hamburg@lorvarel.test"), (offices.StandortVonNummer(1).Firmenname, offices.StandortVonNummer(1).Email));
             Assert.Same(bremen, offices.StandortVonLeiter("Sander"));

@@ -29,6 +29,7 @@ namespace LORVAREL.Core.Tests
 
             var settings = AppSettings.Load();
             settings.UserName = "anna";
+            settings.Password = "Tulpe-42";
             settings.ShowArrivalTooltip = false;
             settings.OfflineRouteRetrieval = new DateTime(2024, 5, 3, 13, 14, 0);
             new UserSettings(7, "Anna Berg").LastNotification = 80000;
@@ -42,6 +43,8 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(new DateTime(2024, 5, 3, 13, 14, 0), again.OfflineRouteRetrieval);
             Assert.Equal(80000, new UserSettings(7, "Anna Berg").LastNotification);
             Assert.True(File.Exists(Path.Combine(root, "settings.json")));
+            // The password is not written to the file.
+            Assert.DoesNotContain("Tulpe-42", File.ReadAllText(Path.Combine(root, "settings.json")));
         }
 
         [Fact]

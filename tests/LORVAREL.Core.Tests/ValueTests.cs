@@ -24,6 +24,8 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(0m, taxes.CloneForSmallCompany(true).GetSteuersatz(UStKategorie.Voll, new DateTime(2024, 5, 1)));
             Assert.Equal(net, Money.CalculateMatchingNet(gross, 1 + rate, 2));
             Assert.Equal("101.150", gross.ToDatenbankString());
+            // German settings: a dot before two digits is the decimal separator, before three a group.
+            Assert.Equal((1234.56m, 1234.56m, 1234m), (Money.GibDezimal(Money.Parse_UI("1234.56€")), Money.GibDezimal(Money.Parse_UI("1.234,56 €")), Money.GibDezimal(Money.Parse_UI("1.234"))));
         }
 
         [Fact]
@@ -46,6 +48,8 @@ namespace LORVAREL.Core.Tests
             Assert.Equal(text, JSON.Parse(json.ToJson(true)).ToJson(false));
             Assert.Equal("x\"y\n\u00e4", json["a"][2].String);
             Assert.Equal(-2.5m, json["a"][1].Decimal);
+            Assert.Equal("[1,\"x\"]", new object[] { 1, "x" }.ToJsonArray().ToJson(false));
+            Assert.Equal("[true]", new List<bool> { true }.ToJsonArray().ToJson(false));
         }
 
         [Fact]

@@ -83,10 +83,13 @@ namespace LORVAREL.Core.Tests
             recorder.PauseRecording(start.AddHours(3));
             recorder.ResumeRecording(start.AddHours(3.5));
             recorder.FinishRecoding(start.AddHours(5));
+            Assert.False(recorder.ReloadData());
             Assert.True(recorder.IsUndoPossible);
             recorder.Undo();
             Assert.Equal(State.Running, recorder.CurrentState);
-            recorder.FinishRecoding(start.AddHours(5.5));
+            // A finish while paused is kept by the server too.
+            recorder.PauseRecording(start.AddHours(5.5));
+            recorder.FinishRecoding(start.AddHours(5.75));
             await updated.Task.WaitAsync(TimeSpan.FromSeconds(5));
 
             Assert.False(recorder.ReloadData());
@@ -167,6 +170,13 @@ namespace LORVAREL.Core.Tests
             var day = new TimeRecording(new[] { Day, Day.AddHours(4), Day.AddHours(4).AddMinutes(10), Day.AddHours(6) });
             Assert.Equal(new TimeSpan(5, 50, 0), day.GetLastRecordedTime(null, TimeSpan.FromMinutes(30)));
             Assert.Equal(new TimeSpan(1, 50, 0), day.GetLastRecordedTime(null, TimeSpan.FromMinutes(10)));
+
+            // A point is in the record between a check-in and its check-out, or after an open check-in.
+            Assert.Equal(new[] { false, true, true, false, true }, new[] { -1, 0, 1, 4.1, 5 }.Select(h => day.PointInRecord(Day.AddHours(h))));
+            var open = new TimeRecording(new[] { Day });
+            Assert.Equal((true, false), (open.PointInRecord(Day.AddHours(1), Day.AddHours(2)), open.PointInRecord(Day.AddHours(1))));
+            // Spans that only touch have no overlap.
+            Assert.Empty(TimeRecording.Intersection(day, new TimeRecording(new[] { Day.AddHours(4), Day.AddHours(4).AddMinutes(10) })));
         }
 
         // JArbSchG: a gap shorter than 15 minutes is no break, and a break still owed is at least 15 minutes.

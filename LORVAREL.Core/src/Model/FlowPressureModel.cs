@@ -184,10 +184,10 @@ namespace LORVAREL.Core.Model
 
 		public void Load(FlowPressureData data)
 		{
-			this.data = data;
-
-			// Loading a record from another office throws rather than mixing offices.
+			// Loading a record from another office throws rather than mixing offices, before the
+			// record is held.
 			if (data.OfficeNumber != Office.Standortnummer) throw new ArgumentException("Office number from table does not match current office number");
+			this.data = data;
 
 			User = data.User;
 			DocumentID = data.DocumentID;

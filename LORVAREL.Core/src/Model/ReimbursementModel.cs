@@ -118,9 +118,8 @@ public class ReimbursementModel
     {
         isFinishing = false;
         Attachments.Clear();
-        this.data = data;
-        // The office and employee checks run after data has already been assigned, so a rejected
-        // load still leaves that data held by the model.
+        // The office and employee are checked before data is held, so a rejected record is never
+        // written by GetData.
         if (data.Office != Office.Standortnummer)
         {
             throw new ArgumentException("Office number from table does not match current office number");
@@ -129,6 +128,7 @@ public class ReimbursementModel
         {
             throw new ArgumentException("Employee number from table does not match current employee number");
         }
+        this.data = data;
         DocumentID = data.DocumentID;
         EmployeeDetails = data.EmployeeDetails;
         EmployeePhone = data.EmployeePhone;

@@ -101,15 +101,16 @@ namespace LORVAREL.Core.Model
 
         public void Load(TreeControlData source)
         {
-            data = source ?? throw new ArgumentNullException("TreeControl source data is null");
-            if (data.Office != Office.Standortnummer)
+            _ = source ?? throw new ArgumentNullException("TreeControl source data is null");
+            if (source.Office != Office.Standortnummer)
             {
                 throw new ArgumentException("Office number from table does not match current office number");
             }
-            if (data.AssignmentID != AssignmentID)
+            if (source.AssignmentID != AssignmentID)
             {
                 throw new ArgumentException("Assignment ID from table does not match current assignment ID");
             }
+            data = source;
             // A finished report is never edited in place: the copy gets a new document ID, and
             // resetting ID to 0 makes the next save insert a new row instead of overwriting the
             // original.

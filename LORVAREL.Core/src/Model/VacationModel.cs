@@ -67,12 +67,11 @@ namespace LORVAREL.Core.Model
         }
 
         /// <summary>
-        /// Office and user are checked after the table is assigned, so a rejected table is still
-        /// held and used by the next CreateTable.
+        /// Office and user are checked before the table is held, so a rejected table is never
+        /// written by CreateTable.
         /// </summary>
         public void Load(VacationData table)
         {
-            this.table = table;
             if (table.Office != office.Standortnummer)
             {
                 throw new ArgumentException("Office number from table does not match current office number");
@@ -81,6 +80,7 @@ namespace LORVAREL.Core.Model
             {
                 throw new ArgumentException("User number from table does not match current user number");
             }
+            this.table = table;
 
             DocumentID = table.DocumentID;
             Name = table.Name;

@@ -12,9 +12,8 @@ namespace LORVAREL.Core.Util
 
         public static JSONObject ToJsonArray<T>(this IEnumerable<T> objects)
         {
-            // Each element is cast, not converted, so every item must already be a JSONObject at
-            // runtime or enumeration throws InvalidCastException.
-            return JSON.Array(objects.Cast<JSONObject>().ToArray());
+            // JSONObject items are taken as they are; other values are converted.
+            return JSON.Array(objects.Select(x => x as JSONObject ?? JSON.FromObject(x)).ToArray());
         }
 
         public static JSONObject ToJsonArray(this JSONObject[] objects)
@@ -24,7 +23,7 @@ namespace LORVAREL.Core.Util
 
         public static JSONObject ToJsonArray<T>(this T[] objects)
         {
-            return JSON.Array(objects.Cast<JSONObject>().ToArray());
+            return JSON.Array(objects.Select(x => x as JSONObject ?? JSON.FromObject(x)).ToArray());
         }
     }
 }

@@ -225,8 +225,20 @@ namespace LORVAREL.Core.Values
             wert = wert.Trim();
             // NumberStyles.Any lets currency symbols, group separators and surrounding whitespace
             // through, so both "1.234,56 €" and "1234,56" parse under German settings.
-            decimal decWert = decimal.Parse(wert, NumberStyles.Any, new CultureInfo(ci.CultureInfoName));
+            decimal decWert = decimal.Parse(DotAsDecimalSeparator(wert, new CultureInfo(ci.CultureInfoName)), NumberStyles.Any, new CultureInfo(ci.CultureInfoName));
             return new Money(decWert);
+        }
+
+        /// <summary>
+        /// Without the culture's decimal separator, a last dot followed by one or two digits is the
+        /// decimal separator, so "1234.56€" is 1234,56 under German settings while "1.234" stays a
+        /// thousand.
+        /// </summary>
+        private static string DotAsDecimalSeparator(string wert, CultureInfo culture)
+        {
+            string separator = culture.NumberFormat.NumberDecimalSeparator;
+            Match dot = Regex.Match(wert, @"\.\d{1,2}\D*$");
+            return dot.Success && !wert.Contains(separator) ? wert.Remove(dot.Index, 1).Insert(dot.Index, separator) : wert;
         }
 
         /// <summary>
@@ -256,7 +268,7 @@ namespace LORVAREL.Core.Values
             // Parse_UI will not throw a FormatException for the same string.
             return
                 (true &&
-                 decimal.TryParse(wert.Trim(), NumberStyles.Any, new CultureInfo(ci.CultureInfoName), out decimal _));
+                 decimal.TryParse(DotAsDecimalSeparator(wert.Trim(), new CultureInfo(ci.CultureInfoName)), NumberStyles.Any, new CultureInfo(ci.CultureInfoName), out decimal _));
         }
 
         /// <summary>

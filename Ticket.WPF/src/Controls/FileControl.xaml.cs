@@ -112,11 +112,11 @@ namespace Ticket.WPF.Controls
                         
                         var path = dialog.FileName;
                         // The dialog's OverwritePrompt has already confirmed replacing an existing
-                        // file.
+                        // file; it is deleted only once the download has its data.
+                        var data = await Download(Item);
                         if (File.Exists(path))
                             File.Delete(path);
 
-                        var data = await Download(Item);
                         File.WriteAllBytes(path, data);
 
                         TempFile.Open(path);

@@ -142,8 +142,8 @@ public class Identity : DependencyObject, IJsonObject
 
     /// <summary>
     /// ID, Pool, the two flags, ExternalTag and SpamLevel are read without a presence check, while
-    /// Title and the name fields default to an empty string when absent. Salutation and Created are
-    /// not read, so they keep their defaults.
+    /// Title and the name fields default to an empty string and Salutation to None when absent.
+    /// Created is not read, so it keeps its default.
     /// </summary>
     public static Identity FromJson(JSONObject json)
     {
@@ -158,6 +158,7 @@ public class Identity : DependencyObject, IJsonObject
             Title = json.TryGetValue("Title", out JSONObject? valTitle) ? valTitle.String : string.Empty,
             Firstname = json.TryGetValue("Firstname", out JSONObject? valFirstname) ? valFirstname.String : string.Empty,
             Lastname = json.TryGetValue("Lastname", out JSONObject? valLastname) ? valLastname.String : string.Empty,
+            Salutation = json.TryGetValue("Salutation", out JSONObject? valSalutation) ? (IdentitySalutation)valSalutation.Int : IdentitySalutation.None,
         };
 
         if (json.HasDictKey("Mail")) foreach (JSONObject entry in json["Mail"].Array)
@@ -183,8 +184,8 @@ public class Identity : DependencyObject, IJsonObject
     }
 
     /// <summary>
-    /// Writes Salutation and Created nowhere, so a round trip through ToJson and FromJson resets
-    /// both to their defaults.
+    /// Writes Created nowhere, so a round trip through ToJson and FromJson resets it to its
+    /// default.
     /// </summary>
     public JSONObject ToJson()
     {
@@ -197,6 +198,7 @@ public class Identity : DependencyObject, IJsonObject
         map.Add("IsIssueTracker", IsIssueTracker);
         map.Add("SpamLevel", SpamLevel);
         map.Add("Title", Title);
+        map.Add("Salutation", (int)Salutation);
         map.Add("Firstname", Firstname);
         map.Add("Lastname", Lastname);
         map.Add("Phone", JSON.Array(Phone.Select(x => x.ToJson()).ToArray()));

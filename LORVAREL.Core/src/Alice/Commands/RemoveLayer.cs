@@ -3,11 +3,12 @@ using LORVAREL.Core.Alice.Organizer;
 namespace LORVAREL.Core.Alice.Commands
 {
     /// <summary>
-    /// Undo appends the layer and makes it current, so its former position is not restored.
+    /// Undo puts the layer back at its former position and restores the active layer.
     /// </summary>
     public class RemoveLayer : IDrawCommand
     {
         ILayer layer;
+        int index, activeIndex;
 
         public string Text => "Removed layer \"" + layer.Name + "\"";
 
@@ -18,12 +19,15 @@ namespace LORVAREL.Core.Alice.Commands
 
         public void Redo(Drawing drawing)
         {
+            index = drawing.GetLayerHeads().FindIndex(x => x.Name == layer.Name);
+            activeIndex = drawing.ActiveLayerIndex;
             drawing.RemoveLayer(layer);
         }
 
         public void Undo(Drawing drawing)
         {
-            drawing.AddLayer(layer, true);
+            drawing.AddLayerAtIndex(index, layer, false);
+            drawing.SetActiveLayer(activeIndex);
         }
     }
 }

@@ -17,5 +17,26 @@ namespace LORVAREL.Core.Alice.DrawElements
             // A UnitValue of 0 yields infinity or NaN, not an exception.
             return $"{RawValue / UnitValue:0.00} {UnitType} {Content}";
         }
+
+        public override IDrawElement CopyAndClear()
+        {
+            Text text = (Text)base.CopyAndClear();
+            UnitText copy = new UnitText()
+            {
+                Content = text.Content,
+                Font = text.Font,
+                X = text.X,
+                Y = text.Y,
+                RawValue = RawValue,
+                UnitType = UnitType,
+                UnitValue = UnitValue
+            };
+
+            RawValue = 0;
+            UnitType = "";
+            UnitValue = 0;
+
+            return copy;
+        }
     }
 }

@@ -111,10 +111,6 @@ namespace LORVAREL.Core.Materials.Assignments
             Notes = local.Notes;
         }
 
-        /// <summary>
-        /// Lat, Lon, GPSPrecision and IgnoreUpload are not copied, so the copy has the defaults for
-        /// these.
-        /// </summary>
         public CompleteWork(CompleteWork other)
         {
             AssignmentID = other.AssignmentID;
@@ -143,6 +139,10 @@ namespace LORVAREL.Core.Materials.Assignments
 
             SignState = other.SignState;
 
+            Lat = other.Lat;
+            Lon = other.Lon;
+            GPSPrecision = other.GPSPrecision;
+
             SignWorker = other.SignWorker;
             SignCustomer = other.SignCustomer;
 
@@ -159,6 +159,7 @@ namespace LORVAREL.Core.Materials.Assignments
 
             ErrorCode = other.ErrorCode;
             ErrorMessage = other.ErrorMessage;
+            IgnoreUpload = other.IgnoreUpload;
         }
     }
 }

@@ -96,6 +96,9 @@ namespace LORVAREL.Core.Materials.Cloud {
 				tagPath = "/" + tagPath;
 			if (tagPath.EndsWith("/", StringComparison.Ordinal))
 				tagPath = tagPath.Remove(tagPath.Length - 1);
+			// An empty path holds no tags.
+			if (tagPath.Length == 0)
+				return new List<FileTagQueryPair>();
 
 			string keyPattern = @"(?<k>[\w_][\w\d_]*)";
 			if (allowNumber)
@@ -232,8 +235,8 @@ namespace LORVAREL.Core.Materials.Cloud {
 		public bool CheckIfQueryMatchesFile(FileDefinition file, string path, TagParseFormats queryFormat = TagParseFormats.DEFAULT_QUERY) {
 			var queryTags = ParseTagString(path, queryFormat);
 			// File tags are stored by numeric ID. An unknown ID in them throws here, because this
-			// format does not remove unknown tags.
-			var fileTags = ParseTagString(file.Tags, TagParseFormats.USE_NUMBER);
+			// format does not remove unknown tags; a malformed tag string counts as no tags.
+			var fileTags = ParseTagString(file.Tags, TagParseFormats.USE_NUMBER) ?? new List<FileTagQueryPair>();
 			// A lookup allows several values per key and returns an empty sequence for a missing
 			// key.
 			var lookup = fileTags.ToLookup(x => x.TagKey.Name, x => x.TagValue);

@@ -355,7 +355,7 @@ namespace LORVAREL.Core.Materials.Office
         /// </summary>
         /// <param name="kürzel">Das Kürzel</param>
         /// <returns>Der Standort, andernfalls <see langword="null"/></returns>
-        public Standort? StandortVonKürzel(string kürzel) => standorte.FirstOrDefault(x => Regex.IsMatch(x.Standortkürzel.AlsString(), kürzel));
+        public Standort? StandortVonKürzel(string kürzel) => standorte.FirstOrDefault(x => x.Standortkürzel.AlsString() == kürzel);
         /// <summary>
         /// Findet einen Standort anhand seines Kürzels
         /// </summary>

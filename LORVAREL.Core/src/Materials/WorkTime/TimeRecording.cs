@@ -116,12 +116,13 @@ namespace LORVAREL.Core.Materials.WorkTime
 			{
 				// Past the last point, a point counts as inside only if recording is open and now
 				// is not before it.
-				return (cpi % 2 == 0 && now != null && now.Value >= point);
+				return (cpi % 2 == 1 && now != null && now.Value >= point);
 			}
 			else
 			{
-				// An exact match counts as inside only when it is a check-in.
-				return (cpi % 2 == 0);
+				// An exact match counts as inside only when it is a check-in; a point before the
+				// next stamp is inside when that stamp is a check-out.
+				return this._checkpoints.Keys[cpi] == point ? cpi % 2 == 0 : cpi % 2 == 1;
 			}
 		}
 
@@ -499,7 +500,9 @@ namespace LORVAREL.Core.Materials.WorkTime
 
 				else
 				{
-					src = (cs[0].Keys[cptr[0]] < cs[1].Keys[cptr[1]]) ? 0 : 1;
+					// At equal times a check-out goes first, so intervals that only touch add no
+					// point twice.
+					src = (cs[0].Keys[cptr[0]] < cs[1].Keys[cptr[1]] || cs[0].Keys[cptr[0]] == cs[1].Keys[cptr[1]] && cptr[0] % 2 == 1) ? 0 : 1;
 				}
 			}
 
