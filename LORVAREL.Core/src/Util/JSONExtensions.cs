@@ -23,7 +23,7 @@ namespace LORVAREL.Core.Util
 
         public static JSONObject ToJsonArray<T>(this T[] objects)
         {
-            return JSON.Array(objects.Select(x => x as JSONObject ?? JSON.FromObject(x)).ToArray());
+            return objects.AsEnumerable().ToJsonArray();
         }
     }
 }

@@ -225,7 +225,8 @@ namespace LORVAREL.Core.Values
             wert = wert.Trim();
             // NumberStyles.Any lets currency symbols, group separators and surrounding whitespace
             // through, so both "1.234,56 €" and "1234,56" parse under German settings.
-            decimal decWert = decimal.Parse(DotAsDecimalSeparator(wert, new CultureInfo(ci.CultureInfoName)), NumberStyles.Any, new CultureInfo(ci.CultureInfoName));
+            CultureInfo culture = new CultureInfo(ci.CultureInfoName);
+            decimal decWert = decimal.Parse(DotAsDecimalSeparator(wert, culture), NumberStyles.Any, culture);
             return new Money(decWert);
         }
 
@@ -264,11 +265,12 @@ namespace LORVAREL.Core.Values
             }
 
             ICountryInfo ci = CountryInfo.CurrentCountryInfo_FallBack;
+            CultureInfo culture = new CultureInfo(ci.CultureInfoName);
             // The same culture and styles as Parse_UI are used, so a true result here guarantees
             // Parse_UI will not throw a FormatException for the same string.
             return
                 (true &&
-                 decimal.TryParse(DotAsDecimalSeparator(wert.Trim(), new CultureInfo(ci.CultureInfoName)), NumberStyles.Any, new CultureInfo(ci.CultureInfoName), out decimal _));
+                 decimal.TryParse(DotAsDecimalSeparator(wert.Trim(), culture), NumberStyles.Any, culture, out decimal _));
         }
 
         /// <summary>
